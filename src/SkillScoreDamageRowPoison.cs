@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Adds 15 poison damage per unit of effect 0 before the lethal check; any death among several
+/// targets gives 0.
+/// </summary>
+public class SkillScoreDamageRowPoison
+{
+	public static float CalculateSkillScore(InGameCharacter user, SkillData skill, int skillLevel,
+		InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
+	{
+		EffectData[] effects = skill.Effects[skillLevel];
+		int lethalAllies = 0;
+		int allyCount = affectedTargets.Count;
+		for (int i = 0; i < affectedTargets.Count; ++i)
+		{
+			int dmg = DamageCalculator.CalculateDamage(user.TotalDamage, effects[1].Value, affectedTargets[i].IsDefending,
+				ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], affectedTargets[i].GetShield());
+			dmg += (int)(15f * effects[0].Value);
+			if (affectedTargets[i].Health - dmg <= 0)
+			{
+				lethalAllies++;
+			}
+		}
+		return (lethalAllies > 0 && allyCount > 1) ? 0.0f : 1;
+	}
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// Any death among several targets gives 0, and a healer with 9 AP counts too while an enemy is in
+/// danger.
+/// </summary>
+public class SkillScoreDamageRowSilence
+{
+	public static float CalculateSkillScore(InGameCharacter user, SkillData skill, int skillLevel,
+		InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
+	{
+		EffectData[] effects = skill.Effects[skillLevel];
+		bool hasInDangerTarget = false;
+		InGameCharacter[] enemies = user.Enemies;
+		enemies = enemies.Where(e => e.Range != 2 && !e.IsDead && e.Health <= 150).ToArray();
+		if (enemies.Length > 0)
+		{
+			hasInDangerTarget = true;
+		}
+		int lethalAllies = 0;
+		int allyCount = affectedTargets.Count;
+		for (int i = 0; i < affectedTargets.Count; ++i)
+		{
+			int dmg = DamageCalculator.CalculateDamage(user.TotalDamage, effects[1].Value, affectedTargets[i].IsDefending,
+				ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], affectedTargets[i].GetShield());
+			if (affectedTargets[i].IsPoisoned)
+			{
+				dmg += 15;
+			}
+			if (affectedTargets[i].Health - dmg <= 0)
+			{
+				lethalAllies++;
+			}
+			else if (ZenvonixAIConstants.UNIT_HAS_HEALING.Contains(affectedTargets[i].BaseChar.ID) && affectedTargets[i].AP >= 9 && hasInDangerTarget)
+			{
+				lethalAllies++;
+			}
+		}
+		return (lethalAllies > 0 && allyCount > 1) ? 0.0f : 1;
+	}
+}
