@@ -1,0 +1,253 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+
+/// <summary>
+/// The game tables, read once from Resources, and the unit animations, loaded from the unit
+/// bundles in StreamingAssets and kept until ClearAnimLib.
+/// </summary>
+public static class ZenvonixData
+{
+	/// <summary>
+	/// Cache version of the unit bundles; SplashMenuController clears the cache when the Knight
+	/// bundle is not cached at this version.
+	/// </summary>
+	private const int BUNDLE_VERSION = 2;
+
+	private static Dictionary<int, UnitData> unitDictionary;
+
+	/// <summary>
+	/// Animation libraries loaded so far, by unit name.
+	/// </summary>
+	private static readonly Dictionary<string, tk2dSpriteAnimation> animLib = new Dictionary<string, tk2dSpriteAnimation>();
+
+	private static AnimationLoader loader;
+
+	/// <summary>
+	/// Every unit by id, from the text asset "Data/DB - UnitDB".
+	/// </summary>
+	public static Dictionary<int, UnitData> UnitDictionary
+	{
+		get
+		{
+			if (unitDictionary == null)
+			{
+				unitDictionary = LoadUnitDB();
+			}
+			return unitDictionary;
+		}
+	}
+
+	/// <summary>
+	/// Reads the table the way TestLoadAssetBundles.LoadUnitDB does: row 0 is the header, then one
+	/// unit per row with 15 comma fields (ID, name, HP, AP, DMG, ACC, EVA, crit rate, crit damage,
+	/// type, skill 1, skill 2, category, AP regen, deploy cost). The stat fields hold one value
+	/// per level joined by '|'; crit damage is written in percent (150) and kept as the bonus above
+	/// 100% (0.5). Blank rows are skipped.
+	/// </summary>
+	private static Dictionary<int, UnitData> LoadUnitDB()
+	{
+		Dictionary<int, UnitData> units = new Dictionary<int, UnitData>();
+		TextAsset textasset = Resources.Load("Data/DB - UnitDB") as TextAsset;
+		string[] rows = textasset.text.Split('\n');
+		for (int i = 1; i < rows.Length; ++i)
+		{
+			string row = rows[i].Trim();
+			if (row.Length == 0)
+			{
+				continue;
+			}
+
+			string[] fields = row.Split(',');
+			UnitData unitData = new UnitData();
+			unitData.ID = int.Parse(fields[0], CultureInfo.InvariantCulture);
+			unitData.Name = fields[1];
+			unitData.HP = ParseInts(fields[2]);
+			unitData.AP = ParseInts(fields[3]);
+			unitData.DMG = ParseFloats(fields[4]);
+			unitData.Acc = ParseFloats(fields[5]);
+			unitData.Eva = ParseFloats(fields[6]);
+			unitData.CritRate = ParseFloats(fields[7]);
+			unitData.CritDMG = ParseFloats(fields[8]);
+			for (int j = 0; j < unitData.CritDMG.Length; ++j)
+			{
+				unitData.CritDMG[j] = unitData.CritDMG[j] / 100f - 1f;
+			}
+			unitData.Type = int.Parse(fields[9], CultureInfo.InvariantCulture);
+			unitData.Skill1 = int.Parse(fields[10], CultureInfo.InvariantCulture);
+			unitData.Skill2 = int.Parse(fields[11], CultureInfo.InvariantCulture);
+			unitData.Category = int.Parse(fields[12], CultureInfo.InvariantCulture);
+			unitData.APRegen = int.Parse(fields[13], CultureInfo.InvariantCulture);
+			unitData.DeployCost = int.Parse(fields[14], CultureInfo.InvariantCulture);
+
+			units.Add(unitData.ID, unitData);
+		}
+		return units;
+	}
+
+	private static int[] ParseInts(string field)
+	{
+		string[] parts = field.Split('|');
+		int[] values = new int[parts.Length];
+		for (int i = 0; i < parts.Length; ++i)
+		{
+			values[i] = int.Parse(parts[i], CultureInfo.InvariantCulture);
+		}
+		return values;
+	}
+
+	private static float[] ParseFloats(string field)
+	{
+		string[] parts = field.Split('|');
+		float[] values = new float[parts.Length];
+		for (int i = 0; i < parts.Length; ++i)
+		{
+			values[i] = float.Parse(parts[i], CultureInfo.InvariantCulture);
+		}
+		return values;
+	}
+
+	#region animation
+	/// <summary>
+	/// Puts the unit's animation library into target.Library, then calls onDone. The library comes
+	/// from the bundle "&lt;unitName&gt;.unity3d" in StreamingAssets, whose main asset is a game
+	/// object named after the unit carrying a tk2dSpriteAnimation; a library loaded before is
+	/// reused. The load runs as a coroutine on a persistent helper, so it outlives the caller's
+	/// scene. onDone is called exactly once, also when the bundle is missing or holds no library
+	/// (target then keeps its library) and when target was destroyed meanwhile.
+	/// </summary>
+	public static void LoadAnimation(string unitName, tk2dSpriteAnimator target, Action onDone)
+	{
+		Loader.StartCoroutine(LoadAnimationRoutine(unitName, target, onDone));
+	}
+
+	private static IEnumerator LoadAnimationRoutine(string unitName, tk2dSpriteAnimator target, Action onDone)
+	{
+		try
+		{
+			tk2dSpriteAnimation library;
+			animLib.TryGetValue(unitName, out library);
+			if (library == null)
+			{
+				string url = ZenvonixConstants.FILE_PATH + Application.streamingAssetsPath + "/" + unitName + ZenvonixConstants.BUNDLE_EXTENSION;
+				WWW www = WWW.LoadFromCacheOrDownload(url, BUNDLE_VERSION);
+				yield return www;
+
+				if (!string.IsNullOrEmpty(www.error))
+				{
+					Debug.LogError("Cannot load the animation of " + unitName + ": " + www.error);
+				}
+				else
+				{
+					AssetBundle bundle = www.assetBundle;
+					if (bundle != null)
+					{
+						GameObject go = bundle.LoadAsset(unitName, typeof(GameObject)) as GameObject;
+						if (go != null)
+						{
+							library = go.GetComponent<tk2dSpriteAnimation>();
+						}
+						// The loaded asset stays usable; the bundle is let go so it can be
+						// loaded again later.
+						bundle.Unload(false);
+					}
+					if (library != null)
+					{
+						animLib[unitName] = library;
+					}
+					else
+					{
+						Debug.LogError("The bundle of " + unitName + " holds no animation");
+					}
+				}
+				www.Dispose();
+			}
+
+			if (library != null && target != null)
+			{
+				target.Library = library;
+			}
+		}
+		finally
+		{
+			if (onDone != null)
+			{
+				onDone();
+			}
+		}
+	}
+
+	/// <summary>
+	/// One of the libraries loaded since the last ClearAnimLib, or null when there is none.
+	/// </summary>
+	public static tk2dSpriteAnimation GetRandomAnim()
+	{
+		List<tk2dSpriteAnimation> libraries = new List<tk2dSpriteAnimation>();
+		foreach (tk2dSpriteAnimation library in animLib.Values)
+		{
+			if (library != null)
+			{
+				libraries.Add(library);
+			}
+		}
+
+		if (libraries.Count == 0)
+		{
+			return null;
+		}
+
+		return libraries[UnityEngine.Random.Range(0, libraries.Count)];
+	}
+
+	/// <summary>
+	/// Drops the libraries that were destroyed meanwhile, so they are loaded afresh next time.
+	/// </summary>
+	public static void ClearUnusedUnitSprite()
+	{
+		List<string> gone = new List<string>();
+		foreach (KeyValuePair<string, tk2dSpriteAnimation> kvp in animLib)
+		{
+			if (kvp.Value == null)
+			{
+				gone.Add(kvp.Key);
+			}
+		}
+
+		for (int i = 0; i < gone.Count; ++i)
+		{
+			animLib.Remove(gone[i]);
+		}
+	}
+
+	/// <summary>
+	/// Forgets every loaded library; animators that hold one keep it.
+	/// </summary>
+	public static void ClearAnimLib()
+	{
+		animLib.Clear();
+	}
+
+	private static AnimationLoader Loader
+	{
+		get
+		{
+			if (loader == null)
+			{
+				GameObject obj = new GameObject("_ZenvonixData");
+				UnityEngine.Object.DontDestroyOnLoad(obj);
+				loader = obj.AddComponent<AnimationLoader>();
+			}
+			return loader;
+		}
+	}
+
+	/// <summary>
+	/// Runs the loading coroutines. It has nothing to show and nothing looks for it.
+	/// </summary>
+	private class AnimationLoader : MonoBehaviour
+	{
+	}
+	#endregion
+}
