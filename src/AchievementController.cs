@@ -180,6 +180,7 @@ public class AchievementController : MainMenuGUIController
         // Dragging is turned on only once the panel is fully shown.
         panel.gameObject.SetActive(isShowing);
         EnableDrag(isShowing);
+        ThrowMenuShownEvent(this, isShowing);
 
         IsAnimating = false;
     }

@@ -80,7 +80,16 @@ public static class Data
 	{
 		return ObscuredPrefs.HasKey(ZenvonixConstants.DATA_EMERALD)
 			&& ObscuredPrefs.HasKey(ZenvonixConstants.DATA_SAPPHIRE)
+			&& ObscuredPrefs.HasKey(ZenvonixConstants.DATA_EXP)
 			&& ObscuredPrefs.HasKey(ZenvonixConstants.DATA_EQUIPMENTS);
+	}
+
+	/// <summary>
+	/// Writes the pending changes to disk at once, for callers that set ObscuredPrefs themselves.
+	/// </summary>
+	public static void Save()
+	{
+		ObscuredPrefs.Save();
 	}
 
 	/// <summary>
@@ -97,13 +106,14 @@ public static class Data
 	}
 
 	/// <summary>
-	/// The starting save: no emerald, no sapphire, no equipment. The starting grant is added on
-	/// top by the caller (SplashMenuController).
+	/// The starting save: no emerald, no sapphire, no rank EXP, no equipment. The starting grant is
+	/// added on top by the caller (SplashMenuController).
 	/// </summary>
 	public static void SetDefault()
 	{
 		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_EMERALD, 0);
 		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_SAPPHIRE, 0);
+		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_EXP, 0);
 		ObscuredPrefs.SetString(ZenvonixConstants.DATA_EQUIPMENTS, string.Empty);
 		ObscuredPrefs.Save();
 	}
@@ -255,6 +265,20 @@ public static class Data
 	}
 
 	/// <summary>
+	/// The rank EXP; the rank is the highest RankData whose RequiredEXP it reaches.
+	/// </summary>
+	public static int LoadEXP()
+	{
+		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_EXP, 0);
+	}
+
+	public static void SaveEXP(int exp)
+	{
+		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_EXP, exp);
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
 	/// The owned equipment as item id to count, read from "id|count" pairs joined by "&lt;/it&gt;",
 	/// for example "23|1&lt;/it&gt;4|2". Pairs that do not read as two numbers are skipped.
 	/// </summary>
@@ -287,6 +311,350 @@ public static class Data
 			pairs.Add(kvp.Key.ToString() + Tag.ItemKeyValueSeparator[0] + kvp.Value.ToString());
 		}
 		ObscuredPrefs.SetString(ZenvonixConstants.DATA_EQUIPMENTS, string.Join(Tag.ItemSeparator[0], pairs.ToArray()));
+		ObscuredPrefs.Save();
+	}
+	#endregion
+
+	#region campaign reward
+	/// <summary>
+	/// The reward of the last finished campaign, paid in the main menu, or null when none waits.
+	/// Saved as "jewel|gp" followed by one "|box" per equipment box, for example "20|30|1|3".
+	/// </summary>
+	public static CampaignReward LoadCampaignReward()
+	{
+		string data = ObscuredPrefs.GetString(ZenvonixConstants.DATA_CAMPAIGN_REWARD, string.Empty);
+		string[] fields = data.Split(Tag.ItemKeyValueSeparator, System.StringSplitOptions.None);
+		int jewel;
+		int gp;
+		if (fields.Length < 2 || !int.TryParse(fields[0], out jewel) || !int.TryParse(fields[1], out gp))
+		{
+			return null;
+		}
+
+		List<int> boxes = new List<int>();
+		for (int i = 2; i < fields.Length; ++i)
+		{
+			int box;
+			if (int.TryParse(fields[i], out box))
+			{
+				boxes.Add(box);
+			}
+		}
+
+		CampaignReward reward = new CampaignReward(jewel, gp);
+		reward.Boxes = boxes.ToArray();
+		return reward;
+	}
+
+	/// <summary>
+	/// Writes the reward in the format LoadCampaignReward reads; it waits there until
+	/// DeleteCampaignReward, once the main menu has paid it.
+	/// </summary>
+	public static void SaveCampaignReward(CampaignReward reward)
+	{
+		List<string> fields = new List<string>();
+		fields.Add(reward.Jewel.ToString());
+		fields.Add(reward.GP.ToString());
+		if (reward.Boxes != null)
+		{
+			for (int i = 0; i < reward.Boxes.Length; ++i)
+			{
+				fields.Add(reward.Boxes[i].ToString());
+			}
+		}
+		ObscuredPrefs.SetString(ZenvonixConstants.DATA_CAMPAIGN_REWARD, string.Join(Tag.ItemKeyValueSeparator[0], fields.ToArray()));
+		ObscuredPrefs.Save();
+	}
+
+	public static void DeleteCampaignReward()
+	{
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_CAMPAIGN_REWARD);
+		ObscuredPrefs.Save();
+	}
+	#endregion
+
+	#region stages and unlocks
+	/// <summary>
+	/// The wins on a stage (DATA_STAGE_COUNT), the number MAP_UNLOCK_REQUIREMENT and
+	/// UNIT_UNLOCK_REQUIREMENT are compared with.
+	/// </summary>
+	public static int GetVictoryCount(ZenvonixConstants.STAGES stage)
+	{
+		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_STAGE_COUNT[stage], 0);
+	}
+
+	public static void IncreaseVictory(ZenvonixConstants.STAGES stage)
+	{
+		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_STAGE_COUNT[stage], GetVictoryCount(stage) + 1);
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// A stage is unlocked once its win count is stored, even at 0 wins (UnlockStage).
+	/// </summary>
+	public static bool IsStageUnlocked(ZenvonixConstants.STAGES stage)
+	{
+		return ObscuredPrefs.HasKey(ZenvonixConstants.DATA_STAGE_COUNT[stage]);
+	}
+
+	/// <summary>
+	/// Unlocks the stage with no wins yet; a stage already unlocked keeps its wins.
+	/// </summary>
+	public static void UnlockStage(ZenvonixConstants.STAGES stage)
+	{
+		if (!IsStageUnlocked(stage))
+		{
+			ObscuredPrefs.SetInt(ZenvonixConstants.DATA_STAGE_COUNT[stage], 0);
+			ObscuredPrefs.Save();
+		}
+	}
+
+	/// <summary>
+	/// Unlocks every stage and unit whose requirement the wins now meet. Each newly unlocked stage
+	/// but TUTORIAL (which has no notice) is added to the last-unlocked-map list, and each newly
+	/// unlocked unit is flagged to be shown, so the main menu announces each once.
+	/// </summary>
+	public static void TryUnlock()
+	{
+		List<string> unlocked = new List<string>();
+		string last = LoadLastUnlockedMap();
+		if (last != string.Empty)
+		{
+			unlocked.AddRange(last.Split(LastUnlockedMapSeparator));
+		}
+
+		foreach (KeyValuePair<ZenvonixConstants.STAGES, ZenvonixConstants.MapRequirement> kvp in ZenvonixConstants.MAP_UNLOCK_REQUIREMENT)
+		{
+			if (IsStageUnlocked(kvp.Key) || GetVictoryCount(kvp.Value.stage) < kvp.Value.victoryCount)
+			{
+				continue;
+			}
+
+			UnlockStage(kvp.Key);
+			if (kvp.Key != ZenvonixConstants.STAGES.TUTORIAL)
+			{
+				unlocked.Add(((int)kvp.Key).ToString());
+			}
+		}
+		ObscuredPrefs.SetString(ZenvonixConstants.DATA_LAST_UNLOCKED_MAP, string.Join(LastUnlockedMapSeparator.ToString(), unlocked.ToArray()));
+
+		foreach (KeyValuePair<int, ZenvonixConstants.MapRequirement> kvp in ZenvonixConstants.UNIT_UNLOCK_REQUIREMENT)
+		{
+			if (GetUnitState(kvp.Key) == UNIT_LOCKED && GetVictoryCount(kvp.Value.stage) >= kvp.Value.victoryCount)
+			{
+				ObscuredPrefs.SetInt(ZenvonixConstants.DATA_UNLOCKED_UNIT[kvp.Key], UNIT_TO_SHOW);
+			}
+		}
+		ObscuredPrefs.Save();
+	}
+
+	private const char LastUnlockedMapSeparator = '|';
+
+	/// <summary>
+	/// The stages unlocked since the last notices, as their numbers joined by '|' ("3|4"), or ""
+	/// when there are none. Never holds TUTORIAL.
+	/// </summary>
+	public static string LoadLastUnlockedMap()
+	{
+		return ObscuredPrefs.GetString(ZenvonixConstants.DATA_LAST_UNLOCKED_MAP, string.Empty);
+	}
+
+	public static void ClearUnlockedMap()
+	{
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_LAST_UNLOCKED_MAP);
+		ObscuredPrefs.Save();
+	}
+	#endregion
+
+	#region units
+	/// <summary>
+	/// The states an unlockable unit (DATA_UNLOCKED_UNIT, ids 5 to 8) goes through: locked, then
+	/// unlocked with its notice still to show, then unlocked and shown.
+	/// </summary>
+	private const int UNIT_LOCKED	= 0;
+	private const int UNIT_TO_SHOW	= 1;
+	private const int UNIT_SHOWN	= 2;
+
+	private static int GetUnitState(int id)
+	{
+		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_UNLOCKED_UNIT[id], UNIT_LOCKED);
+	}
+
+	/// <summary>
+	/// Units outside DATA_UNLOCKED_UNIT need no unlock and are always open.
+	/// </summary>
+	public static bool IsUnitUnlocked(int id)
+	{
+		if (!ZenvonixConstants.DATA_UNLOCKED_UNIT.ContainsKey(id))
+		{
+			return true;
+		}
+
+		return GetUnitState(id) != UNIT_LOCKED;
+	}
+
+	/// <summary>
+	/// True for a unit that TryUnlock unlocked and whose notice has not been shown yet.
+	/// </summary>
+	public static bool IsUnitUnlockedShouldBeShown(int id)
+	{
+		return ZenvonixConstants.DATA_UNLOCKED_UNIT.ContainsKey(id) && GetUnitState(id) == UNIT_TO_SHOW;
+	}
+
+	public static void SaveUnlockedUnitShown(int id)
+	{
+		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_UNLOCKED_UNIT[id], UNIT_SHOWN);
+		ObscuredPrefs.Save();
+	}
+	#endregion
+
+	#region heroes
+	/// <summary>
+	/// The heroes a new game starts with: Levanti and Noistra, the campaign's first pair.
+	/// </summary>
+	private static readonly int[] STARTING_HEROES = { 9, 10 };
+
+	/// <summary>
+	/// DATA_HERO[id] holds the hero's equipped item id, 0 for none; it is absent while the hero is
+	/// locked, except for the starting heroes, which read as unlocked with nothing equipped.
+	/// </summary>
+	private const int HERO_LOCKED = -1;
+
+	private static int GetHeroValue(int heroID)
+	{
+		if (!ZenvonixConstants.DATA_HERO.ContainsKey(heroID))
+		{
+			return HERO_LOCKED;
+		}
+
+		int fallback = System.Array.IndexOf(STARTING_HEROES, heroID) >= 0 ? 0 : HERO_LOCKED;
+		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_HERO[heroID], fallback);
+	}
+
+	/// <summary>
+	/// Units with no DATA_HERO key are never player heroes and read as locked.
+	/// </summary>
+	public static bool IsHeroUnlocked(int heroID)
+	{
+		return GetHeroValue(heroID) != HERO_LOCKED;
+	}
+
+	/// <summary>
+	/// Unlocks the hero with nothing equipped; an unlocked hero keeps its equipment.
+	/// </summary>
+	public static void UnlockHero(int heroID)
+	{
+		if (!IsHeroUnlocked(heroID))
+		{
+			ObscuredPrefs.SetInt(ZenvonixConstants.DATA_HERO[heroID], 0);
+			ObscuredPrefs.Save();
+		}
+	}
+
+	/// <summary>
+	/// The DATA_HERO heroes still locked, in the table's order; the character chest draws from
+	/// them.
+	/// </summary>
+	public static List<int> GetLockedHero()
+	{
+		List<int> locked = new List<int>();
+		foreach (int heroID in ZenvonixConstants.DATA_HERO.Keys)
+		{
+			if (!IsHeroUnlocked(heroID))
+			{
+				locked.Add(heroID);
+			}
+		}
+		return locked;
+	}
+
+	/// <summary>
+	/// The equipment id the hero wears, above 0 when one is equipped; 0 for none or a locked hero.
+	/// </summary>
+	public static int LoadHeroEquipment(int heroID)
+	{
+		return System.Math.Max(0, GetHeroValue(heroID));
+	}
+	#endregion
+
+	#region rank
+	/// <summary>
+	/// The level bought for a stat boost (DATA_UPGRADE_BONUS), 0 before the first purchase.
+	/// </summary>
+	public static int GetUpgradeBonusLevel(UpgradeBonus.STATS stat)
+	{
+		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_UPGRADE_BONUS[stat], 0);
+	}
+
+	public static void SaveUpgradeBonus(UpgradeBonus.STATS stat, int level)
+	{
+		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_UPGRADE_BONUS[stat], level);
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// True once the rank bonuses have been played (SaveLevelup); until then the rank window
+	/// catches up with the bonuses of every rank reached.
+	/// </summary>
+	public static bool LoadLevelup()
+	{
+		return ObscuredPrefs.GetBool(ZenvonixConstants.DATA_LEVELUP_BONUS, false);
+	}
+
+	public static void SaveLevelup()
+	{
+		ObscuredPrefs.SetBool(ZenvonixConstants.DATA_LEVELUP_BONUS, true);
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// True once the rank level-up hint (TutorialLevelUp) has been shown in full.
+	/// </summary>
+	public static bool LoadLevelUpInfo()
+	{
+		return ObscuredPrefs.GetBool(ZenvonixConstants.DATA_TUTORIAL_LEVELUP, false);
+	}
+
+	public static void SaveLevelUpInfo()
+	{
+		ObscuredPrefs.SetBool(ZenvonixConstants.DATA_TUTORIAL_LEVELUP, true);
+		ObscuredPrefs.Save();
+	}
+	#endregion
+
+	#region dungeon and pvp
+	/// <summary>
+	/// The best dungeon wave reached, 0 before the first run.
+	/// </summary>
+	public static int LoadDungeonBest()
+	{
+		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_DUNGEON_BEST, 0);
+	}
+
+	/// <summary>
+	/// The index of the next dungeon reward to claim; equal to the reward count once all are
+	/// claimed.
+	/// </summary>
+	public static int GetRewardDungeonIndex()
+	{
+		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_REWARD_DUNGEON, 0);
+	}
+
+	/// <summary>
+	/// Marks the current dungeon reward claimed by moving on to the next.
+	/// </summary>
+	public static void SaveRewardDungeon()
+	{
+		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_REWARD_DUNGEON, GetRewardDungeonIndex() + 1);
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// Records that the PvP mode notice has been shown.
+	/// </summary>
+	public static void SavePVPUnlock()
+	{
+		ObscuredPrefs.SetBool(ZenvonixConstants.DATA_PVP_UNLOCK, true);
 		ObscuredPrefs.Save();
 	}
 	#endregion

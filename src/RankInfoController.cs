@@ -340,6 +340,7 @@ public class RankInfoController : MainMenuGUIController {
 	IEnumerator StartShowingInfo ()
 	{
 		IsAnimatingProgress = true;
+		ThrowMenuShownEvent(this, true);
 		infoRoot.SetActive(true);
         lightSpin.SetActive(false);
 		shieldLight.gameObject.SetActive(false);
@@ -377,6 +378,7 @@ public class RankInfoController : MainMenuGUIController {
 	IEnumerator StartHidingInfo ()
 	{
 		IsAnimatingProgress = true;
+		ThrowMenuShownEvent(this, false);
 
 		float duration = infoWindowTweener.Duration + 0.2f;
 		float t = duration;

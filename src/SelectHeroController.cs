@@ -107,6 +107,7 @@ public class SelectHeroController : MainMenuGUIController {
 	private IEnumerator StartShowing()
 	{
 		isAnimating = true;
+		ThrowMenuShownEvent(this, true);
 		panel.gameObject.SetActive(true);
 		lastPage = 1;
 		HandlePageButton(1);
@@ -138,6 +139,7 @@ public class SelectHeroController : MainMenuGUIController {
 	private IEnumerator StartHiding()
 	{
 		isAnimating = true;
+		ThrowMenuShownEvent(this, false);
 		EnableDisabled(true);
 		tweener.TweenBack();
 		

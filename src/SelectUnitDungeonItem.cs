@@ -30,7 +30,7 @@ public class SelectUnitDungeonItem : MonoBehaviour {
 		string name = ZenvonixData.UnitDictionary[unitID].Name;
 		
 		bool isHero = ZenvonixData.UnitDictionary[unitID].IsHero();
-		bool isPlayer = ZenvonixData.UnitDictionary[unitID].Category == ZenvonixConstants.UNIT_CATEGORY.PLAYER;
+		bool isPlayer = ZenvonixData.UnitDictionary[unitID].Category == ZenvonixConstants.UNIT_CATEGORY_SPECIAL;
 		// Heroes and player units depend on unlock state; units of any other category are always
 		// shown.
 		bool isActive = isHero ? Data.IsHeroUnlocked(unitID) : isPlayer ? Data.IsUnitUnlocked(unitID) : true;

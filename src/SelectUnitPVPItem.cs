@@ -26,7 +26,7 @@ public class SelectUnitPVPItem : MonoBehaviour {
 	public void UpdateItem() {
 		string spriteName = ZenvonixData.UnitDictionary[unitID].Name;
 		bool isHero = ZenvonixData.UnitDictionary[unitID].IsHero();
-		bool isNormal = ZenvonixData.UnitDictionary[unitID].Category == UnitData.UNIT_CATEGORY.NORMAL_UNIT;
+		bool isNormal = ZenvonixData.UnitDictionary[unitID].Category == ZenvonixConstants.UNIT_CATEGORY_SPECIAL;
 		bool isOpen = isHero ?
 			                Data.IsHeroUnlocked(unitID):
 			                 isNormal?

@@ -181,7 +181,7 @@ public class ShopChestController : MainMenuGUIController {
 	}
 	
 	private IEnumerator Interpolate() {
-		isAnimating = true;
+		IsAnimating = true;
 		
 		root.SetActive(true);
 		EnableDrag(false);
@@ -219,6 +219,7 @@ public class ShopChestController : MainMenuGUIController {
 		scroll.ResetPosition();
 		root.SetActive(isShowing);
 		EnableDrag(isShowing);
+		ThrowMenuShownEvent(this, isShowing);
 		
 		IsAnimating = false;
 

@@ -93,6 +93,7 @@ public class ShopController : MainMenuGUIController
     private IEnumerator ShowFirst()
     {
         isAnimating = true;
+        ThrowMenuShownEvent(this, true);
 
         shopRoot.SetActive(true);
         // Leprechaun, menu tweens and panel fade run in parallel; the method then waits on each in
@@ -113,6 +114,7 @@ public class ShopController : MainMenuGUIController
     private IEnumerator HideAll()
     {
         isAnimating = true;
+        ThrowMenuShownEvent(this, false);
 
         Coroutine hideLepre = StartCoroutine(TweenLeprechaun(false));
         Coroutine hideMain = StartCoroutine(HideMainShop());

@@ -149,6 +149,7 @@ public class ShopFusionController : MainMenuGUIController
         }
 
         panel.gameObject.SetActive(shouldShow);
+        ThrowMenuShownEvent(this, shouldShow);
 
         isAnimating = false;
 

@@ -213,6 +213,7 @@ public class ShopFusionSpecialController : MainMenuGUIController
     IEnumerator StartShowing()
     {
         isAnimating = true;
+        ThrowMenuShownEvent(this, true);
         panel.alpha = 0;
         panel.gameObject.SetActive(true);
 
@@ -231,6 +232,7 @@ public class ShopFusionSpecialController : MainMenuGUIController
     IEnumerator StartHiding()
     {
         isAnimating = true;
+        ThrowMenuShownEvent(this, false);
 
         EnableBlocker(true);
         yield return StartCoroutine(FadePanel(true));

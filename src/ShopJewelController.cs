@@ -215,6 +215,7 @@ public class ShopJewelController : MainMenuGUIController {
         }
         root.SetActive(isShowing);
         EnableDrag(isShowing);
+        ThrowMenuShownEvent(this, isShowing);
         IsAnimating = false;
     }
 }

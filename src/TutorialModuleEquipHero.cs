@@ -164,7 +164,7 @@ public class TutorialModuleEquipHero: TutorialModule
 
 	void HandleHeroPressed (SelectHeroButton.ACTION act, int i, UI2DSprite sp)
 	{
-		if (act == SelectHeroButton.ACTION.SHOW) {
+		if (act == SelectHeroButton.ACTION.SELECT) {
 			SelectHeroButton.ButtonPressed -= HandleHeroPressed;
 			isWaiting = false;
 		}

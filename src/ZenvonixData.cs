@@ -17,6 +17,10 @@ public static class ZenvonixData
 	private const int BUNDLE_VERSION = 2;
 
 	private static Dictionary<int, UnitData> unitDictionary;
+	private static Dictionary<int, EquipmentData> equipmentDictionary;
+	private static EquipmentData[][] equipments;
+	private static Dictionary<int, FusionData> fusionDictionary;
+	private static Dictionary<int, RankData> rankDictionary;
 
 	/// <summary>
 	/// Animation libraries loaded so far, by unit name.
@@ -87,6 +91,192 @@ public static class ZenvonixData
 		return units;
 	}
 
+	/// <summary>
+	/// Every equipment item by id, from the text asset "Data/DB - EquipmentDB". Id 0 is the empty
+	/// slot (rarity 0).
+	/// </summary>
+	public static Dictionary<int, EquipmentData> EquipmentDictionary
+	{
+		get
+		{
+			if (equipmentDictionary == null)
+			{
+				equipmentDictionary = LoadEquipmentDB();
+			}
+			return equipmentDictionary;
+		}
+	}
+
+	/// <summary>
+	/// The equipment pools by rarity: Equipments[r - 1] holds the items of rarity r (1 to
+	/// RARITY_COUNT) in id order. An equipment chest of ZenvonixConstants.CHEST value c draws from
+	/// Equipments[c], and a ruler of weapon rank n from Equipments[n - 1]. The empty slot is in no
+	/// pool.
+	/// </summary>
+	public static EquipmentData[][] Equipments
+	{
+		get
+		{
+			if (equipments == null)
+			{
+				List<EquipmentData>[] pools = new List<EquipmentData>[ZenvonixConstants.RARITY_COUNT];
+				for (int i = 0; i < pools.Length; ++i)
+				{
+					pools[i] = new List<EquipmentData>();
+				}
+				List<int> ids = new List<int>(EquipmentDictionary.Keys);
+				ids.Sort();
+				for (int i = 0; i < ids.Count; ++i)
+				{
+					EquipmentData data = EquipmentDictionary[ids[i]];
+					if (data.Rarity >= 1 && data.Rarity <= pools.Length)
+					{
+						pools[data.Rarity - 1].Add(data);
+					}
+				}
+
+				equipments = new EquipmentData[pools.Length][];
+				for (int i = 0; i < pools.Length; ++i)
+				{
+					equipments[i] = pools[i].ToArray();
+				}
+			}
+			return equipments;
+		}
+	}
+
+	/// <summary>
+	/// The special fusion recipes by the id of the item they make, from the text asset
+	/// "Data/DB - FusionDB".
+	/// </summary>
+	public static Dictionary<int, FusionData> FusionDictionary
+	{
+		get
+		{
+			if (fusionDictionary == null)
+			{
+				fusionDictionary = LoadFusionDB();
+			}
+			return fusionDictionary;
+		}
+	}
+
+	/// <summary>
+	/// The player ranks by id, from the text asset "Data/DB - RankDB". Ids run 1 to Count and are
+	/// added in ascending RequiredEXP, so walking Values meets the ranks in order.
+	/// </summary>
+	public static Dictionary<int, RankData> RankDictionary
+	{
+		get
+		{
+			if (rankDictionary == null)
+			{
+				rankDictionary = LoadRankDB();
+			}
+			return rankDictionary;
+		}
+	}
+
+	/// <summary>
+	/// Row 0 is the header, then one item per row with 15 comma fields: ID, name, atlas, rarity,
+	/// damage, HP, AP, AP regen, evasion, accuracy, crit rate, crit damage, and anti-stun,
+	/// anti-poison and anti-silence as 0 or 1.
+	/// </summary>
+	private static Dictionary<int, EquipmentData> LoadEquipmentDB()
+	{
+		Dictionary<int, EquipmentData> items = new Dictionary<int, EquipmentData>();
+		List<string[]> rows = ReadTable("Data/DB - EquipmentDB");
+		for (int i = 0; i < rows.Count; ++i)
+		{
+			string[] fields = rows[i];
+			EquipmentData data = new EquipmentData();
+			data.ID = int.Parse(fields[0], CultureInfo.InvariantCulture);
+			data.Name = fields[1];
+			data.AtlasName = fields[2];
+			data.Rarity = int.Parse(fields[3], CultureInfo.InvariantCulture);
+			data.Damage = int.Parse(fields[4], CultureInfo.InvariantCulture);
+			data.HP = int.Parse(fields[5], CultureInfo.InvariantCulture);
+			data.AP = int.Parse(fields[6], CultureInfo.InvariantCulture);
+			data.RegenAP = int.Parse(fields[7], CultureInfo.InvariantCulture);
+			data.Evasion = float.Parse(fields[8], CultureInfo.InvariantCulture);
+			data.Accuracy = float.Parse(fields[9], CultureInfo.InvariantCulture);
+			data.CR = float.Parse(fields[10], CultureInfo.InvariantCulture);
+			data.CD = float.Parse(fields[11], CultureInfo.InvariantCulture);
+			data.AntiStun = fields[12] == "1";
+			data.AntiPoison = fields[13] == "1";
+			data.AntiSilence = fields[14] == "1";
+
+			items.Add(data.ID, data);
+		}
+		return items;
+	}
+
+	/// <summary>
+	/// Row 0 is the header, then one recipe per row: the id of the item made, its sapphire cost,
+	/// and the three material ids joined by '|'.
+	/// </summary>
+	private static Dictionary<int, FusionData> LoadFusionDB()
+	{
+		Dictionary<int, FusionData> recipes = new Dictionary<int, FusionData>();
+		List<string[]> rows = ReadTable("Data/DB - FusionDB");
+		for (int i = 0; i < rows.Count; ++i)
+		{
+			string[] fields = rows[i];
+			FusionData data = new FusionData(
+				int.Parse(fields[0], CultureInfo.InvariantCulture),
+				int.Parse(fields[1], CultureInfo.InvariantCulture),
+				ParseInts(fields[2]));
+
+			recipes.Add(data.ID, data);
+		}
+		return recipes;
+	}
+
+	/// <summary>
+	/// Row 0 is the header, then one rank per row, in ascending RequiredEXP: ID, required EXP,
+	/// title, and the bonus HP, DMG, EVA and ACC.
+	/// </summary>
+	private static Dictionary<int, RankData> LoadRankDB()
+	{
+		Dictionary<int, RankData> ranks = new Dictionary<int, RankData>();
+		List<string[]> rows = ReadTable("Data/DB - RankDB");
+		for (int i = 0; i < rows.Count; ++i)
+		{
+			string[] fields = rows[i];
+			RankData data = new RankData();
+			data.ID = int.Parse(fields[0], CultureInfo.InvariantCulture);
+			data.RequiredEXP = int.Parse(fields[1], CultureInfo.InvariantCulture);
+			data.TitleName = fields[2];
+			data.Bonus.HP = int.Parse(fields[3], CultureInfo.InvariantCulture);
+			data.Bonus.DMG = int.Parse(fields[4], CultureInfo.InvariantCulture);
+			data.Bonus.EVA = float.Parse(fields[5], CultureInfo.InvariantCulture);
+			data.Bonus.ACC = float.Parse(fields[6], CultureInfo.InvariantCulture);
+
+			ranks.Add(data.ID, data);
+		}
+		return ranks;
+	}
+
+	/// <summary>
+	/// The comma fields of every row of the text asset after the header row, blank rows skipped.
+	/// </summary>
+	private static List<string[]> ReadTable(string path)
+	{
+		List<string[]> table = new List<string[]>();
+		TextAsset textasset = Resources.Load(path) as TextAsset;
+		string[] rows = textasset.text.Split('\n');
+		for (int i = 1; i < rows.Length; ++i)
+		{
+			string row = rows[i].Trim();
+			if (row.Length == 0)
+			{
+				continue;
+			}
+			table.Add(row.Split(','));
+		}
+		return table;
+	}
+
 	private static int[] ParseInts(string field)
 	{
 		string[] parts = field.Split('|');
@@ -121,6 +311,22 @@ public static class ZenvonixData
 	public static void LoadAnimation(string unitName, tk2dSpriteAnimator target, Action onDone)
 	{
 		Loader.StartCoroutine(LoadAnimationRoutine(unitName, target, onDone));
+	}
+
+	/// <summary>
+	/// Loads the unit's animation library as the overload with an Action does, then runs
+	/// continuation as a coroutine on the same persistent helper. The continuation animates
+	/// target, so it is dropped when target was destroyed meanwhile.
+	/// </summary>
+	public static void LoadAnimation(string unitName, tk2dSpriteAnimator target, IEnumerator continuation)
+	{
+		LoadAnimation(unitName, target, delegate
+		{
+			if (continuation != null && target != null)
+			{
+				Loader.StartCoroutine(continuation);
+			}
+		});
 	}
 
 	private static IEnumerator LoadAnimationRoutine(string unitName, tk2dSpriteAnimator target, Action onDone)

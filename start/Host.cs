@@ -181,6 +181,19 @@ namespace Start
 			Engine.Step();
 		}
 
+		/// <summary>What shows of an object: its own alpha times its parents' (widgets and panels), as NGUI draws it.</summary>
+		static float Alpha(Transform t)
+		{
+			float a = 1f;
+			for (; t != null; t = t.parent)
+			{
+				UIWidget w = t.GetComponent<UIWidget>();
+				UIPanel p = t.GetComponent<UIPanel>();
+				a *= (w != null && w.enabled ? w.alpha : 1f) * (p != null && p.enabled ? p.alpha : 1f);
+			}
+			return a;
+		}
+
 		/// <summary>The active screen: labels' texts and sprites' names by path, then an open dialog.</summary>
 		public static string Show()
 		{
@@ -188,7 +201,7 @@ namespace Start
 			sb.AppendLine("scene " + Application.loadedLevelName);
 			foreach (UIWidget w in UnityEngine.Object.FindObjectsOfType<UIWidget>())
 			{
-				if (!w.enabled || w.alpha <= 0f)
+				if (!w.enabled || Alpha(w.transform) <= 0f)
 					continue;
 				if (w is UILabel label)
 					sb.AppendLine(PathOf(w.gameObject) + ": " + label.text);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Start
@@ -14,10 +15,10 @@ namespace Start
 			switch (name)
 			{
 			case "SplashSetup":
-				SplashSetup();
+				Engine.SpawnScene(SplashSetup);
 				break;
 			case "MainMenu":
-				Cameras();
+				Engine.SpawnScene(MainMenu.Build);
 				break;
 			default:
 				Console.Error.WriteLine("[start] no composition for scene " + name);
@@ -26,49 +27,38 @@ namespace Start
 		}
 
 		/// <summary>The world camera (tagged MainCamera) and NGUI's camera.</summary>
-		static void Cameras()
+		public static IEnumerable<GameObject> Cameras()
 		{
-			Engine.Spawn(() =>
-			{
-				GameObject cam = Compose.Node("Main Camera");
-				cam.tag = "MainCamera";
-				cam.AddComponent<Camera>();
-				return cam;
-			});
-			Engine.Spawn(() =>
-			{
-				GameObject root = Compose.Node("UI Root");
-				Compose.Add<UICamera>("Camera", root.transform).gameObject.AddComponent<Camera>();
-				return root;
-			});
+			GameObject cam = Compose.Node("Main Camera");
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>();
+			yield return cam;
+			GameObject root = Compose.Node("UI Root");
+			Compose.Add<UICamera>("Camera", root.transform).gameObject.AddComponent<Camera>();
+			yield return root;
 		}
 
-		static void SplashSetup()
+		static IEnumerable<GameObject> SplashSetup()
 		{
-			Cameras();
-			Engine.Spawn(() =>
-			{
-				var splash = Compose.Add<SplashMenuController>("SplashMenuController");
-				Transform t = splash.transform;
-				splash.Title = Compose.Add<AzureScaleTweener>("Title", t);
-				splash.flash = Compose.Add<AzureScaleTweener>("flash", t);
-				splash.blinker.sprMat = Compose.Add<UI2DSprite>("Blink", t);
-				splash.artwork = Compose.Add<Renderer>("artwork", t);
-				splash.errorPanel.SetActive(false);
-				splash.startGameLabel.text = "Tap to start";
-				splash.loadingLabel.text = "Loading";
-				return splash.gameObject;
-			});
-			Engine.Spawn(() =>
-			{
-				GameObject back = Compose.Node("AndroidBackButtonController");
-				Compose.Add<ExitButtonAndroid>("ExitButtonAndroid", back.transform).gameObject.SetActive(false);
-				back.AddComponent<AndroidBackButtonController>();
-				return back;
-			});
-			Engine.Spawn(() => Compose.Add<PlayerController>("PlayerController").gameObject);
-			Engine.Spawn(() => Compose.Add<AndroidPermission>("AndroidPermission").gameObject);
-			Engine.Spawn(() => Compose.Add<TestNotif>("TestNotif").gameObject);
+			foreach (GameObject cam in Cameras())
+				yield return cam;
+			var splash = Compose.Add<SplashMenuController>("SplashMenuController");
+			Transform t = splash.transform;
+			splash.Title = Compose.Add<AzureScaleTweener>("Title", t);
+			splash.flash = Compose.Add<AzureScaleTweener>("flash", t);
+			splash.blinker.sprMat = Compose.Add<UI2DSprite>("Blink", t);
+			splash.artwork = Compose.Add<Renderer>("artwork", t);
+			splash.errorPanel.SetActive(false);
+			splash.startGameLabel.text = "Tap to start";
+			splash.loadingLabel.text = "Loading";
+			yield return splash.gameObject;
+			GameObject back = Compose.Node("AndroidBackButtonController");
+			Compose.Add<ExitButtonAndroid>("ExitButtonAndroid", back.transform).gameObject.SetActive(false);
+			back.AddComponent<AndroidBackButtonController>();
+			yield return back;
+			yield return Compose.Add<PlayerController>("PlayerController").gameObject;
+			yield return Compose.Add<AndroidPermission>("AndroidPermission").gameObject;
+			yield return Compose.Add<TestNotif>("TestNotif").gameObject;
 		}
 	}
 }

@@ -61,10 +61,20 @@ namespace Tests
 			return this;
 		}
 
+		/// <summary>A first start up to the main menu; with the tutorial done (as after the tutorial battle), a second start.</summary>
+		public Play ToMenu(bool tutorialDone = true)
+		{
+			Start().ToTitle().Run("tap", "wait 5");
+			if (!tutorialDone)
+				return this;
+			Data.FinishTutorial();
+			return Start().ToTitle().Run("tap", "wait 5");
+		}
+
 		public void Dispose()
 		{
 			host?.Stop();
-			Assert.Empty(Engine.Errors.Select(e => e.ToString()));
+			Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 			Directory.Delete(Folder, true);
 		}
 	}

@@ -87,6 +87,28 @@ namespace UnityEngine
 			return wasBuilding ? go : GoLive(go);
 		}
 
+		/// <summary>Builds a scene's root objects as stored (nothing runs), brings them all to life, then wakes them, so each Awake finds the whole scene.</summary>
+		public static void SpawnScene(Func<IEnumerable<GameObject>> build)
+		{
+			BuildingAsset = true;
+			List<GameObject> roots;
+			try
+			{
+				roots = build().ToList();
+			}
+			finally
+			{
+				BuildingAsset = false;
+			}
+			foreach (GameObject go in roots)
+				go.MakeLive();
+			foreach (GameObject go in roots)
+			{
+				if (go.activeInHierarchy)
+					Activate(go);
+			}
+		}
+
 		/// <summary>Builds an asset (a prefab as Resources.Load returns it): nothing runs until it is instantiated.</summary>
 		public static GameObject BuildAsset(Func<GameObject> build)
 		{

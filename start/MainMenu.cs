@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Start
+{
+	/// <summary>The MainMenu scene: the menu controller, every screen it finds, the currency labels and one button per action.</summary>
+	public static class MainMenu
+	{
+		static readonly Type[] screens =
+		{
+			typeof(MainMenuController), typeof(PlayerController), typeof(RankInfoController), typeof(ShopJewelController),
+			typeof(ShopChestController), typeof(ShopController), typeof(SelectHeroController), typeof(MainEquipmentMenuController),
+			typeof(SelectMapController), typeof(BattleTopController), typeof(OpenBoxController), typeof(ShopFusionController),
+			typeof(ShopFusionHelpController), typeof(SelectUnitDungeonController), typeof(AchievementController), typeof(CreditsController),
+			typeof(PVPController), typeof(MainMenuNotifController), typeof(NewMapNotifController), typeof(NewUnitNotifController),
+			typeof(NewModeNotifController), typeof(MainMenuPopupController), typeof(MainMenuEventPanelController),
+			typeof(ShopFusionSpecialController), typeof(AzureAdMobAds), typeof(AzureVideoAdsController), typeof(NotEnoughJewelController),
+			typeof(UpgradeBonusController), typeof(FusionAnimationController), typeof(SpecialFusionAnimationController),
+			typeof(MainMenuEmeraldController), typeof(MainMenuSapphireController), typeof(TutorialController),
+			typeof(TutorialModuleGreetings), typeof(TutorialModuleEquipHero), typeof(TutorialGoSkirmish),
+		};
+
+		/// <summary>Buttons that hand out free currency: a release scene holds none.</summary>
+		static readonly MainMenuButton.ACTION[] debug = { MainMenuButton.ACTION.DEBUG_GETGP, MainMenuButton.ACTION.DEBUG_GETJEWEL };
+
+		/// <summary>What a screen holds beyond its filled references: its arrays and starting state.</summary>
+		static Component Setup(Component c)
+		{
+			switch (c)
+			{
+			case SelectHeroController heroes:
+				Heroes(heroes);
+				break;
+			case RankInfoController rank:
+				foreach (UpgradeBonus.STATS stat in Enum.GetValues(typeof(UpgradeBonus.STATS)))
+				{
+					var plus = Compose.Add<UpgradeBonusButton>("UpgradeBonusButton " + stat, rank.transform);
+					plus.stat = stat;
+					plus.gameObject.AddComponent<BoxCollider>();
+				}
+				Hidden(rank, "level", "progressLabel", "progressBar", "levelBonus");
+				return c;
+			case UpgradeBonusController upgrade:
+				Buttons<UpgradeBonusConfirmButton, UpgradeBonusConfirmButton.ACTION>(upgrade.transform, (b, a) => b.action = a);
+				break;
+			case NotEnoughJewelController jewel:
+				Buttons<NotEnoughJewelButton, NotEnoughJewelButton.ACTION>(jewel.transform, (b, a) => b.action = a);
+				break;
+			case AchievementController achievements:
+				Achievements(achievements);
+				break;
+			}
+			if (!shown.Contains(c.GetType()))
+				Hidden(c);
+			return c;
+		}
+
+		/// <summary>What is on screen from the start; every other screen starts hidden.</summary>
+		static readonly Type[] shown =
+		{
+			typeof(MainMenuController), typeof(PlayerController), typeof(MainMenuNotifController), typeof(MainMenuPopupController),
+			typeof(AzureAdMobAds), typeof(MainMenuEmeraldController), typeof(MainMenuSapphireController), typeof(TutorialController),
+		};
+
+		/// <summary>
+		/// A hidden screen: its widgets go under its root (or panel), which starts switched off and
+		/// transparent, as the scene stores it; the named children stay outside.
+		/// </summary>
+		static void Hidden(Component c, params string[] outside)
+		{
+			GameObject container = new[] { "root", "shopRoot", "panel" }
+				.Select(n => c.GetType().GetField(n)?.GetValue(c))
+				.Select(v => v as GameObject ?? (v as Component)?.gameObject)
+				.FirstOrDefault(g => g != null);
+			if (container == null)
+				return;
+			foreach (Transform child in c.transform)
+			{
+				if (child.gameObject != container && !outside.Contains(child.name))
+					child.SetParent(container.transform, false);
+			}
+			container.SetActive(false);
+			foreach (UIPanel panel in new[] { "panel", "shopPanel" }.Select(n => c.GetType().GetField(n)?.GetValue(c) as UIPanel).Where(p => p != null))
+				panel.alpha = 0f;
+		}
+
+		/// <summary>Where a button lives: the screen (and its field) that holds it; the others are on the menu.</summary>
+		static readonly (MainMenuButton.ACTION, Type, string)[] places =
+		{
+			(MainMenuButton.ACTION.CLOSE_RANK_INFO, typeof(RankInfoController), "panel"),
+			(MainMenuButton.ACTION.HIDE_SHOP_JEWEL, typeof(ShopJewelController), "root"),
+			(MainMenuButton.ACTION.HIDE_SHOP_CHEST, typeof(ShopChestController), "root"),
+			(MainMenuButton.ACTION.HIDE_SHOP, typeof(ShopController), "shopRoot"),
+			(MainMenuButton.ACTION.SHOW_SHOP_CHEST, typeof(ShopController), "shopRoot"),
+			(MainMenuButton.ACTION.SHOW_FUSION_MENU, typeof(ShopController), "shopRoot"),
+			(MainMenuButton.ACTION.SHOW_FUSION, typeof(ShopController), "shopRoot"),
+			(MainMenuButton.ACTION.SHOW_FUSION_SAFE, typeof(ShopController), "shopRoot"),
+			(MainMenuButton.ACTION.SHOW_FUSION_SPECIAL, typeof(ShopController), "shopRoot"),
+			(MainMenuButton.ACTION.HIDE_SELECT_HERO, typeof(SelectHeroController), "panel"),
+			(MainMenuButton.ACTION.SHOW_EQUIPMENT, typeof(SelectHeroController), "panel"),
+			(MainMenuButton.ACTION.HIDE_EQUIPMENT, typeof(MainEquipmentMenuController), "panel"),
+			(MainMenuButton.ACTION.SHOW_MAPS, typeof(BattleTopController), "panel"),
+			(MainMenuButton.ACTION.HIDE_MAPS, typeof(SelectMapController), "panel"),
+			(MainMenuButton.ACTION.HIDE_BATTLE_TOP, typeof(BattleTopController), "panel"),
+			(MainMenuButton.ACTION.SHOW_UNLOCK_DUNGEON, typeof(BattleTopController), "dungeonLocked"),
+			(MainMenuButton.ACTION.SHOW_ASSEMBLE_DUNGEON, typeof(BattleTopController), "dungeonUnlocked"),
+			(MainMenuButton.ACTION.HIDE_UNLOCK_DUNGEON, typeof(BattleTopController), "unlockPanel"),
+			(MainMenuButton.ACTION.UNLOCK_DUNGEON, typeof(BattleTopController), "unlockPanel"),
+			(MainMenuButton.ACTION.HIDE_ASSEMBLE_DUNGEON, typeof(SelectUnitDungeonController), "panel"),
+			(MainMenuButton.ACTION.HIDE_ACHIEVEMENT, typeof(AchievementController), "panel"),
+			(MainMenuButton.ACTION.HIDE_CREDITS, typeof(CreditsController), "panel"),
+			(MainMenuButton.ACTION.SHOW_FUSION_HELP, typeof(ShopFusionController), "panel"),
+			(MainMenuButton.ACTION.HIDE_HELP_FUSION, typeof(ShopFusionHelpController), "panel"),
+			(MainMenuButton.ACTION.HIDE_FUSION, typeof(ShopFusionController), "panel"),
+			(MainMenuButton.ACTION.HIDE_FUSION_SPECIAL, typeof(ShopFusionSpecialController), "panel"),
+			(MainMenuButton.ACTION.PVP_CLOSE, typeof(PVPController), "panel"),
+		};
+
+		static Transform PlaceOf(MainMenuButton.ACTION action, Transform menu, List<Component> built)
+		{
+			foreach (var (a, type, field) in places)
+			{
+				if (a != action)
+					continue;
+				object holder = type.GetField(field).GetValue(built.First(type.IsInstanceOfType));
+				return (holder as GameObject)?.transform ?? ((Component)holder).transform;
+			}
+			return menu;
+		}
+
+		/// <summary>One button per action of a button type, named after its class and action.</summary>
+		static void Buttons<T, A>(Transform parent, Action<T, A> set) where T : Component
+		{
+			foreach (A action in Enum.GetValues(typeof(A)))
+			{
+				var b = Compose.Add<T>(typeof(T).Name + " " + action, parent);
+				set(b, action);
+				b.gameObject.AddComponent<BoxCollider>();
+			}
+		}
+
+		/// <summary>The achievement list: one row per achievement, four to a page with its dot.</summary>
+		static void Achievements(AchievementController c)
+		{
+			var ids = Enum.GetValues(typeof(ZenvonixAchievement.Achievement)).Cast<ZenvonixAchievement.Achievement>().ToArray();
+			int pages = (ids.Length + 3) / 4;
+			c.groups = Enumerable.Range(1, pages).Select(p => Compose.Node("Page " + p, c.scroll.transform)).ToArray();
+			c.dots = Enumerable.Range(1, pages).Select(p => Compose.Add<UISprite>("Dot " + p, c.transform)).ToArray();
+			for (int i = 0; i < ids.Length; i++)
+			{
+				var item = Compose.Add<AchievementItem>("AchievementItem " + ids[i], c.groups[i / 4].transform);
+				item.achievementID = ids[i];
+				item.claimButton.AddComponent<AchievementClaimButton>();
+				item.claimButton.AddComponent<BoxCollider>();
+				item.progress.transform.SetParent(Compose.Node("progressBox", item.transform).transform, false);
+			}
+		}
+
+		/// <summary>The hero gallery: one button per hero, four to a page.</summary>
+		static void Heroes(SelectHeroController c)
+		{
+			int[] ids = ZenvonixConstants.DATA_HERO.Keys.ToArray();
+			c.pages = Enumerable.Range(1, (ids.Length + 3) / 4).Select(p => Compose.Node("Page " + p, c.transform)).ToArray();
+			c.heroes = ids.Select((id, i) =>
+			{
+				var hero = Compose.Add<SelectHeroButton>("SelectHeroButton " + ZenvonixData.UnitDictionary[id].Name, c.pages[i / 4].transform);
+				hero.unitID = id;
+				hero.gameObject.AddComponent<UI2DSprite>();
+				hero.gameObject.AddComponent<BoxCollider>();
+				return hero;
+			}).ToArray();
+		}
+
+		public static IEnumerable<GameObject> Build()
+		{
+			var roots = Scenes.Cameras().ToList();
+			var built = screens.Select(type => Setup(Compose.Add(type, type.Name))).ToList();
+			roots.AddRange(built.Select(c => c.gameObject));
+			GameObject menu = Compose.Node("Menu");
+			foreach (MainMenuButton.ACTION action in Enum.GetValues(typeof(MainMenuButton.ACTION)).Cast<MainMenuButton.ACTION>().Except(debug))
+			{
+				var b = Compose.Add<MainMenuButton>("MainMenuButton " + action, PlaceOf(action, menu.transform, built));
+				b.action = action;
+				b.gameObject.AddComponent<BoxCollider>();
+			}
+			Compose.Add<ResetButton>("ResetButton", menu.transform);
+			roots.Add(menu);
+			return roots;
+		}
+	}
+}
