@@ -34,6 +34,8 @@ namespace Start
 				Heroes(heroes);
 				break;
 			case RankInfoController rank:
+				UnityEngine.Object.DestroyImmediate(rank.infoRoot);
+				rank.infoRoot = rank.panel.gameObject;
 				foreach (UpgradeBonus.STATS stat in Enum.GetValues(typeof(UpgradeBonus.STATS)))
 				{
 					var plus = Compose.Add<UpgradeBonusButton>("UpgradeBonusButton " + stat, rank.transform);
@@ -130,6 +132,28 @@ namespace Start
 			return menu;
 		}
 
+		/// <summary>The badges and ads-only parts that check the save when they show.</summary>
+		static void Extras(Transform menu, List<Component> built)
+		{
+			Compose.Add<RemoveAdsChecker>("RemoveAdsChecker", menu);
+			Compose.Add<MainMenuEventStore>("MainMenuEventStore", menu);
+			menu.Find("MainMenuButton FB_LIKE_REDIRECT").gameObject.AddComponent<FBRedirect>();
+			Compose.With<AchievementNotification>(menu.Find("MainMenuButton SHOW_ACHIEVEMENT").gameObject);
+			Transform fusion = built.OfType<ShopController>().First().shopRoot.transform.Find("MainMenuButton SHOW_FUSION_MENU");
+			fusion.gameObject.AddComponent<NewFusionNotifButton>();
+			Compose.Add<NewFusionNotifController>("NewFusionNotif", fusion);
+			Compose.Add<PromoSapphireInjector>("PromoSapphireInjector", built.OfType<ShopJewelController>().First().root.transform);
+			Transform videos = built.OfType<AzureVideoAdsController>().First().panel.transform;
+			foreach (WatchVideoButton.ACTION action in Enum.GetValues(typeof(WatchVideoButton.ACTION)))
+			{
+				var b = Compose.Add<WatchVideoButton>("WatchVideoButton " + action, action == WatchVideoButton.ACTION.SHOW ? menu : videos);
+				b.action = action;
+				b.gameObject.AddComponent<BoxCollider>();
+				b.gameObject.AddComponent<UIButton>();
+			}
+			videos.gameObject.SetActive(false);
+		}
+
 		/// <summary>One button per action of a button type, named after its class and action.</summary>
 		static void Buttons<T, A>(Transform parent, Action<T, A> set) where T : Component
 		{
@@ -153,6 +177,7 @@ namespace Start
 				var item = Compose.Add<AchievementItem>("AchievementItem " + ids[i], c.groups[i / 4].transform);
 				item.achievementID = ids[i];
 				item.claimButton.AddComponent<AchievementClaimButton>();
+				item.claimButton.AddComponent<UISprite>();
 				item.claimButton.AddComponent<BoxCollider>();
 				item.progress.transform.SetParent(Compose.Node("progressBox", item.transform).transform, false);
 			}
@@ -186,6 +211,7 @@ namespace Start
 				b.gameObject.AddComponent<BoxCollider>();
 			}
 			Compose.Add<ResetButton>("ResetButton", menu.transform);
+			Extras(menu.transform, built);
 			roots.Add(menu);
 			return roots;
 		}

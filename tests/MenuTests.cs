@@ -60,5 +60,87 @@ namespace Tests
 				Assert.False(Data.CanLoad());
 			}
 		}
+	
+		[Fact]
+		public void TheCurrencyLabelsShowTheSavedTotalsAndFollowASpend()
+		{
+			using (var play = new Play().ToMenu())
+			{
+				Assert.Equal("300", Play.Find<UILabel>("emeraldAmount").text);
+				Assert.Equal("30", Play.Find<UILabel>("sapphireAmount").text);
+				play.Run("tap MainMenuButton RANK_INFO", "wait 3", "tap UpgradeBonusButton HP", "wait 1", "tap UpgradeBonusConfirmButton CONFIRM", "wait 7");
+				Assert.Equal((300 - UpgradeBonus.GetEmeraldCost(UpgradeBonus.STATS.HP, 1)).ToString("#,#"), Play.Find<UILabel>("emeraldAmount").text);
+			}
+		}
+
+		[Fact]
+		public void TheRankWindowShowsTheRankAndBoostsAreBoughtUntilMaxedOrUnaffordable()
+		{
+			using (var play = new Play().ToMenu())
+			{
+				play.Run("tap MainMenuButton RANK_INFO", "wait 3");
+				Assert.Equal(ZenvonixData.RankDictionary[1].TitleName, Play.Find<UILabel>("infoTitle").text);
+				Assert.Equal("0%", Play.Find<UILabel>("progressLabel").text);
+				string before = Play.Find<UILabel>("infoHP").text;
+
+				play.Run("tap UpgradeBonusButton HP", "wait 1", "tap UpgradeBonusConfirmButton CONFIRM", "wait 7");
+				Assert.Equal(1, Data.GetUpgradeBonusLevel(UpgradeBonus.STATS.HP));
+				play.Run("tap MainMenuButton CLOSE_RANK_INFO", "wait 2", "tap MainMenuButton RANK_INFO", "wait 3");
+				Assert.NotEqual(before, Play.Find<UILabel>("infoHP").text);
+
+				int emerald = Data.LoadEmerald();
+				play.Run("tap UpgradeBonusButton HP", "wait 1", "tap UpgradeBonusConfirmButton CONFIRM", "wait 2");
+				Assert.True(Showing("NotEnoughJewelController/panel"));
+				Assert.Equal(1, Data.GetUpgradeBonusLevel(UpgradeBonus.STATS.HP));
+				Assert.Equal(emerald, Data.LoadEmerald());
+				play.Run("tap NotEnoughJewelButton CLOSE", "wait 1", "tap UpgradeBonusConfirmButton CANCEL", "wait 1");
+
+				Data.SaveUpgradeBonus(UpgradeBonus.STATS.ACC, 5);
+				play.Start().ToTitle().Run("tap", "wait 5", "tap MainMenuButton RANK_INFO", "wait 3", "tap UpgradeBonusButton ACC", "wait 1");
+				Assert.False(Host.Find("UpgradeBonusController").transform.Find("panel").gameObject.activeSelf);
+			}
+		}
+
+		[Fact]
+		public void ACompletedAchievementIsClaimedOnce()
+		{
+			using (var play = new Play().ToMenu())
+			{
+				var ox = ZenvonixAchievement.Achievement.OxSlayer;
+				ZenvonixAchievement.Report(ox);
+				play.Run("tap MainMenuButton SHOW_ACHIEVEMENT", "wait 2");
+				int n = ZenvonixAchievement.GetCompleteCount(ox);
+				Assert.Equal(n + "/" + n, Host.Find("AchievementItem OxSlayer").transform.Find("progressBox/progress").GetComponent<UILabel>().text);
+				Assert.True(Host.Find("MainMenuButton SHOW_ACHIEVEMENT/notif").activeSelf);
+
+				int emerald = Data.LoadEmerald(), sapphire = Data.LoadSapphire();
+				play.Run("tap AchievementItem OxSlayer/claimButton", "wait 2");
+				var reward = ZenvonixAchievement.Rewards[ox];
+				Assert.Equal(emerald + (reward.Key ? reward.Value : 0), Data.LoadEmerald());
+				Assert.Equal(sapphire + (reward.Key ? 0 : reward.Value), Data.LoadSapphire());
+				Assert.True(ZenvonixAchievement.IsClaimed(ox));
+				Assert.False(Host.Find("AchievementItem OxSlayer").transform.Find("claimButton").gameObject.activeSelf);
+				Assert.Equal(0, ZenvonixAchievement.Claim(ox).Value);
+			}
+		}
+
+		[Fact]
+		public void AdsOnlyPartsHideWithoutAdsAndThePromoBadgeShowsUntilUsed()
+		{
+			using (var play = new Play().ToMenu())
+			{
+				Assert.True(Host.Find("Menu/RemoveAdsChecker").activeSelf);
+				play.Run("tap MainMenuButton SHOW_SHOP_JEWEL", "wait 2");
+				Assert.True(Host.Find("PromoSapphireInjector/promo").activeSelf);
+				Assert.Equal((2 * ZenvonixConstants.IAPJewel[ShopJewelButton.ACTION.SAPPHIRE4]).ToString(), Play.Find<UILabel>("PromoSapphireInjector/value").text);
+
+				Data.SetNoMoreAds();
+				Data.SavePromo2();
+				play.Start().ToTitle().Run("tap", "wait 5", "tap MainMenuButton SHOW_SHOP_JEWEL", "wait 2");
+				Assert.Throws<System.ArgumentException>(() => Host.Find("Menu/RemoveAdsChecker"));
+				Assert.Throws<System.ArgumentException>(() => Host.Find("Menu/MainMenuEventStore"));
+				Assert.False(Host.Find("PromoSapphireInjector").transform.Find("promo").gameObject.activeSelf);
+			}
+		}
 	}
 }

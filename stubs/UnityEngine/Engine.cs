@@ -45,14 +45,13 @@ namespace UnityEngine
 			public float Due;
 		}
 
-		/// <summary>Forgets every object and state: a fresh run of the program.</summary>
+		/// <summary>Ends the running program's objects as a quit does (OnDisable, OnDestroy), then forgets every state: a fresh run.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in Live.ToArray())
 			{
-				go.destroyed = true;
-				foreach (Component c in go.components)
-					c.destroyed = true;
+				if (go.transform.parent == null)
+					DestroyNow(go);
 			}
 			Live.Clear();
 			awake.Clear();
