@@ -30,9 +30,6 @@ namespace Start
 		{
 			switch (c)
 			{
-			case SelectHeroController heroes:
-				Heroes(heroes);
-				break;
 			case RankInfoController rank:
 				UnityEngine.Object.DestroyImmediate(rank.infoRoot);
 				rank.infoRoot = rank.panel.gameObject;
@@ -54,6 +51,8 @@ namespace Start
 				Achievements(achievements);
 				break;
 			}
+			MainMenuShops.Setup(c);
+			MainMenuHeroes.Setup(c);
 			if (!shown.Contains(c.GetType()))
 				Hidden(c);
 			return c;
@@ -70,7 +69,7 @@ namespace Start
 		/// A hidden screen: its widgets go under its root (or panel), which starts switched off and
 		/// transparent, as the scene stores it; the named children stay outside.
 		/// </summary>
-		static void Hidden(Component c, params string[] outside)
+		internal static void Hidden(Component c, params string[] outside)
 		{
 			GameObject container = new[] { "root", "shopRoot", "panel" }
 				.Select(n => c.GetType().GetField(n)?.GetValue(c))
@@ -155,7 +154,7 @@ namespace Start
 		}
 
 		/// <summary>One button per action of a button type, named after its class and action.</summary>
-		static void Buttons<T, A>(Transform parent, Action<T, A> set) where T : Component
+		internal static void Buttons<T, A>(Transform parent, Action<T, A> set) where T : Component
 		{
 			foreach (A action in Enum.GetValues(typeof(A)))
 			{
@@ -181,21 +180,6 @@ namespace Start
 				item.claimButton.AddComponent<BoxCollider>();
 				item.progress.transform.SetParent(Compose.Node("progressBox", item.transform).transform, false);
 			}
-		}
-
-		/// <summary>The hero gallery: one button per hero, four to a page.</summary>
-		static void Heroes(SelectHeroController c)
-		{
-			int[] ids = ZenvonixConstants.DATA_HERO.Keys.ToArray();
-			c.pages = Enumerable.Range(1, (ids.Length + 3) / 4).Select(p => Compose.Node("Page " + p, c.transform)).ToArray();
-			c.heroes = ids.Select((id, i) =>
-			{
-				var hero = Compose.Add<SelectHeroButton>("SelectHeroButton " + ZenvonixData.UnitDictionary[id].Name, c.pages[i / 4].transform);
-				hero.unitID = id;
-				hero.gameObject.AddComponent<UI2DSprite>();
-				hero.gameObject.AddComponent<BoxCollider>();
-				return hero;
-			}).ToArray();
 		}
 
 		public static IEnumerable<GameObject> Build()

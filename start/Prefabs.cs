@@ -18,6 +18,10 @@ namespace Start
 				var ga = Compose.Add<AzureGoogleAnalytics>("_AzureGoogleAnalytics");
 				ga.ga = ga.gameObject.AddComponent<GoogleAnalyticsV3>();
 				return ga.gameObject;
+			case "_AzureIAP":
+				var iap = Compose.Add<AzureIAP>("_AzureIAP");
+				iap.loadingPanel.SetActive(false);
+				return iap.gameObject;
 			default:
 				return null;
 			}
