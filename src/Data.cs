@@ -575,6 +575,19 @@ public static class Data
 	{
 		return System.Math.Max(0, GetHeroValue(heroID));
 	}
+
+	/// <summary>
+	/// Stores the equipment id the hero wears, 0 for none, where LoadHeroEquipment reads it. A
+	/// locked hero wears nothing, so nothing is stored for it.
+	/// </summary>
+	public static void SaveHeroEquipment(int heroID, int equipID)
+	{
+		if (IsHeroUnlocked(heroID))
+		{
+			ObscuredPrefs.SetInt(ZenvonixConstants.DATA_HERO[heroID], equipID);
+			ObscuredPrefs.Save();
+		}
+	}
 	#endregion
 
 	#region rank

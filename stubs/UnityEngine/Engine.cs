@@ -116,7 +116,8 @@ namespace UnityEngine
 			try
 			{
 				GameObject go = build();
-				go.factory = () => Spawn(build);
+				if (go != null)
+					go.factory = () => Spawn(build);
 				return go;
 			}
 			finally
