@@ -47,6 +47,9 @@ namespace Start
 			case NotEnoughJewelController jewel:
 				Buttons<NotEnoughJewelButton, NotEnoughJewelButton.ACTION>(jewel.transform, (b, a) => b.action = a);
 				break;
+			case NewUnitNotifController unit:
+				Compose.Add<NewUnitNotifButton>("NewUnitNotifButton", unit.transform).gameObject.AddComponent<BoxCollider>();
+				break;
 			case AchievementController achievements:
 				Achievements(achievements);
 				break;

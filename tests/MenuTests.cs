@@ -21,6 +21,7 @@ namespace Tests
 				int items = Data.LoadEquipments().Values.Sum();
 				Data.SaveCampaignReward(new CampaignReward(100, 50) { Boxes = new[] { 1 } });
 				Data.IncreaseVictory(ZenvonixConstants.STAGES.TUTORIAL);
+				Data.IncreaseVictory(ZenvonixConstants.STAGES.STAGE2);
 				play.Start().ToTitle().Run("tap", "wait 8");
 				Assert.Equal(400, Data.LoadEmerald());
 				Assert.Equal(50, Data.LoadEXP());
@@ -28,9 +29,12 @@ namespace Tests
 				Assert.Null(Data.LoadCampaignReward());
 
 				Assert.True(Play.Find<UIPanel>("NewMapNotifController/panel").gameObject.activeInHierarchy);
-				play.Run("tap", "wait 3");
+				play.Run("tap", "wait 3", "tap", "wait 3");
 				Assert.Equal("", Data.LoadLastUnlockedMap());
 				Assert.True(Data.IsStageUnlocked(ZenvonixConstants.STAGES.STAGE1));
+				Assert.Equal(ZenvonixData.UnitDictionary[5].Name.Capitalize(), Play.Find<UILabel>("NewUnitNotifController/panel/label").text);
+				play.Run("tap NewUnitNotifButton", "wait 2");
+				Assert.False(Data.IsUnitUnlockedShouldBeShown(5));
 			}
 		}
 
