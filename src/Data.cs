@@ -4,7 +4,8 @@ using CodeStage.AntiCheat.ObscuredTypes;
 /// <summary>
 /// The save layer: every saved value goes through here to ObscuredPrefs, under the
 /// ZenvonixConstants DATA_* keys. Each write is saved at once, so a value survives the app being
-/// killed right after it.
+/// killed right after it; the writes that take a save flag leave it to the caller's Save when the
+/// flag is false, so the world's parts reach the disk together.
 /// </summary>
 public static class Data
 {
@@ -635,6 +636,347 @@ public static class Data
 	}
 	#endregion
 
+	#region campaign
+	/// <summary>
+	/// True while a campaign is saved (SaveCampaign), until DeleteCampaignData ends it.
+	/// </summary>
+	public static bool HasCampaign()
+	{
+		return ObscuredPrefs.HasKey(ZenvonixConstants.DATA_CAMPAIGN);
+	}
+
+	/// <summary>
+	/// Stores the world as WorldController.ToString writes it, for LoadCampaign and
+	/// WorldController.Parse. With save false the write waits for the next Save, so SaveWorld
+	/// writes the world, the clock and the leprechaun to disk together.
+	/// </summary>
+	public static void SaveCampaign(WorldController world, bool save)
+	{
+		ObscuredPrefs.SetString(ZenvonixConstants.DATA_CAMPAIGN, world.ToString());
+		if (save)
+		{
+			ObscuredPrefs.Save();
+		}
+	}
+
+	/// <summary>
+	/// The world string SaveCampaign stored, or "" when no campaign is saved.
+	/// </summary>
+	public static string LoadCampaign()
+	{
+		return ObscuredPrefs.GetString(ZenvonixConstants.DATA_CAMPAIGN, string.Empty);
+	}
+
+	/// <summary>
+	/// The scene the campaign was saved in: ZenvonixConstants.STATE_WORLD or STATE_BATTLE.
+	/// </summary>
+	public static void SaveScene(int scene, bool save)
+	{
+		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_LAST_SCENE, scene);
+		if (save)
+		{
+			ObscuredPrefs.Save();
+		}
+	}
+
+	/// <summary>
+	/// The stage (a ZenvonixConstants.STAGES number) of the campaign last started, or -1 before
+	/// the first one. It outlives DeleteCampaignData, so the end screens still read the stage
+	/// just finished.
+	/// </summary>
+	public static int GetLastStage()
+	{
+		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_LAST_STAGE, -1);
+	}
+
+	/// <summary>
+	/// Stores the stage a new campaign is played on, where GetLastStage and the world read it.
+	/// </summary>
+	public static void SaveLastStage(ZenvonixConstants.STAGES stage)
+	{
+		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_LAST_STAGE, (int)stage);
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// The campaign's hero in slot 0 or 1 (DATA_HERO1, DATA_HERO2); until one is chosen, the
+	/// starting heroes Levanti and Noistra.
+	/// </summary>
+	public static int GetCampaignHero(int slot)
+	{
+		return ObscuredPrefs.GetInt(CampaignHeroKey(slot), STARTING_HEROES[slot]);
+	}
+
+	/// <summary>
+	/// Stores the campaign's hero of slot 0 or 1, with the equipment the hero wears now
+	/// (DATA_EQUIP1, DATA_EQUIP2). The world takes the hero's current equipment from
+	/// LoadHeroEquipment all the same.
+	/// </summary>
+	public static void SaveCampaignHero(int slot, int heroID)
+	{
+		ObscuredPrefs.SetInt(CampaignHeroKey(slot), heroID);
+		ObscuredPrefs.SetInt(slot == 0 ? ZenvonixConstants.DATA_EQUIP1 : ZenvonixConstants.DATA_EQUIP2, LoadHeroEquipment(heroID));
+		ObscuredPrefs.Save();
+	}
+
+	private static string CampaignHeroKey(int slot)
+	{
+		if (slot != 0 && slot != 1)
+		{
+			throw new System.ArgumentOutOfRangeException("slot", "A campaign has hero slots 0 and 1 only.");
+		}
+
+		return slot == 0 ? ZenvonixConstants.DATA_HERO1 : ZenvonixConstants.DATA_HERO2;
+	}
+
+	/// <summary>
+	/// The EP a ruler's turn starts with (DATA_AP), EP_DEFAULT until another value is stored.
+	/// </summary>
+	public static int LoadAP()
+	{
+		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_AP, ZenvonixConstants.EP_DEFAULT);
+	}
+
+	/// <summary>
+	/// Ends the saved campaign: the world, its scene, the weather clock, the leprechaun, and any
+	/// battle result and rewards still waiting, so none of them is applied to the next campaign.
+	/// The stage and the heroes stay for the end screens; the campaign reward is saved apart.
+	/// </summary>
+	public static void DeleteCampaignData()
+	{
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_CAMPAIGN);
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_LAST_SCENE);
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_WEATHER);
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_LEPRECHAUN);
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_BATTLE_RESULT);
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_BATTLE_REWARD_ATTACKER);
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_BATTLE_REWARD_DEFENDER);
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// The weather clock as ClockController.Save writes it ("time|w0|w1|w2|w3"). With save false
+	/// the write waits for the next Save.
+	/// </summary>
+	public static void SaveWeather(string weather, bool save)
+	{
+		ObscuredPrefs.SetString(ZenvonixConstants.DATA_WEATHER, weather);
+		if (save)
+		{
+			ObscuredPrefs.Save();
+		}
+	}
+
+	/// <summary>
+	/// The saved weather clock, or "" (never null) when none is saved; the clock then rolls the
+	/// stage's preset.
+	/// </summary>
+	public static string LoadWeather()
+	{
+		return ObscuredPrefs.GetString(ZenvonixConstants.DATA_WEATHER, string.Empty);
+	}
+
+	/// <summary>
+	/// The leprechaun as LeprechaunController.Save writes it ("turns∞fortress"). With save false
+	/// the write waits for the next Save.
+	/// </summary>
+	public static void SaveLeprechaun(string leprechaun, bool save)
+	{
+		ObscuredPrefs.SetString(ZenvonixConstants.DATA_LEPRECHAUN, leprechaun);
+		if (save)
+		{
+			ObscuredPrefs.Save();
+		}
+	}
+
+	/// <summary>
+	/// The saved leprechaun, or "" (never null) when none is saved.
+	/// </summary>
+	public static string LoadLeprechaun()
+	{
+		return ObscuredPrefs.GetString(ZenvonixConstants.DATA_LEPRECHAUN, string.Empty);
+	}
+
+	/// <summary>
+	/// True once the leprechaun's introduction (TutorialLeprechaun) has been shown; the leprechaun
+	/// only starts moving after it.
+	/// </summary>
+	public static bool LoadLeprechaunInfo()
+	{
+		return ObscuredPrefs.GetBool(ZenvonixConstants.DATA_LEPRECHAUN_INFO, false);
+	}
+
+	public static void SaveLeprechaunInfo()
+	{
+		ObscuredPrefs.SetBool(ZenvonixConstants.DATA_LEPRECHAUN_INFO, true);
+		ObscuredPrefs.Save();
+	}
+	#endregion
+
+	#region battle result and rewards
+	/// <summary>
+	/// Stores the result in the format BattleResult.ToString writes, at once: the lists it holds
+	/// may be changed right after.
+	/// </summary>
+	public static void SaveBattleResult(BattleResult result)
+	{
+		ObscuredPrefs.SetString(ZenvonixConstants.DATA_BATTLE_RESULT, result.ToString());
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// The result SaveBattleResult stored, or null when none waits to be applied.
+	/// </summary>
+	public static BattleResult LoadBattleResult()
+	{
+		string data = ObscuredPrefs.GetString(ZenvonixConstants.DATA_BATTLE_RESULT, string.Empty);
+		if (data == string.Empty)
+		{
+			return null;
+		}
+
+		return BattleResult.Parse(data);
+	}
+
+	public static void DeleteBattleResult()
+	{
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_BATTLE_RESULT);
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// Stores each side's reward in the format BattleReward.ToString writes; a null reward (a
+	/// side that earns none, as the defender of a quest) is stored as none, so its Load returns
+	/// null.
+	/// </summary>
+	public static void SaveBattleRewards(BattleReward attacker, BattleReward defender)
+	{
+		SaveBattleReward(ZenvonixConstants.DATA_BATTLE_REWARD_ATTACKER, attacker);
+		SaveBattleReward(ZenvonixConstants.DATA_BATTLE_REWARD_DEFENDER, defender);
+		ObscuredPrefs.Save();
+	}
+
+	private static void SaveBattleReward(string key, BattleReward reward)
+	{
+		if (reward == null)
+		{
+			ObscuredPrefs.DeleteKey(key);
+		}
+		else
+		{
+			ObscuredPrefs.SetString(key, reward.ToString());
+		}
+	}
+
+	/// <summary>
+	/// The attacker's saved reward, or null when none is saved.
+	/// </summary>
+	public static BattleReward LoadBattleRewardAttacker()
+	{
+		return LoadBattleReward(ZenvonixConstants.DATA_BATTLE_REWARD_ATTACKER);
+	}
+
+	/// <summary>
+	/// The defender's saved reward, or null when none is saved.
+	/// </summary>
+	public static BattleReward LoadBattleRewardDefender()
+	{
+		return LoadBattleReward(ZenvonixConstants.DATA_BATTLE_REWARD_DEFENDER);
+	}
+
+	private static BattleReward LoadBattleReward(string key)
+	{
+		string data = ObscuredPrefs.GetString(key, string.Empty);
+		if (data == string.Empty)
+		{
+			return null;
+		}
+
+		return BattleReward.Parse(data);
+	}
+
+	public static void DeleteBattleRewards()
+	{
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_BATTLE_REWARD_ATTACKER);
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_BATTLE_REWARD_DEFENDER);
+		ObscuredPrefs.Save();
+	}
+	#endregion
+
+	#region stage popups
+	/// <summary>
+	/// True while the stage's introduction popup has not been shown (SavePopupStage). Only the
+	/// stages of DATA_POPUP_STAGE have one; any other stage reads false.
+	/// </summary>
+	public static bool ShouldShowPopupStage(ZenvonixConstants.STAGES stage)
+	{
+		string key;
+		if (!ZenvonixConstants.DATA_POPUP_STAGE.TryGetValue(stage, out key))
+		{
+			return false;
+		}
+
+		return !ObscuredPrefs.GetBool(key, false);
+	}
+
+	/// <summary>
+	/// Records the stage's popup as shown; a stage without a popup key has nothing to record.
+	/// </summary>
+	public static void SavePopupStage(ZenvonixConstants.STAGES stage)
+	{
+		string key;
+		if (ZenvonixConstants.DATA_POPUP_STAGE.TryGetValue(stage, out key))
+		{
+			ObscuredPrefs.SetBool(key, true);
+			ObscuredPrefs.Save();
+		}
+	}
+
+	/// <summary>
+	/// True once the duelist's popup has been shown; from then on a bandit quest may bring the
+	/// duelist.
+	/// </summary>
+	public static bool LoadDuelist()
+	{
+		return ObscuredPrefs.GetBool(ZenvonixConstants.DATA_DUELIST, false);
+	}
+
+	public static void SaveDuelist()
+	{
+		ObscuredPrefs.SetBool(ZenvonixConstants.DATA_DUELIST, true);
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// True once the stronghold notice of the boss stage has been shown.
+	/// </summary>
+	public static bool LoadStronghold()
+	{
+		return ObscuredPrefs.GetBool(ZenvonixConstants.DATA_STRONGHOLD, false);
+	}
+
+	public static void SaveStronghold()
+	{
+		ObscuredPrefs.SetBool(ZenvonixConstants.DATA_STRONGHOLD, true);
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// The rate-us prompt is offered after a victory until the player has rated or declined
+	/// (SaveRate). The answer belongs to the device and outlives DeleteData.
+	/// </summary>
+	public static bool ShouldRate()
+	{
+		return !ObscuredPrefs.GetBool(ZenvonixConstants.DATA_RATE_US, false);
+	}
+
+	public static void SaveRate()
+	{
+		ObscuredPrefs.SetBool(ZenvonixConstants.DATA_RATE_US, true);
+		ObscuredPrefs.Save();
+	}
+	#endregion
+
 	#region dungeon and pvp
 	/// <summary>
 	/// The best dungeon wave reached, 0 before the first run.
@@ -642,6 +984,15 @@ public static class Data
 	public static int LoadDungeonBest()
 	{
 		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_DUNGEON_BEST, 0);
+	}
+
+	/// <summary>
+	/// Stores a new best wave for LoadDungeonBest; the caller checks that it beats the old one.
+	/// </summary>
+	public static void SaveDungeonBest(int best)
+	{
+		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_DUNGEON_BEST, best);
+		ObscuredPrefs.Save();
 	}
 
 	/// <summary>
@@ -669,6 +1020,24 @@ public static class Data
 	{
 		ObscuredPrefs.SetBool(ZenvonixConstants.DATA_PVP_UNLOCK, true);
 		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// The last PvP battle's outcome: 1 for a win, -1 for a loss.
+	/// </summary>
+	public static void SavePvpResult(int result)
+	{
+		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_PVP_RESULT, result);
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// The strength of the rival picked for the PvP battle against the player's team: 1 stronger,
+	/// 0 even, -1 weaker; the medals won or lost follow it. 0 while none is stored.
+	/// </summary>
+	public static int LoadRivalPower()
+	{
+		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_RIVAL_POWER, 0);
 	}
 	#endregion
 }

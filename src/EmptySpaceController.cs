@@ -15,7 +15,7 @@ public class EmptySpaceController : MonoBehaviour {
 		InGameInputController.Instance.StateChanged += StateHandler;
 	}
 
-	void Awake () {
+	void OnDestroy () {
 		InGameInputController.Instance.StateChanged -= StateHandler;
 	}
 	

@@ -20,4 +20,29 @@ public struct HeroPair
 		this.deathCount = deathCount;
 		life = ZenvonixConstants.HERO_MAX_LIFE;
 	}
+
+	/// <summary>
+	/// A hero with no life left is out of the ruler's army until revived.
+	/// </summary>
+	public bool IsDead()
+	{
+		return life <= 0;
+	}
+
+	/// <summary>
+	/// Reviving gets dearer with each death: the first death costs HERO_REVIVE_COST[0], the n-th
+	/// HERO_REVIVE_COST[n - 1], and a count past the end of the table HERO_REVIVE_COST_MAX.
+	/// </summary>
+	public Resource ReviveCost
+	{
+		get
+		{
+			int index = deathCount - 1;
+			if (index < 0)
+				index = 0;
+			if (index >= ZenvonixConstants.HERO_REVIVE_COST.Length)
+				return ZenvonixConstants.HERO_REVIVE_COST_MAX;
+			return ZenvonixConstants.HERO_REVIVE_COST[index];
+		}
+	}
 }

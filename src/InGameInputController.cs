@@ -2134,7 +2134,7 @@ public class InGameInputController : MonoBehaviour
 
         // The module's duration is split in half. The popups appear halfway through, and the name
         // is hidden after the full duration.
-        float dur = effectController.PlayModule(item.EffectName, result.Targets) * 0.5f;
+        float dur = effectController.PlayModule(item.EffectName, result.Targets, false) * 0.5f;
         
         AzureSoundManager2D.PlaySFX("SFX_PotionUsed");
         

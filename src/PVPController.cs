@@ -8,6 +8,17 @@ using System.Collections;
 /// </summary>
 public class PVPController : MainMenuGUIController
 {
+	/// <summary>
+	/// The pages of the PvP screen a PVPNavigationButton opens: the ranking of the stored players,
+	/// the player's PvP team, and the rival picked from the ranking.
+	/// </summary>
+	public enum Page
+	{
+		RANKING,
+		TEAM,
+		RIVAL,
+	}
+
 	public UIPanel panel;
 
 	private const float fadeDuration = 0.2f;

@@ -196,7 +196,7 @@ public class QuestEventThief : QuestEventModule
         yield return ShowDialog(PreDialog, true);
 
         progressBar.gameObject.SetActive(true);
-        yield return FadeWidget(dialog, true);
+        yield return FadeWidget(dialog, true, 0.1f);
         yield return FadeWidget(progressBar, false, 0.2f);
 
         AzureSoundManager2D.PlaySFX("SFX_ChaseBurglar");
@@ -218,12 +218,12 @@ public class QuestEventThief : QuestEventModule
         yield return new WaitForSeconds(0.5f);
 
         // Not yielded, so the progress bar fades out together with the result label.
-        FadeWidget(progressBar);
-        yield return FadeWidget(result);
+        FadeWidget(progressBar, true, 0.3f);
+        yield return FadeWidget(result, true, 0.3f);
         string nextDialog = success ? SuccessDialog[0] : FailedDialog[0];
         dialog.text = NormalizeDialog(nextDialog);
-        yield return FadeWidget(dialog, false);
-        yield return FadeWidget(icon);
+        yield return FadeWidget(dialog, false, 0.1f);
+        yield return FadeWidget(icon, true, 0.3f);
 
         if (success)
         {

@@ -190,7 +190,7 @@ public class QuestEventVillager : QuestEventModule
         yield return ShowDialog(PreDialog, true);
 
         progressBar.gameObject.SetActive(true);
-        yield return FadeWidget(dialog, true);
+        yield return FadeWidget(dialog, true, 0.1f);
         yield return FadeWidget(progressBar, false, 0.2f);
 
         AzureSoundManager2D.PlaySFX("SFX_VillageBuild");
@@ -211,11 +211,11 @@ public class QuestEventVillager : QuestEventModule
         yield return FadeWidget(result, false, 0.3f);
         yield return new WaitForSeconds(0.5f);
 
-        FadeWidget(progressBar);
-        yield return FadeWidget(result);
+        FadeWidget(progressBar, true, 0.3f);
+        yield return FadeWidget(result, true, 0.3f);
         dialog.text = success ? SuccessDialog[0] : FailedDialog[0];
-        yield return FadeWidget(dialog, false);
-        yield return FadeWidget(icon);
+        yield return FadeWidget(dialog, false, 0.1f);
+        yield return FadeWidget(icon, true, 0.3f);
 
         if (success)
         {

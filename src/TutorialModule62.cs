@@ -31,6 +31,7 @@ public class TutorialModule62: TutorialModule
 	
 	protected override IEnumerator StartHiding() 
 	{
+		input.StateChanged -= HandleStateChanged;
 		root.SetActive (false);
 		isShown = false;
 		ThrowFinishedEvent ();

@@ -43,7 +43,7 @@ public class TutorialModule68: TutorialModule
 
 	void HandlePressed (InvadeButton.ACTION act)
 	{
-		if (act == InvadeButton.ACTION.INVADE) {
+		if (act == InvadeButton.ACTION.INVADE_ON) {
 			// Only INVADE ends the step. Other actions leave the handler attached.
 			InvadeButton.ButtonPressed -= HandlePressed;
 			Hide();

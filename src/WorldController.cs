@@ -2594,8 +2594,8 @@ public class WorldController : MonoBehaviour
                 yield return new WaitForSeconds(0.1f);
 
             // The AI may riot its target before attacking. This needs the stored "nfuad" flag, at
-            // least 2 EP, an owned non-empty target, and a coin flip.
-            if (ObscuredPrefs.GetBool("nfuad") && AI.EP >= 2 && req.target.Owner != 0 && !req.target.IsEmpty && AzureRNG.FlipCoin())
+            // least 2 EP plus the 3 the attack still needs, an owned non-empty target, and a coin flip.
+            if (ObscuredPrefs.GetBool("nfuad") && AI.EP >= ZenvonixConstants.ACTION_RIOT_COST + ZenvonixConstants.ACTION_ATTACK_COST && req.target.Owner != 0 && !req.target.IsEmpty && AzureRNG.FlipCoin())
                 yield return StartCoroutine(DoRiot(req.target));
 
             yield return StartCoroutine(ProcessAttackRequest(req));

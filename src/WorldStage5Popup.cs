@@ -41,6 +41,7 @@ public class WorldStage5Popup : PopupNotifModule
         }
 
         // Resume animation
+        FadePanel(false, tweeners[0].Duration);
         Coroutine tween = BeginTweener(tweeners);
         Coroutine text = StartCoroutine(StartShowingText(0));
         yield return tween;

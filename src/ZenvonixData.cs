@@ -21,6 +21,27 @@ public static class ZenvonixData
 	private static EquipmentData[][] equipments;
 	private static Dictionary<int, FusionData> fusionDictionary;
 	private static Dictionary<int, RankData> rankDictionary;
+	private static Dictionary<int, SkillData> skillDictionary;
+	private static Dictionary<int, ItemData> itemDictionary;
+	private static Dictionary<int, QuestData> questDictionary;
+	private static Dictionary<string, int> rewardDictionary;
+
+	/// <summary>
+	/// The heroes a quest can be sent with, by their unit ids (ZenvonixConstants.UNIT_ID), in the
+	/// order of the quest success tables.
+	/// </summary>
+	public const int JINJO_ID		= (int)ZenvonixConstants.UNIT_ID.LEVANTI;
+	public const int JOANNAIL_ID	= (int)ZenvonixConstants.UNIT_ID.NOISTRA;
+	public const int MAELSTORM_ID	= (int)ZenvonixConstants.UNIT_ID.REMIELLZ;
+	public const int MORGANA_ID		= (int)ZenvonixConstants.UNIT_ID.VAUGLIN;
+	public const int ROSHAN_ID		= (int)ZenvonixConstants.UNIT_ID.ERAZUL;
+	public const int SOLARION_ID	= (int)ZenvonixConstants.UNIT_ID.ANDVARIE;
+	public const int SUNDIKO_ID		= (int)ZenvonixConstants.UNIT_ID.TALENANDT;
+	public const int TIRIKA_ID		= (int)ZenvonixConstants.UNIT_ID.AZKAM;
+	public const int SKYKAMI_ID		= (int)ZenvonixConstants.UNIT_ID.ELUNETH;
+	public const int TATSUMAKI_ID	= (int)ZenvonixConstants.UNIT_ID.ELVANT;
+	public const int ZURAFFA_ID		= (int)ZenvonixConstants.UNIT_ID.AMDIER;
+	public const int LAUREN_ID		= (int)ZenvonixConstants.UNIT_ID.ANTHARA;
 
 	/// <summary>
 	/// Animation libraries loaded so far, by unit name.
@@ -175,6 +196,201 @@ public static class ZenvonixData
 			}
 			return rankDictionary;
 		}
+	}
+
+	/// <summary>
+	/// Every skill by id (ZenvonixConstants.SKILL_ID), from the text asset "Data/DB - SkillDB".
+	/// Effects[level - 1] holds the effects of a skill level; SkillResolver uses EffectsBack for
+	/// targets off the front row.
+	/// </summary>
+	public static Dictionary<int, SkillData> SkillDictionary
+	{
+		get
+		{
+			if (skillDictionary == null)
+			{
+				skillDictionary = LoadSkillDB();
+			}
+			return skillDictionary;
+		}
+	}
+
+	/// <summary>
+	/// Every battle item by id (ZenvonixConstants.ITEM_ID), from the text asset "Data/DB - ItemDB".
+	/// </summary>
+	public static Dictionary<int, ItemData> ItemDictionary
+	{
+		get
+		{
+			if (itemDictionary == null)
+			{
+				itemDictionary = LoadItemDB();
+			}
+			return itemDictionary;
+		}
+	}
+
+	/// <summary>
+	/// The quests by id (ZenvonixConstants.QUEST), from the text asset "Data/DB - QuestDB".
+	/// </summary>
+	public static Dictionary<int, QuestData> QuestDictionary
+	{
+		get
+		{
+			if (questDictionary == null)
+			{
+				questDictionary = LoadQuestDB();
+			}
+			return questDictionary;
+		}
+	}
+
+	/// <summary>
+	/// The reward names of a BattleReward string ("gold:100#item:4") by their
+	/// ZenvonixConstants.REWARD_* type.
+	/// </summary>
+	public static Dictionary<string, int> RewardDictionary
+	{
+		get
+		{
+			if (rewardDictionary == null)
+			{
+				rewardDictionary = new Dictionary<string, int>
+				{
+					{"gold", ZenvonixConstants.REWARD_GOLD},
+					{"stone", ZenvonixConstants.REWARD_STONE},
+					{"jewel", ZenvonixConstants.REWARD_JEWEL},
+					{"item", ZenvonixConstants.REWARD_ITEM},
+					{"box", ZenvonixConstants.REWARD_BOX},
+				};
+			}
+			return rewardDictionary;
+		}
+	}
+
+	/// <summary>
+	/// The skill's description for a level (0-based). Nothing is decoded: it is the description
+	/// field as the skill table stores it, the same for every level, and the table ships none.
+	/// </summary>
+	public static string DecryptSkillDescription(SkillData skill, int level)
+	{
+		return skill.Description;
+	}
+
+	/// <summary>
+	/// The unit's 2D illustration, the sprite "Illustrations/&lt;unitName&gt;" in Resources.
+	/// </summary>
+	public static Sprite Get2DIllustration(string unitName)
+	{
+		return Resources.Load<Sprite>("Illustrations/" + unitName);
+	}
+
+	/// <summary>
+	/// Row 0 is the header, then one skill per row with 9 comma fields: ID, name (also its icon,
+	/// its effect prefab and its buff name), description, HP cost, HP cost in percent (0 or 1), AP
+	/// cost, can miss (0 or 1), effects and back-row effects. The effects hold one level per '|'
+	/// entry, the effects of a level joined by ';', each effect as "ID:Target:Value:Value2" (see
+	/// EffectData). Empty back-row effects are the same as the effects.
+	/// </summary>
+	private static Dictionary<int, SkillData> LoadSkillDB()
+	{
+		Dictionary<int, SkillData> skills = new Dictionary<int, SkillData>();
+		List<string[]> rows = ReadTable("Data/DB - SkillDB");
+		for (int i = 0; i < rows.Count; ++i)
+		{
+			string[] fields = rows[i];
+			EffectData[][] effects = ParseEffectLevels(fields[7]);
+			EffectData[][] effectsBack = ParseEffectLevels(fields[8].Length > 0 ? fields[8] : fields[7]);
+			SkillData data = new SkillData(
+				int.Parse(fields[0], CultureInfo.InvariantCulture),
+				fields[1],
+				fields[2],
+				int.Parse(fields[3], CultureInfo.InvariantCulture),
+				int.Parse(fields[5], CultureInfo.InvariantCulture),
+				effects,
+				effectsBack);
+			data.isHPPercentage = fields[4] == "1";
+			data.CanMiss = fields[6] == "1";
+
+			skills.Add(data.ID, data);
+		}
+		return skills;
+	}
+
+	/// <summary>
+	/// Row 0 is the header, then one item per row with 6 comma fields: ID, name (also its icon),
+	/// description ("\n" for a line break), gold price, effect prefab name and the effects,
+	/// joined by ';', each as "ID:Target:Value:Value2".
+	/// </summary>
+	private static Dictionary<int, ItemData> LoadItemDB()
+	{
+		Dictionary<int, ItemData> items = new Dictionary<int, ItemData>();
+		List<string[]> rows = ReadTable("Data/DB - ItemDB");
+		for (int i = 0; i < rows.Count; ++i)
+		{
+			string[] fields = rows[i];
+			ItemData data = new ItemData(
+				int.Parse(fields[0], CultureInfo.InvariantCulture),
+				fields[1],
+				fields[2],
+				int.Parse(fields[3], CultureInfo.InvariantCulture),
+				ParseEffects(fields[5]),
+				fields[4]);
+
+			items.Add(data.ID, data);
+		}
+		return items;
+	}
+
+	/// <summary>
+	/// Row 0 is the header, then one quest per row: ID and the rewards, one quest level per '|'
+	/// entry, each in the format of the BattleReward(string) constructor ("gold:100#stone:50#item:4").
+	/// </summary>
+	private static Dictionary<int, QuestData> LoadQuestDB()
+	{
+		Dictionary<int, QuestData> quests = new Dictionary<int, QuestData>();
+		List<string[]> rows = ReadTable("Data/DB - QuestDB");
+		for (int i = 0; i < rows.Count; ++i)
+		{
+			string[] fields = rows[i];
+			string[] levels = fields[1].Split('|');
+			BattleReward[] rewards = new BattleReward[levels.Length];
+			for (int j = 0; j < levels.Length; ++j)
+			{
+				rewards[j] = new BattleReward(levels[j]);
+			}
+
+			quests.Add(int.Parse(fields[0], CultureInfo.InvariantCulture), new QuestData(rewards));
+		}
+		return quests;
+	}
+
+	private static EffectData[][] ParseEffectLevels(string field)
+	{
+		string[] levels = field.Split('|');
+		EffectData[][] effects = new EffectData[levels.Length][];
+		for (int i = 0; i < levels.Length; ++i)
+		{
+			effects[i] = ParseEffects(levels[i]);
+		}
+		return effects;
+	}
+
+	private static EffectData[] ParseEffects(string field)
+	{
+		string[] entries = field.Split(';');
+		EffectData[] effects = new EffectData[entries.Length];
+		for (int i = 0; i < entries.Length; ++i)
+		{
+			string[] parts = entries[i].Split(':');
+			EffectData effect = new EffectData();
+			effect.ID = int.Parse(parts[0], CultureInfo.InvariantCulture);
+			effect.Target = int.Parse(parts[1], CultureInfo.InvariantCulture);
+			effect.Value = float.Parse(parts[2], CultureInfo.InvariantCulture);
+			effect.Value2 = float.Parse(parts[3], CultureInfo.InvariantCulture);
+			effects[i] = effect;
+		}
+		return effects;
 	}
 
 	/// <summary>

@@ -9,6 +9,14 @@ public class tk2dBaseSprite : MonoBehaviour
 	tk2dSpriteDefinition mCurrent;
 
 	/// <summary>
+	/// The sprite's own collider.
+	/// </summary>
+	public BoxCollider boxCollider
+	{
+		get { return GetComponent<BoxCollider>(); }
+	}
+
+	/// <summary>
 	/// The sprite shown, or null before any SetSprite.
 	/// </summary>
 	public tk2dSpriteDefinition CurrentSprite
