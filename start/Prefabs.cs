@@ -23,7 +23,7 @@ namespace Start
 				iap.loadingPanel.SetActive(false);
 				return iap.gameObject;
 			default:
-				return null;
+				return WorldMap.Prefab(path) ?? Battle.Prefab(path);
 			}
 		}
 

@@ -20,6 +20,12 @@ namespace Start
 			case "MainMenu":
 				Engine.SpawnScene(MainMenu.Build);
 				break;
+			case "WorldMap1":
+				Engine.SpawnScene(WorldMap.Build);
+				break;
+			case "BattleSimulator":
+				Engine.SpawnScene(Battle.Build);
+				break;
 			default:
 				Console.Error.WriteLine("[start] no composition for scene " + name);
 				break;
