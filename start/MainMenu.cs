@@ -56,6 +56,7 @@ namespace Start
 			}
 			MainMenuShops.Setup(c);
 			MainMenuHeroes.Setup(c);
+			MainMenuPvp.Setup(c);
 			if (!shown.Contains(c.GetType()))
 				Hidden(c);
 			return c;
