@@ -207,7 +207,7 @@ public class ClockController : MonoBehaviour
     {
         string data = Data.LoadWeather ();
 
-        if (data != null)
+        if (data != string.Empty)
         {
             string[] split = data.Split (new char[]{ '|' });
 

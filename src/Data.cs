@@ -1032,12 +1032,41 @@ public static class Data
 	}
 
 	/// <summary>
+	/// The last PvP battle's outcome as SavePvpResult stored it, 0 before the first.
+	/// </summary>
+	public static int LoadPvpResult()
+	{
+		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_PVP_RESULT, 0);
+	}
+
+	/// <summary>
 	/// The strength of the rival picked for the PvP battle against the player's team: 1 stronger,
 	/// 0 even, -1 weaker; the medals won or lost follow it. 0 while none is stored.
 	/// </summary>
 	public static int LoadRivalPower()
 	{
 		return ObscuredPrefs.GetInt(ZenvonixConstants.DATA_RIVAL_POWER, 0);
+	}
+
+	public static void SaveRivalPower(int power)
+	{
+		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_RIVAL_POWER, power);
+		ObscuredPrefs.Save();
+	}
+
+	/// <summary>
+	/// The player's PvP team in the formation format of Communicator.PlayerTeam ("unitID:equipID"
+	/// joined by '|'), empty while none is saved.
+	/// </summary>
+	public static string LoadPvpTeam()
+	{
+		return ObscuredPrefs.GetString(ZenvonixConstants.DATA_PVP_TEAM, string.Empty);
+	}
+
+	public static void SavePvpTeam(string team)
+	{
+		ObscuredPrefs.SetString(ZenvonixConstants.DATA_PVP_TEAM, team);
+		ObscuredPrefs.Save();
 	}
 	#endregion
 }

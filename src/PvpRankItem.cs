@@ -10,6 +10,8 @@ public class PvpRankItem : MonoBehaviour {
 	private static Color secondColor = new Color(0.8f, 0.8f, 0.8f);
 	private static Color thirdColor = new Color(0.945f, 0.662f, 0.455f);
 
+	public static event System.Action<PvpRankItem> Pressed;
+
 	void Start () {
 	
 	}
@@ -48,5 +50,10 @@ public class PvpRankItem : MonoBehaviour {
 			break;
 		}
 		rank.color = rankSuffix.color;
+	}
+
+	void OnClick() {
+		if (Pressed != null)
+			Pressed(this);
 	}
 }

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The skirmish map list of the main menu (SHOW_MAPS, HIDE_MAPS). Choosing and starting a map
-/// comes with the campaign work; here the list only opens and closes.
+/// The skirmish map list of the main menu (SHOW_MAPS, HIDE_MAPS). Picking an unlocked map
+/// continues the campaign saved on it, or starts a new one there, and loads the world map.
 /// </summary>
 public class SelectMapController : MonoBehaviour
 {
@@ -13,6 +13,37 @@ public class SelectMapController : MonoBehaviour
 
 	private bool isAnimating;
 	private bool isShowing;
+	private bool isLoading;
+
+	void Awake ()
+	{
+		SelectMapItemButton.ButtonPressed += HandleMapPressed;
+	}
+
+	void OnDestroy ()
+	{
+		SelectMapItemButton.ButtonPressed -= HandleMapPressed;
+	}
+
+	/// <summary>
+	/// A locked map does nothing. The saved campaign goes on when it was played on this map;
+	/// otherwise it ends and a new one starts with the chosen heroes (Data.GetLastStage tells the
+	/// world which map to build).
+	/// </summary>
+	void HandleMapPressed (SelectMapItemButton.ACTION action, SelectMapItem item)
+	{
+		if (isLoading || !item.IsUnlocked)
+			return;
+
+		isLoading = true;
+		if (!Data.HasCampaign() || Data.GetLastStage() != (int)item.stage) {
+			Data.DeleteCampaignData();
+			Data.SaveLastStage(item.stage);
+			Data.SaveCampaignHero(0, Data.GetCampaignHero(0));
+			Data.SaveCampaignHero(1, Data.GetCampaignHero(1));
+		}
+		LoadingController.LoadLevel(ZenvonixConstants.SCENE_WORLD);
+	}
 
 	/// <summary>
 	/// A Show that arrives mid-fade is dropped and returns null.

@@ -10,6 +10,20 @@ public class SelectMapItem : MonoBehaviour
 	public UILabel nameLabel;
 	public GameObject lockIcon;
 
+	/// <summary>
+	/// Unlocked once Data holds the unlock, or once the wins MAP_UNLOCK_REQUIREMENT asks for are in:
+	/// the tutorial's map asks for none, so it is open during the first tutorial too.
+	/// </summary>
+	public bool IsUnlocked
+	{
+		get
+		{
+			ZenvonixConstants.MapRequirement requirement;
+			return Data.IsStageUnlocked(stage)
+				|| ZenvonixConstants.MAP_UNLOCK_REQUIREMENT.TryGetValue(stage, out requirement) && Data.GetVictoryCount(requirement.stage) >= requirement.victoryCount;
+		}
+	}
+
 	void OnEnable ()
 	{
 		UpdateItem();
@@ -21,6 +35,6 @@ public class SelectMapItem : MonoBehaviour
 	void UpdateItem ()
 	{
 		nameLabel.text = ZenvonixConstants.MAP_NAMES[stage];
-		lockIcon.SetActive(!Data.IsStageUnlocked(stage));
+		lockIcon.SetActive(!IsUnlocked);
 	}
 }

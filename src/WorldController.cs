@@ -1478,7 +1478,7 @@ public class WorldController : MonoBehaviour
             if (Communicator.IsQuesting)
             {
                 // The quest return path pays only the attacker reward and ignores the defender
-                // reward. The rewards are deleted either way.
+                // reward. The rewards and the result are deleted either way.
                 GoToFortress(rulers[playerTurn].Capital);
                 if (result.inventory != null)
                     rulers[0].Items = result.inventory;
@@ -1500,6 +1500,7 @@ public class WorldController : MonoBehaviour
                     yield return StartCoroutine(ShowNotification("Quest failed"));
                 }
                 Data.DeleteBattleRewards();
+                Data.DeleteBattleResult();
             }
             else if (Communicator.IsCampaign)
             {
@@ -2025,7 +2026,7 @@ public class WorldController : MonoBehaviour
         if (attackingFort != null)
             attackingFort.OrganizeUnits();
 
-        if (attackingFort != null)
+        if (attackedFort != null)
             attackedFort.OrganizeUnits();
 
         if (result.killedAttackerHero != null)

@@ -53,6 +53,9 @@ namespace Start
 			case AchievementController achievements:
 				Achievements(achievements);
 				break;
+			case SelectMapController maps:
+				Maps(maps);
+				break;
 			}
 			MainMenuShops.Setup(c);
 			MainMenuHeroes.Setup(c);
@@ -183,6 +186,21 @@ namespace Start
 				item.claimButton.AddComponent<UISprite>();
 				item.claimButton.AddComponent<BoxCollider>();
 				item.progress.transform.SetParent(Compose.Node("progressBox", item.transform).transform, false);
+			}
+		}
+
+		/// <summary>The map list: one entry per map, a button on it (the tutorial's own action for its map).</summary>
+		static void Maps(SelectMapController c)
+		{
+			foreach (ZenvonixConstants.STAGES stage in ZenvonixConstants.MAP_NAMES.Keys)
+			{
+				var item = Compose.Add<SelectMapItem>("SelectMapItem " + stage, c.transform);
+				item.stage = stage;
+				item.lockIcon.AddComponent<UISprite>().spriteName = "lock";
+				var b = item.gameObject.AddComponent<SelectMapItemButton>();
+				b.item = item;
+				b.action = stage == ZenvonixConstants.STAGES.TUTORIAL ? SelectMapItemButton.ACTION.TUTORIAL : SelectMapItemButton.ACTION.SELECT;
+				item.gameObject.AddComponent<BoxCollider>();
 			}
 		}
 

@@ -40,6 +40,17 @@ namespace Parse
 			return value.Deserialize<T>();
 		}
 
+		/// <summary>A query over the stored users.</summary>
+		public static ParseQuery<ParseUser> Query
+		{
+			get { return new ParseQuery<ParseUser>(); }
+		}
+
+		internal bool Has(string key)
+		{
+			return fields.ContainsKey(key);
+		}
+
 		/// <summary>Every user in the store.</summary>
 		internal static List<ParseUser> All()
 		{

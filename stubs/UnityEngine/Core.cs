@@ -149,7 +149,10 @@ namespace UnityEngine
 						found.Add(c);
 				}
 			}
-			return found.ToArray();
+			// As in Unity, the array is of the asked type, so `FindObjectsOfType(typeof(T)) as T[]` works.
+			var result = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 	}
 
