@@ -28,6 +28,8 @@ namespace Start
 			main.transform.position = new Vector3(0f, 0f, -100f);
 			Camera hud = roots[1].GetComponentInChildren<Camera>();
 			var built = screens.Select(type => Setup(Compose.Add(type, type.Name, roots[1].transform))).ToList();
+			WorldMapPanels.Build(roots[1].transform, built);
+			WorldMapTutorial.Build(roots[1].transform, built);
 			var world = built.OfType<WorldController>().First();
 			UnityEngine.Object.DestroyImmediate(world.mainCamera.gameObject);
 			UnityEngine.Object.DestroyImmediate(world.HUDCamera.gameObject);
