@@ -93,6 +93,14 @@ public class DamageTextAnimation : MonoBehaviour
             this.text.color = startColor;
             yield return null;
         }
+
+        // The tweens must end before the object is switched off: deactivating stops them with
+        // IsTweening still set, and the next text on this slot would then wait forever.
+        while (posTweener.IsTweening || scaleTweener.IsTweening)
+        {
+            yield return null;
+        }
+
         // Deactivating the object ends this coroutine's host, so isPlaying is cleared after it in
         // the same frame.
         gameObject.SetActive(false);

@@ -2119,7 +2119,12 @@ public class InGameInputController : MonoBehaviour
 
         ChangeState(STATE.NONE);
 
-        CreateBattleResult(false, true);
+        // Only a campaign or quest battle keeps a snapshot for the world map; the dungeon and PVP
+        // save none (the world would take it for a retreat from its own battle).
+        if (Communicator.IsCampaign || Communicator.IsQuesting)
+        {
+            CreateBattleResult(false, true);
+        }
         
         isInputEnabled = true;
     }
