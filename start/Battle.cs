@@ -55,6 +55,7 @@ namespace Start
 			var built = controllers.Select(type => Compose.Add(type, type.Name)).ToList();
 			foreach (Component c in built)
 				Setup(c, input);
+			BattleTutorial.Build(ui.transform, input, built);
 			roots.AddRange(built.Select(c => c.gameObject));
 
 			roots.Add(Hud(input));

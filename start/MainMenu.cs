@@ -60,6 +60,7 @@ namespace Start
 			MainMenuShops.Setup(c);
 			MainMenuHeroes.Setup(c);
 			MainMenuPvp.Setup(c);
+			MainMenuDungeon.Setup(c);
 			if (!shown.Contains(c.GetType()))
 				Hidden(c);
 			return c;
