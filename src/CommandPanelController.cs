@@ -64,6 +64,9 @@ public class CommandPanelController : MonoBehaviour
                 // animating.
                 ShowTactics (!isTacticsShown, true, false, true);
                 break;
+            case CommandButton.ACTION.GUILD:
+                StartCoroutine (FindObjectOfType<GuildQuestController> ().Show ());
+                break;
         }
     }
 

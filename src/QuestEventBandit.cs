@@ -238,7 +238,7 @@ public class QuestEventBandit : QuestEventModule
         // Not awaited, so the bar and the result label fade out together over 0.3 s.
         FadeWidget(this.progressBar, true, 0.3f);
         yield return FadeWidget(this.result, true, 0.3f);
-        this.dialog.text = success? SuccessDialog[0] : FailedDialog[0];
+        this.dialog.text = NormalizeDialog(success? SuccessDialog[0] : FailedDialog[0]);
         yield return FadeWidget(this.dialog, false, 0.1f);
         yield return FadeWidget(this.icon, true, 0.3f);
         if (success)

@@ -213,7 +213,7 @@ public class QuestEventVillager : QuestEventModule
 
         FadeWidget(progressBar, true, 0.3f);
         yield return FadeWidget(result, true, 0.3f);
-        dialog.text = success ? SuccessDialog[0] : FailedDialog[0];
+        dialog.text = NormalizeDialog(success ? SuccessDialog[0] : FailedDialog[0]);
         yield return FadeWidget(dialog, false, 0.1f);
         yield return FadeWidget(icon, true, 0.3f);
 

@@ -1,4 +1,6 @@
-// Stand-in for NGUI's UIButton: keeps its colors and normal sprite and tells whether it takes clicks.
+// Stand-in for NGUI's UIButton: keeps its colors and normal sprite, tells whether it takes clicks, and runs its onClick list.
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UIButton : MonoBehaviour
@@ -9,6 +11,17 @@ public class UIButton : MonoBehaviour
 	/// How long the button's color tweens take (the code times its own fades by it).
 	/// </summary>
 	public float duration = 0.2f;
+
+	/// <summary>
+	/// What the scene binds to the button's click; run on each click UICamera hands it, as NGUI does.
+	/// </summary>
+	public List<Action> onClick = new List<Action>();
+
+	void OnClick()
+	{
+		foreach (Action a in onClick.ToArray())
+			a();
+	}
 
 	string mNormalSprite;
 	Color mDefaultColor;
