@@ -59,11 +59,13 @@ public class TutorialModule69 : TutorialModule
 	IEnumerator EnableInput()
 	{
 		int mask = 1 << LayerMask.NameToLayer("GUI");
+		bool pressed = false;
 
 		while (isShown) {
-			// Acts on release only. Only a hit on touchArea, on the GUI layer within 100 units,
-			// counts.
-			if(Input.GetMouseButtonUp(0)) {
+			// A press then a release seen here, so the release of the tap that ended the previous
+			// step does not count. Only a hit on touchArea, on the GUI layer within 100 units, counts.
+			if(Input.GetMouseButtonDown(0)) pressed = true;
+			else if(pressed && Input.GetMouseButtonUp(0)) {
 				RaycastHit hit;
 				if(Physics.Raycast(mainCam.ScreenPointToRay(Input.mousePosition), out hit, 100f, mask) && hit.collider.gameObject == touchArea) {
 				

@@ -16,10 +16,6 @@ public class TutorialWorldFortress : TutorialModule
 		"Tap a fortress to see its level and how many units it holds."
 	};
 
-	/// <summary>
-	/// The player's fortress on the map, set by the scene.
-	/// </summary>
-	public Transform fortress;
 	public Transform pointer;
 
 	private bool isShown;
@@ -50,7 +46,9 @@ public class TutorialWorldFortress : TutorialModule
 		// The fortress is a map object, so the pointer takes a quarter of its scale and sits 50 units
 		// above it, as TutorialModule69 places it on a capital; StartHiding gives the scale back.
 		pointerScale = pointer.localScale;
-		pointer.parent = fortress;
+		// The forts come with the stage the world loads, so the capital is looked up here, as
+		// TutorialModule69 does.
+		pointer.parent = FindObjectOfType<WorldController>().GetPlayerCapital(0).transform;
 		pointer.localScale = new Vector3(0.25f, 0.25f, 0.25f);
 		pointer.localPosition = new Vector3(0, 50, 0);
 		pointer.gameObject.SetActive(true);

@@ -161,6 +161,39 @@ namespace Start
 			videos.gameObject.SetActive(false);
 		}
 
+		/// <summary>
+		/// The menu's tutorial steps: the buttons each waits for (the only colliders left on), its
+		/// overlays beside its dialog panel and each hand pointer under a holder of its own.
+		/// </summary>
+		static void Tutorial(Transform menu, List<Component> built)
+		{
+			Collider[] all = built.Select(c => c.transform).Append(menu).SelectMany(t => t.GetComponentsInChildren<Collider>(true)).ToArray();
+			Collider[] Of(params string[] names) => names.Select(n => all.First(c => c.name == n)).ToArray();
+			var equip = built.OfType<TutorialModuleEquipHero>().First();
+			equip.heroesButton = Of("MainMenuButton SHOW_SELECT_HERO");
+			equip.heroButton = Of("SelectHeroButton Noistra");
+			equip.statusButton = Of("SelectHeroDetailButton SHOW");
+			equip.equipButton = Of("SelectHeroDetailButton EQUIP_UNEQUIP");
+			equip.equipWeaponButton = Of("SelectHeroDetailButton EQUIP");
+			equip.backButton = Of("SelectHeroDetailButton HIDE", "MainMenuButton HIDE_SELECT_HERO");
+			foreach (UIWidget pointer in new[] { equip.pointer1, equip.pointer2, equip.pointerEq, equip.pointerWep, equip.pointerBack })
+			{
+				pointer.transform.SetParent(Compose.Node(pointer.name, equip.selectPanel.transform, pointer == equip.pointer1).transform, false);
+				pointer.alpha = 0f;
+			}
+			equip.selectPanel.gameObject.SetActive(false);
+			equip.blocker.gameObject.SetActive(false);
+			var skirmish = built.OfType<TutorialGoSkirmish>().First();
+			skirmish.battleButton = Of("MainMenuButton SHOW_BATTLE_TOP");
+			skirmish.skirmishButton = Of("MainMenuButton SHOW_MAPS");
+			skirmish.tutorialButton = Of("SelectMapItem TUTORIAL");
+			foreach (UIPanel overlay in new[] { skirmish.battlePanel, skirmish.topPanel, skirmish.mapPanel })
+			{
+				overlay.transform.SetParent(skirmish.transform, false);
+				overlay.gameObject.SetActive(false);
+			}
+		}
+
 		/// <summary>One button per action of a button type, named after its class and action.</summary>
 		internal static void Buttons<T, A>(Transform parent, Action<T, A> set) where T : Component
 		{
@@ -219,6 +252,7 @@ namespace Start
 			}
 			Compose.Add<ResetButton>("ResetButton", menu.transform);
 			Extras(menu.transform, built);
+			Tutorial(menu.transform, built);
 			roots.Add(menu);
 			return roots;
 		}

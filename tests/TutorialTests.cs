@@ -1,0 +1,88 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>J36: the tutorial from a fresh save, through the menu, the tutorial map and its battle.</summary>
+	public class TutorialTests
+	{
+		/// <summary>The saved step ("tutu"), where the next scene resumes.</summary>
+		static int Saved
+		{
+			get { return ObscuredPrefs.GetInt("tutu", 1); }
+		}
+
+		static Play Taps(Play play, int count)
+		{
+			for (int i = 0; i < count; i++)
+				play.Run("tap", "wait 1");
+			return play;
+		}
+
+		[Fact]
+		public void J36_TheTutorialWalksTheMenuTheMapAndTheBattleStepByStep()
+		{
+			using (var play = new Play().ToMenu(false))
+			{
+				// The greeting (two pages) gives the free box.
+				play.Run("wait 2", "tap", "wait 1", "tap", "wait 2");
+				Assert.Equal("chest3.psd", Play.Find<UISprite>("OpenBoxController/panel/chest").spriteName);
+				play.Run("tap OpenBoxButton", "wait 1", "tap OpenBoxButton", "wait 3");
+				Assert.Equal(2, TutorialController.LastModule);
+
+				// Equip a hero: only the pointed button goes on.
+				play.Run("tap", "wait 2", "tap MainMenuButton SHOW_BATTLE_TOP", "wait 1");
+				Assert.False(Object.FindObjectOfType<BattleTopController>().panel.gameObject.activeSelf);
+				play.Run("tap MainMenuButton SHOW_SELECT_HERO", "wait 2", "tap", "wait 2");
+				foreach (string b in new[] { "SelectHeroButton Noistra", "SelectHeroDetailButton SHOW", "SelectHeroDetailButton EQUIP_UNEQUIP", "SelectHeroDetailButton EQUIP", "SelectHeroDetailButton HIDE", "MainMenuButton HIDE_SELECT_HERO" })
+					play.Run("tap " + b, "wait 1");
+				Assert.Equal(23, Data.LoadHeroEquipment(10));
+				play.Run("wait 2");
+				Assert.Equal(3, TutorialController.LastModule);
+
+				// To the skirmish maps and the tutorial map: step 4 is saved.
+				play.Run("tap", "wait 2", "tap MainMenuButton SHOW_BATTLE_TOP", "wait 2", "tap", "wait 2", "tap MainMenuButton SHOW_MAPS", "wait 2", "tap SelectMapItem TUTORIAL", "wait 10");
+				Assert.Equal("WorldMap1", play.Scene);
+				Assert.Equal(4, Saved);
+
+				// Resources, fortress, fortress info and upgrade, guild (two pages each), then 42–44.
+				Taps(play, 8);
+				Assert.Equal(42, TutorialController.LastModule);
+				Taps(play, 3);
+				Assert.Equal(45, TutorialController.LastModule);
+
+				// The march from the capital, the enemy capital, the attack: step 48 is saved.
+				WorldController world = WorldController.Instance;
+				play.Run("tap " + world.GetPlayerCapital(0).name, "wait 2", "tap InvadeButton INVADE_ON", "wait 2");
+				Assert.Equal(46, TutorialController.LastModule);
+				play.Run("tap", "wait 2");
+				Assert.Same(world.GetPlayerCapital(1), world.TargetFortress);
+				play.Run("tap FortressInfoButton ATTACK", "wait 10");
+				Assert.Equal("BattleSimulator", play.Scene);
+				Assert.Equal(48, Saved);
+
+				// The battle resumes at the saved step: its talks, then select, attack and skill.
+				Taps(play, 11);
+				InGameInputController input = InGameInputController.Instance;
+				play.Run("tap Ally 0", "wait 2");
+				Assert.Equal(InGameInputController.STATE.ACTION, input.State);
+				Assert.Same(Play.Find<InGameCharacter>("Ally 0"), input.SelectedCharacter);
+				play.Run("tap", "wait 2");
+				Assert.Equal(62, TutorialController.LastModule);
+				play.Run("tap UIButton ATTACK", "wait 2");
+				Assert.Equal(InGameInputController.STATE.TARGETING, input.State);
+				int hp = Play.Find<InGameCharacter>("Enemy 0").Health;
+				play.Run("tap Enemy 0", "wait 8", "tap", "wait 8");
+				Assert.True(Play.Find<InGameCharacter>("Enemy 0").Health < hp);
+				Assert.Equal(64, TutorialController.LastModule);
+				play.Run("tap Ally 0", "wait 2", "tap ButtonSkill FIRST_SKILL", "wait 2");
+				Assert.Equal(InGameInputController.STATE.TARGETING_SKILL, input.State);
+				play.Run("tap Enemy 1", "wait 8");
+				Assert.Equal(67, Saved);
+				Assert.True(UICamera.eventHandler.useTouch);
+			}
+		}
+	}
+}
