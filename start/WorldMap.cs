@@ -18,7 +18,8 @@ namespace Start
 			typeof(LeprechaunController), typeof(WorldGameOverController), typeof(WorldVictoryController),
 			typeof(ConfirmWindowController), typeof(ExitController), typeof(OptionPanelController), typeof(PlayerController),
 			typeof(TutorialController), typeof(WorldActionButtonController), typeof(LevelUnitLabelController),
-			typeof(AzureScaleTweenerHelper), typeof(CommandPanelController),
+			typeof(AzureScaleTweenerHelper), typeof(CommandPanelController), typeof(EnemyInfoController),
+			typeof(InvasionPanelController), typeof(BottomPanelController),
 		};
 
 		public static IEnumerable<GameObject> Build()
@@ -26,7 +27,13 @@ namespace Start
 			var roots = Scenes.Cameras().ToList();
 			Camera main = roots[0].GetComponent<Camera>();
 			main.transform.position = new Vector3(0f, 0f, -100f);
+			// Centring on a fort gives the camera that fort's depth (0, or -30 when highlighted); as on
+			// a 2D map camera the near plane lies behind it, so a tap's ray meets the highlighted forts,
+			// then the overlay, then the rest.
+			main.nearClipPlane = -80f;
 			Camera hud = roots[1].GetComponentInChildren<Camera>();
+			// The HUD lies apart from the map, so a tap on a button never lands on a fort or the overlay.
+			roots[1].transform.position = new Vector3(0f, 10000f, 0f);
 			var built = screens.Select(type => Setup(Compose.Add(type, type.Name, roots[1].transform))).ToList();
 			WorldMapPanels.Build(roots[1].transform, built);
 			WorldMapTutorial.Build(roots[1].transform, built);
@@ -45,7 +52,24 @@ namespace Start
 				transition.gameObject.AddComponent<Renderer>();
 				transition.curve = Linear();
 			}
+			roots.Add(Overlay());
 			return roots;
+		}
+
+		/// <summary>
+		/// The map's dimmer: a quad over the whole map on the Overlay layer, in front of the forts'
+		/// colliders and behind those of the highlighted ones (z -30), so only highlighted forts take
+		/// taps while it shows.
+		/// </summary>
+		static GameObject Overlay()
+		{
+			GameObject overlay = Compose.Node("MapOverlayController");
+			overlay.layer = LayerMask.NameToLayer("Overlay");
+			overlay.transform.position = new Vector3(0f, 0f, -50f);
+			overlay.AddComponent<Renderer>().material.color = new Color(0f, 0f, 0f, 0.5f);
+			overlay.AddComponent<BoxCollider>().size = new Vector3(4000f, 4000f, 1f);
+			overlay.AddComponent<MapOverlayController>();
+			return overlay;
 		}
 
 		/// <summary>A linear curve from 0 to 1, as the scene's tweens use.</summary>
@@ -67,7 +91,64 @@ namespace Start
 				foreach (UIPanel panel in new[] { world.scoutPanel, world.riotPanel, world.assassinatePanel, world.notifPanel })
 					panel.gameObject.SetActive(false);
 				world.fortressReleaseButton.SetActive(false);
+				Cancel<ScoutButton>(world.scoutCancel, "ScoutButton SCOUT_OFF").action = ScoutButton.ACTION.SCOUT_OFF;
+				Cancel<RiotButton>(world.riotCancel, "RiotButton RIOT_OFF").action = RiotButton.ACTION.RIOT_OFF;
+				Cancel<AssassinateButton>(world.assassinateCancel, "AssassinateButton ASSASSINATE_OFF").action = AssassinateButton.ACTION.ASSASSINATE_OFF;
 				Clock(world.clockController);
+				break;
+			case EnemyInfoController enemies:
+				Slots(enemies.panel.transform, out enemies.circles, out enemies.levels, out enemies.sprites);
+				enemies.title.transform.SetParent(enemies.panel.transform, false);
+				enemies.attackButton.name = "FortressInfoButton ATTACK";
+				enemies.attackButton.transform.SetParent(enemies.panel.transform, false);
+				enemies.attackButton.gameObject.AddComponent<BoxCollider>();
+				enemies.attackButton.gameObject.AddComponent<FortressInfoButton>().action = FortressInfoButton.ACTION.ATTACK;
+				Button<FortressInfoButton>("FortressInfoButton HIDE", enemies.panel.transform).action = FortressInfoButton.ACTION.HIDE;
+				enemies.panel.gameObject.SetActive(false);
+				break;
+			case UnitFormationController formation:
+				Slots(formation.panel.transform, out formation.circles, out formation.levels, out formation.sprites);
+				foreach (Component part in new Component[] { formation.title, formation.fortName })
+					part.transform.SetParent(formation.panel.transform, false);
+				break;
+			case InvasionPanelController invasion:
+				Cancel<InvadeButton>(invasion.cancelButton, "InvadeButton INVADE_OFF").action = InvadeButton.ACTION.INVADE_OFF;
+				break;
+			case HintPanelController hint:
+				hint.labels = new[] { "Not enough EP", "No units to march" }.Select((text, i) =>
+				{
+					var label = Compose.Add<UILabel>("hint " + i, hint.panel.transform);
+					label.text = text;
+					return label;
+				}).ToArray();
+				hint.panel.gameObject.SetActive(false);
+				break;
+			case BottomPanelController bottom:
+				Transform info = bottom.panel.transform;
+				bottom.units = Enumerable.Range(1, 6).Select(i => Compose.Add<UISprite>("unit " + i, info)).ToArray();
+				foreach (Component part in new Component[] { bottom.fortName, bottom.ownerName, bottom.level, bottom.incomeGold, bottom.incomeStone, bottom.troops, bottom.flag })
+					part.transform.SetParent(info, false);
+				var fortification = Button<FortificationButton>("FortificationButton", info);
+				Popup(fortification.panel, fortification.reductionRate, fortification.level, fortification.description);
+				var weather = Button<WeatherInfoButton>("WeatherInfoButton", info);
+				Popup(weather.panel, weather.weather, weather.activeLabel, weather.description, weather.weatherIcon);
+				break;
+			case ScoutAnimationController scout:
+				Icon(scout.iconPrefab, "icon_scout");
+				break;
+			case TacticAnimationController tactic:
+				Icon(tactic.iconPrefab, tactic is RiotAnimationController ? "icon_riot" : "icon_assassinate");
+				tactic.resultText.gameObject.SetActive(false);
+				break;
+			case TutorialTactics intro:
+				Transform page = intro.panel.transform;
+				foreach (Component part in new Component[] { intro.newDialog, intro.newTactics })
+					part.transform.SetParent(page, false);
+				Intro(page, intro.dialogQuest, intro.questLabel1, intro.questLabel2, intro.newQuest, "GUILD: send a hero on a quest", "A quest costs 1 EP");
+				Intro(page, intro.dialogScout, intro.scoutLabel1, intro.scoutLabel2, intro.newScout, "SCOUT: see the troops of a fortress", "Scouting costs 1 EP");
+				Intro(page, intro.dialogRiot, intro.riotLabel1, intro.riotLabel2, intro.newRiot, "RIOT: a fortress fights at level 0", "A riot costs 2 EP; fewer troops, more chance");
+				Intro(page, intro.dialogAssassin, intro.assassinLabel1, intro.assassinLabel2, intro.newAssassin, "ASSASSINATE: kill up to two units", "Each kill has a 65% chance; it costs 3 EP");
+				intro.panel.gameObject.SetActive(false);
 				break;
 			case ConfirmWindowController confirm:
 				confirm.buttons = new[] { ConfirmButton.ACTION.CONFIRM, ConfirmButton.ACTION.CANCEL }.Select(action =>
@@ -130,6 +211,54 @@ namespace Start
 			return c;
 		}
 
+		/// <summary>A panel's six unit slots: circle, portrait and level.</summary>
+		static void Slots(Transform panel, out UISprite[] circles, out UILabel[] levels, out UISprite[] sprites)
+		{
+			circles = new UISprite[6];
+			levels = new UILabel[6];
+			sprites = new UISprite[6];
+			for (int i = 0; i < 6; i++)
+			{
+				circles[i] = Compose.Add<UISprite>("slot " + (i + 1), panel);
+				sprites[i] = Compose.Add<UISprite>("unit", circles[i].transform);
+				levels[i] = Compose.Add<UILabel>("level", circles[i].transform);
+			}
+		}
+
+		/// <summary>A cancel panel made a button of its own: its name, collider and button component.</summary>
+		static T Cancel<T>(UIPanel cancel, string name) where T : Component
+		{
+			cancel.name = name;
+			cancel.gameObject.AddComponent<BoxCollider>();
+			return cancel.gameObject.AddComponent<T>();
+		}
+
+		/// <summary>An info popup: its parts inside its panel, hidden until pressed.</summary>
+		static void Popup(UIPanel panel, params Component[] parts)
+		{
+			foreach (Component part in parts)
+				part.transform.SetParent(panel.transform, false);
+			panel.gameObject.SetActive(false);
+		}
+
+		/// <summary>A tactic's map icon, copied per fort: a sprite kept hidden as the template.</summary>
+		static void Icon(GameObject prefab, string sprite)
+		{
+			prefab.AddComponent<tk2dSprite>().SetSprite(sprite);
+			prefab.SetActive(false);
+		}
+
+		/// <summary>A tactic's intro dialog with its two pages and its "new" badge, hidden until shown.</summary>
+		static void Intro(Transform page, UISprite dialog, UILabel first, UILabel second, UISprite badge, string text1, string text2)
+		{
+			dialog.transform.SetParent(page, false);
+			foreach (Component part in new Component[] { first, second, badge })
+				part.transform.SetParent(dialog.transform, false);
+			first.text = text1;
+			second.text = text2;
+			dialog.gameObject.SetActive(false);
+		}
+
 		/// <summary>A fort's action button in the action grid, in place of the empty one, with its collider.</summary>
 		static GameObject Action<T>(WorldActionButtonController actions, GameObject empty, string name) where T : Component
 		{
@@ -151,6 +280,8 @@ namespace Start
 		static void Clock(ClockController clock)
 		{
 			clock.jewels = Enumerable.Range(1, 4).Select(i => Compose.Add<tk2dSprite>("jewel " + i, clock.transform)).ToArray();
+			clock.weatherIcon.gameObject.AddComponent<Renderer>();
+			clock.glow.gameObject.SetActive(false);
 			clock.needleCurve = Linear();
 			clock.innerCurve = Linear();
 			clock.iconCurve = Linear();
