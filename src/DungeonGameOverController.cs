@@ -314,8 +314,8 @@ public class DungeonGameOverController : MonoBehaviour
 		while(isAnimatingRevive)
 			yield return null;
 		
-		// Passing false only fills the labels; no exp or gems are granted here.
-		AdjustScores(false);
+		// The rewards are granted on the first show only (the panel is still hidden then).
+		AdjustScores(!panel.gameObject.activeSelf);
 		
 		gameover.gameObject.SetActive(false);
 		score.gameObject.SetActive(false);
@@ -447,11 +447,12 @@ public class DungeonGameOverController : MonoBehaviour
 		
 		KeyValuePair<int, int> expJewel = DungeonController.CalculateRewards();
 		
+		// The pair is (crowns, gold): the crowns are paid as exp, the gold as jewel, as shown.
 		if(gain)
-			player.AddEmerald( gainedJewel );
+			player.AddEmerald( expJewel.Value );
 		jewelValue.text = expJewel.Value + "";
 		if(gain)
-			player.AddExp(gainedExp);
+			player.AddExp( expJewel.Key );
 		expValue.text = expJewel.Key + "";
 		
 		totalExp = expJewel.Key;

@@ -1962,7 +1962,7 @@ public class InGameInputController : MonoBehaviour
             }
         }
 
-        if (Communicator.CurrentWeather == Communicator.CurrentRegion)
+        if (Communicator.CurrentWeather > 0 && Communicator.CurrentWeather == Communicator.CurrentRegion)
         {
             weatherIcon.gameObject.SetActive(true);
             weatherIcon.spriteName = "weather_" + Communicator.CurrentWeather;

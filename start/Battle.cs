@@ -26,7 +26,8 @@ namespace Start
 			typeof(OrganizeController), typeof(ConfirmRetreatController), typeof(BattleMiddleTextAnimation),
 			typeof(BattleWaveClearedAnimation), typeof(BattleResultController), typeof(BackgroundLoader), typeof(BattleWeather),
 			typeof(InGameOptionButtonHelper), typeof(InGameInfoController), typeof(SlideArrowController), typeof(SubMenuController),
-			typeof(EmptySpaceController),
+			typeof(EmptySpaceController), typeof(PlayerController), typeof(DungeonGameOverController), typeof(InGamePVPController),
+			typeof(InGamePVPResultAnimation),
 		};
 
 		public static IEnumerable<GameObject> Build()
@@ -241,12 +242,50 @@ namespace Start
 				slide.arrowRight.transform.SetParent(Compose.Node("right", c.transform).transform, false);
 				slide.tweeners = new[] { Compose.Add<AzureTweener>("tweener", c.transform) };
 				break;
+			case DungeonGameOverController gameOver:
+				GameOver(gameOver, input);
+				break;
+			case InGamePVPController pvp:
+				pvp.leftPositions = input.allyPositions;
+				pvp.rightPositions = input.enemyPositions;
+				break;
+			case InGamePVPResultAnimation medals:
+				Under(medals.panel.transform, c, "barTweener", "bar", "tweener", "resultRoot", "medalLabel", "medalGainLabel");
+				medals.panel.gameObject.SetActive(false);
+				break;
 			case EmptySpaceController empty:
 				empty.emptySpaces = input.allyPositions.Select(p => Compose.Add<tk2dSprite>("empty", p.transform)).ToArray();
 				foreach (tk2dSprite s in empty.emptySpaces)
 					s.gameObject.SetActive(false);
 				break;
 			}
+		}
+
+		/// <summary>
+		/// The dungeon's end of a run: the revive panel (its cost, the emeralds owned, REVIVE,
+		/// BUY_JEWEL and SHOW_GAMEOVER) over the game-over window (score, best, the rewards, the
+		/// share button and MAIN_MENU on its OK button), and the revive's heal over the ally slots.
+		/// DungeonController is no scene object: the battle makes it on its first wave.
+		/// </summary>
+		static void GameOver(DungeonGameOverController c, InGameInputController input)
+		{
+			Under(c.revivePanel.transform, c, "reviveTweener", "reviveCost", "ownedJewel", "redder", "blinker", "sparkle");
+			foreach (DungeonGameOverButton.ACTION action in new[] { DungeonGameOverButton.ACTION.REVIVE, DungeonGameOverButton.ACTION.BUY_JEWEL, DungeonGameOverButton.ACTION.SHOW_GAMEOVER })
+				Button<DungeonGameOverButton>("DungeonGameOverButton " + action, c.revivePanel.transform).action = action;
+			c.revivePanel.gameObject.SetActive(false);
+			Under(c.panel.transform, c, "tweener", "tweener2", "jewelValue", "expValue", "score", "best", "window", "window2", "gameover", "fb", "ok");
+			c.fbButton.transform.SetParent(c.fb.transform, false);
+			c.okButton.transform.SetParent(c.ok.transform, false);
+			c.okButton.name = "DungeonGameOverButton " + DungeonGameOverButton.ACTION.MAIN_MENU;
+			c.okButton.gameObject.AddComponent<DungeonGameOverButton>().action = DungeonGameOverButton.ACTION.MAIN_MENU;
+			Gui(c.okButton.gameObject);
+			c.panel.gameObject.SetActive(false);
+			SkillAnimationRevive revive = c.reviveAnim;
+			revive.positions = input.allyPositions;
+			revive.heals = input.allyPositions.Select(p => Compose.Add<ParticleSystem>("heal", revive.transform)).ToArray();
+			foreach (ParticleSystem p in revive.GetComponentsInChildren<ParticleSystem>(true))
+				p.duration = 0.5f;
+			revive.gameObject.SetActive(false);
 		}
 
 		/// <summary>Moves the named children of a controller under its panel, so they show and hide with it.</summary>

@@ -42,6 +42,7 @@ namespace Start
 		{
 			Engine.Reset();
 			AndroidNativePrompts.Clear();
+			AndroidInAppPurchaseManager.Clear();
 			Caching.CleanCache();
 			Application.Output = output;
 			Application.streamingAssetsPath = Path.Combine(Root, "src", "StreamingAssets");

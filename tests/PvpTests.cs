@@ -45,6 +45,34 @@ namespace Tests
 				for (int i = 0; i < 50 && play.Scene != "BattleSimulator"; i++)
 					play.Run("wait 0.1");
 				Assert.Equal("BattleSimulator", play.Scene);
+
+				// Won (the rival's units fall to their poison): the result is saved, the medals show, and the PvP screen opens again.
+				InGameInputController battle = InGameInputController.Instance;
+				for (int i = 0; i < 120 && (battle.State != InGameInputController.STATE.NONE || !battle.IsInputEnabled); i++)
+					play.Run("wait 0.25");
+				Assert.Equal(new[] { 1, 2, 3, 9 }, battle.allies.Where(u => u.IsExist).Select(u => u.BaseChar.ID));
+				Assert.Equal(new[] { 9, 10, 1, 2 }, battle.enemies.Where(u => u.IsExist).Select(u => u.BaseChar.ID));
+				foreach (InGameCharacter u in battle.enemies.Where(u => !u.IsDead))
+				{
+					u.ReduceHealth(u.Health - 1);
+					u.ApplyPoison(2);
+					u.ApplyStun(2);
+				}
+				play.Run("tap ButtonSkip");
+				for (int i = 0; i < 60 && !BattleMiddleTextAnimation.IsPlaying; i++)
+					play.Run("wait 0.25");
+				Assert.Equal("VICTORIOUS", Play.Find<UILabel>("BattleMiddleTextAnimation/panel/label").text);
+				Assert.Equal(1, Data.LoadPvpResult());
+				for (int i = 0; i < 60 && !InGamePVPResultAnimation.IsPlaying; i++)
+					play.Run("wait 0.25");
+				play.Run("wait 2");
+				Assert.Equal("10", Play.Find<UILabel>("InGamePVPResultAnimation/panel/medalLabel").text);
+				for (int i = 0; i < 60 && play.Scene != "MainMenu"; i++)
+					play.Run("wait 0.25");
+				play.Run("wait 3");
+				Assert.Equal("VICTORY", Play.Find<UILabel>("PVPController/panel/resultLabel").text);
+				Assert.Equal(new[] { "1 Bo", "2 Ana" }, Ranking());
+				Assert.False(Communicator.ShouldGoToPVP);
 			}
 		}
 	}

@@ -39,6 +39,15 @@ public class AndroidInAppPurchaseManager : Singleton<AndroidInAppPurchaseManager
 	}
 
 	/// <summary>
+	/// Forgets the listeners and allowed purchases, for a new run (a new process starts with none).
+	/// </summary>
+	public static void Clear()
+	{
+		ActionBillingSetupFinished = ActionRetrieveProducsFinished = ActionProductPurchased = ActionProductConsumed = null;
+		paidPurchases = 0;
+	}
+
+	/// <summary>
 	/// The billing client; Connect starts it.
 	/// </summary>
 	public static AndroidInAppPurchaseManager Client

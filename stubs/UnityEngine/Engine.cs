@@ -439,10 +439,16 @@ namespace UnityEngine
 		{
 			foreach (Coroutine co in coroutines.ToArray())
 			{
-				if (ReferenceEquals(co.Owner, owner))
+				// One that is running now (it stopped itself) runs on to its next yield, as in Unity.
+				if (ReferenceEquals(co.Owner, owner) && running.Contains(co))
+					co.Stopped = true;
+				else if (ReferenceEquals(co.Owner, owner))
 					Finish(co, false);
 			}
 		}
+
+		/// <summary>The coroutines in the middle of a step (a step may start and run another).</summary>
+		static readonly List<Coroutine> running = new List<Coroutine>();
 
 		internal static void Invoke(MonoBehaviour target, string method, float delay)
 		{
@@ -477,6 +483,7 @@ namespace UnityEngine
 			while (!co.Finished)
 			{
 				bool moved;
+				running.Add(co);
 				try
 				{
 					moved = co.Routine.MoveNext();
@@ -486,11 +493,15 @@ namespace UnityEngine
 					Report(e);
 					moved = false;
 				}
+				finally
+				{
+					running.Remove(co);
+				}
 				if (co.Finished)
 					return;
-				if (!moved)
+				if (!moved || co.Stopped)
 				{
-					Finish(co, true);
+					Finish(co, !moved);
 					return;
 				}
 				object y = co.Routine.Current;
@@ -554,6 +565,7 @@ namespace UnityEngine
 		internal MonoBehaviour Owner;
 		internal IEnumerator Routine;
 		internal bool Finished;
+		internal bool Stopped;
 		internal object Waiting;
 		internal int ResumeFrame;
 		internal float ResumeTime;
