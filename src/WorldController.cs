@@ -2116,7 +2116,8 @@ public class WorldController : MonoBehaviour
     {
         shouldShowSides = false;
         ZenvonixConstants.STAGES stage = (ZenvonixConstants.STAGES)Data.GetLastStage();
-        CampaignReward reward = ZenvonixConstants.CAMPAIGN_REWARD_LOSE[stage];
+        CampaignReward table = ZenvonixConstants.CAMPAIGN_REWARD_LOSE[stage];
+        CampaignReward reward = new CampaignReward(table.Jewel, table.GP) { Boxes = table.Boxes };
 
         // Losing pays a share by crowns gathered, 50 crowns or more giving full pay. For example,
         // 25 crowns gives 0.5, so a 100-jewel reward becomes 25 and 1000 GP becomes 375.

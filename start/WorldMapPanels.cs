@@ -38,7 +38,141 @@ namespace Start
 			potion.buttons = Choices(potion.transform);
 			Hidden(potion);
 			events.modules = new RandomEventModule[] { box, potion };
-			built.AddRange(new Component[] { upgrade, units, units.statusController, guild, ep, events });
+			Victory(built.OfType<WorldVictoryController>().First());
+			GameOver(built.OfType<WorldGameOverController>().First());
+			StagePopups(built.OfType<WorldStagePopupController>().First());
+			var claimed = Compose.Add<CapitalClaimedModule>("CapitalClaimedModule", ui);
+			claimed.explosion.gameObject.SetActive(false);
+			claimed.reward.gameObject.SetActive(false);
+			built.AddRange(new Component[] { upgrade, units, units.statusController, guild, ep, events, claimed });
+		}
+
+		/// <summary>
+		/// The victory screen: its parts in its panel (the rewards on their widgets, OK and FB on
+		/// theirs), its tweeners, shaders and title; OK goes back to the main menu, which pays the reward.
+		/// </summary>
+		static void Victory(WorldVictoryController c)
+		{
+			c.label.text = "VICTORY";
+			c.fadeCurve = Linear();
+			c.defaultShader = Shader.Find("Unlit/Transparent Colored");
+			c.whiteShader = Shader.Find("Custom/White");
+			c.tweeners = new[] { c.paperTweener, c.paperTweener2, c.charTweener };
+			c.delays = new[] { 0f, 0.4f, 0f };
+			c.earnedGP.transform.SetParent(c.exp.transform, false);
+			c.earnedJewel.transform.SetParent(c.jewel.transform, false);
+			c.okButton = End("WorldVictoryController OK", c.ok, c.okButton);
+			c.fbButton = End("WorldVictoryController FB", c.fb, c.fbButton);
+			UnityEngine.Object.DestroyImmediate(c.fbShare.gameObject);
+			c.fbShare = c.fbButton.gameObject.AddComponent<FBShareButton>();
+			Paneled(c.panel, c.transition);
+		}
+
+		/// <summary>The game over screen, as the victory screen without the illustration and FB.</summary>
+		static void GameOver(WorldGameOverController c)
+		{
+			c.label.text = "DEFEATED";
+			c.fadeCurve = Linear();
+			c.defaultShader = Shader.Find("Unlit/Transparent Colored");
+			c.whiteShader = Shader.Find("Custom/White");
+			c.earnedGP.transform.SetParent(c.exp.transform, false);
+			c.earnedJewel.transform.SetParent(c.jewel.transform, false);
+			c.okButton = End("WorldGameOverController OK", c.ok, c.okButton);
+			Paneled(c.panel, c.transition);
+		}
+
+		/// <summary>An end screen's button on its widget, with its collider; the scene binds it to the way back to the menu.</summary>
+		static UIButton End(string name, UIWidget widget, UIButton empty)
+		{
+			UnityEngine.Object.DestroyImmediate(empty.gameObject);
+			return Bound(name, widget.transform, () => LoadingController.LoadLevel("MainMenu"));
+		}
+
+		/// <summary>
+		/// The stage popups on one shared panel, indexed by stage (1, 2, 3, 5 and the boss stage 13),
+		/// and the duelist's: each with its card's tweener, its OK (a PopupButton) and its text pages.
+		/// </summary>
+		static void StagePopups(WorldStagePopupController c)
+		{
+			var panel = Compose.Add<UIPanel>("panel", c.transform);
+			var stage1 = Popup<WorldStage1Popup>(panel, "Take every fortress of the other rulers to win the map.");
+			stage1.tweeners = Tweener(stage1.transform);
+			var stage2 = Popup<WorldStage2Popup>(panel, "New rulers, new lands.");
+			stage2.tweeners = Tweener(stage2.parent1.transform);
+			Ok(stage2.ok, stage2.parent1.transform);
+			stage2.tweeners2 = Tweener(stage2.parent2.transform);
+			stage2.texts = Pages(stage2.parent2.transform, stage2.mainText, "Each ruler fights from its capital.", "A ruler without forts is defeated.");
+			var stage3 = Popup<WorldStage3Popup>(panel, "The rulers here hold more troops.");
+			stage3.tweeners = Tweener(stage3.transform);
+			Ok(stage3.ok, stage3.transform);
+			var stage5 = Popup<WorldStage5Popup>(panel, "The hard maps begin here.");
+			stage5.tweeners = Tweener(stage5.center.transform);
+			stage5.texts = Pages(stage5.center.transform, stage5.mainText, "The rulers' troops are stronger.", "Their forts are harder to take.");
+			var boss = Popup<WorldStage13Popup>(panel, "The boss's map.");
+			boss.strongholdTweener.transform.SetParent(boss.centerStronghold.transform, false);
+			Compose.Add<UILabel>("text", boss.centerStronghold.transform).text = "Strongholds guard the boss's lands.";
+			Ok(boss.ok, boss.centerStronghold.transform);
+			boss.centerStronghold.SetActive(false);
+			boss.tweeners = Tweener(boss.center.transform);
+			boss.labels = new[] { "A boss waits on this map.", "The boss is back, stronger.", "The boss rises again." }.Select((text, i) =>
+			{
+				var label = Compose.Add<UILabel>("label " + (i + 1), boss.center.transform);
+				label.text = text;
+				return label.gameObject;
+			}).ToArray();
+			UnityEngine.Object.DestroyImmediate(c.duelist.gameObject);
+			c.duelist = Popup<WorldStageDuelistPopup>(panel, "A duelist may now join your army from a bandit quest.");
+			Ok(c.duelist.ok, c.duelist.duelistTweener.transform);
+			c.popups = new PopupNotifModule[(int)ZenvonixConstants.STAGES.BOSS1 + 1];
+			c.popups[1] = stage1;
+			c.popups[2] = stage2;
+			c.popups[3] = stage3;
+			c.popups[5] = stage5;
+			c.popups[(int)ZenvonixConstants.STAGES.BOSS1] = boss;
+			panel.gameObject.SetActive(false);
+		}
+
+		/// <summary>A popup's OK in its card, with its collider.</summary>
+		static void Ok(PopupButton ok, Transform parent)
+		{
+			ok.name = "PopupButton OK";
+			ok.transform.SetParent(parent, false);
+			Collide(ok);
+		}
+
+		/// <summary>A popup on the shared panel with its text, hidden until triggered.</summary>
+		static T Popup<T>(UIPanel panel, string text) where T : PopupNotifModule
+		{
+			var popup = Compose.Add<T>(typeof(T).Name, panel.transform);
+			UnityEngine.Object.DestroyImmediate(popup.panel.gameObject);
+			popup.panel = panel;
+			Compose.Add<UILabel>("text", popup.transform).text = text;
+			popup.gameObject.SetActive(false);
+			return popup;
+		}
+
+		/// <summary>A popup's text pages: the shown label, and the hidden labels whose texts it takes in turn.</summary>
+		static UILabel[] Pages(Transform parent, UILabel shown, params string[] texts)
+		{
+			shown.transform.SetParent(parent, false);
+			return texts.Select((text, i) =>
+			{
+				var page = Compose.Add<UILabel>("page " + (i + 1), parent);
+				page.text = text;
+				page.gameObject.SetActive(false);
+				return page;
+			}).ToArray();
+		}
+
+		/// <summary>A screen's parts go under its panel, which starts switched off; the screen's transition stays beside it.</summary>
+		static void Paneled(UIPanel panel, Component beside)
+		{
+			foreach (Transform child in panel.transform.parent.Cast<Transform>().ToArray())
+			{
+				if (child != panel.transform && child != beside.transform)
+					child.SetParent(panel.transform, false);
+			}
+			panel.gameObject.SetActive(false);
 		}
 
 		/// <summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Start;
 using UnityEngine;
@@ -156,6 +157,38 @@ namespace Tests
 				Assert.True(player.Items.Values.Sum() > items);
 				play.Run("tap", "wait 2");
 				Assert.False(Open<RandomEventMysteriousBox>());
+			}
+		}
+
+		[Fact]
+		public void DefeatingEveryRulerShowsTheVictoryAsksForARatingAndTheMenuPaysTheReward()
+		{
+			using (var play = NewCampaign(new Play().ToMenu()))
+			{
+				WorldController world = WorldController.Instance;
+				int exp = Data.LoadEXP();
+				// Won battles over the rulers' forts, their capitals last, as the battle saves them.
+				foreach (int fort in world.GetFortresses().Where(f => f.Owner > 1).OrderBy(f => f.IsCapital).Select(world.GetFortressIndex).ToList())
+				{
+					Ruler player = WorldController.Instance.GetRuler(0);
+					var none = new List<Character> { null, null, null, null, null, null };
+					Data.SaveBattleResult(new BattleResult(true, new List<Character> { new Character(1, player), null, null, null, null, null }, none, new List<Character>(), new List<Character>(), fort, 0, false, false, player.Items));
+					LoadingController.LoadLevel("WorldMap1");
+					play.Run("wait 12");
+				}
+				play.Run("wait 15");
+				Assert.Equal(1, Data.GetVictoryCount(ZenvonixConstants.STAGES.TUTORIAL));
+				Assert.Equal("100", Play.Find<UILabel>("WorldVictoryController/panel/exp/earnedGP").text);
+				Assert.Equal("I just finished Tutorial skirmish map. Can you do the same?", Object.FindObjectOfType<FBShareButton>().description);
+				Assert.StartsWith("Congratulation for winning the skirmish!", AndroidNativePrompts.Pending);
+				play.Run("answer RATED");
+				Assert.Contains("market://details", play.Output.ToString());
+				Assert.False(Data.ShouldRate());
+
+				play.Run("tap WorldVictoryController OK", "wait 8");
+				Assert.Equal("MainMenu", play.Scene);
+				Assert.Equal(exp + 100, Data.LoadEXP());
+				Assert.Null(Data.LoadCampaignReward());
 			}
 		}
 	}
