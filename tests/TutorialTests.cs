@@ -82,6 +82,18 @@ namespace Tests
 				play.Run("tap Enemy 1", "wait 8");
 				Assert.Equal(67, Saved);
 				Assert.True(UICamera.eventHandler.useTouch);
+
+				// The battle won (the last enemy weakened, as in J32): a tap on the result reloads the map.
+				play.Run("wait 8");
+				Play.Find<InGameCharacter>("Enemy 1").ReduceHealth(Play.Find<InGameCharacter>("Enemy 1").Health - 1);
+				play.Run("tap Ally 0", "wait 1", "tap UIButton ATTACK", "wait 1", "tap Enemy 1", "wait 8");
+				Assert.Equal(InGameInputController.STATE.RESULT, input.State);
+				play.Run("tap", "wait 12");
+				Assert.Equal("WorldMap1", play.Scene);
+
+				// 67: the talk after the battle; 68 (the march) follows.
+				play.Run("tap", "wait 2");
+				Assert.Equal(68, TutorialController.LastModule);
 			}
 		}
 	}
