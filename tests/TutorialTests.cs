@@ -1,3 +1,4 @@
+using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Start;
 using UnityEngine;
@@ -94,6 +95,42 @@ namespace Tests
 				// 67: the talk after the battle; 68 (the march) follows.
 				play.Run("tap", "wait 2");
 				Assert.Equal(68, TutorialController.LastModule);
+
+				// The computer ruler's turn; then the march from the fort the army took (68), its other fort,
+				// now its capital (69), and the attack (70): step 71 is saved.
+				world = WorldController.Instance;
+				Fortress taken = world.GetFortresses().Single(f => f.IsOwnedByPlayer && f != world.GetPlayerCapital(0));
+				play.Run("tap ConfirmShowButton END_TURN", "wait 1", "tap ConfirmButton CONFIRM", "wait 30");
+				Assert.True(world.IsPlayerTurn);
+				play.Run("tap " + taken.name, "wait 2", "tap InvadeButton INVADE_ON", "wait 2");
+				Assert.Equal(69, TutorialController.LastModule);
+				play.Run("tap", "wait 2");
+				Assert.Equal(70, TutorialController.LastModule);
+				Fortress last = world.GetPlayerCapital(1);
+				Assert.Same(last, world.TargetFortress);
+				// The computer ruler left it empty on its turn (seed 7): it is taken at once.
+				Assert.True(last.IsEmpty);
+				play.Run("tap FortressInfoButton ATTACK", "wait 6");
+				Assert.Equal(71, Saved);
+				Assert.Equal(1, last.Owner);
+				Assert.True(world.GetRuler(1).IsDefeated);
+
+				// The last ruler beaten: the tutorial is finished, its card shows, then the main menu.
+				Assert.True(Data.IsFinishedTutorial());
+				var victory = Object.FindObjectOfType<WorldVictoryController>();
+				for (int i = 0; i < 20 && !victory.panel.gameObject.activeSelf; i++)
+					play.Run("wait 0.5");
+				Assert.True(victory.panel.gameObject.activeSelf);
+				Assert.Equal("TUTOrIAL FINISHED", victory.label.text);
+				play.Run("wait 12");
+				Assert.Equal("MainMenu", play.Scene);
+
+				// The next title screen keeps the save: the saved step and the hero's equipment.
+				play.Start().ToTitle().Run("tap", "wait 5");
+				Assert.Equal("MainMenu", play.Scene);
+				Assert.True(Data.IsFinishedTutorial());
+				Assert.Equal(71, Saved);
+				Assert.Equal(23, Data.LoadHeroEquipment(10));
 			}
 		}
 	}

@@ -17,6 +17,18 @@ namespace Tests
 			return play.Run(ToMaps).Run("tap SelectMapItem TUTORIAL", "wait 10", "tap", "wait 1", "tap", "wait 1", "tap", "wait 1", "tap", "wait 1");
 		}
 
+		/// <summary>
+		/// A new campaign on an ordinary map (STAGE1, open after a tutorial win): a new start whose new-map notice
+		/// a tap closes, then the world's stage popup (a tap), its opening and the first turn.
+		/// </summary>
+		static Play NewStage1Campaign(Play play)
+		{
+			Data.IncreaseVictory(ZenvonixConstants.STAGES.TUTORIAL);
+			play.Start().ToTitle().Run("tap", "wait 8", "tap", "wait 3");
+			Assert.False(Host.Find("NewMapNotifController").transform.Find("panel").gameObject.activeInHierarchy);
+			return play.Run(ToMaps).Run("tap SelectMapItem STAGE1", "wait 10", "tap", "wait 10");
+		}
+
 		[Fact]
 		public void UpgradingTheCapitalTakesItsCostAndRaisesItsLevelIncomeAndSprite()
 		{
@@ -87,7 +99,7 @@ namespace Tests
 		[Fact]
 		public void AGuildQuestTakesOneEPAndPaysItsOutcomeAndWithoutEPTheNotEnoughEPPopupShows()
 		{
-			using (var play = NewCampaign(new Play().ToMenu()))
+			using (var play = NewStage1Campaign(new Play().ToMenu()))
 			{
 				Ruler player = WorldController.Instance.GetRuler(0);
 				int ep = player.EP, units = player.Population, items = player.Items.Values.Sum();
@@ -127,7 +139,7 @@ namespace Tests
 		[Fact]
 		public void TheLeprechaunDoublesTheIncomeWhereItSitsAndSellsAPotionAndABox()
 		{
-			using (var play = NewCampaign(new Play().ToMenu()))
+			using (var play = NewStage1Campaign(new Play().ToMenu()))
 			{
 				Ruler player = WorldController.Instance.GetRuler(0);
 				int skills = Skills(player);

@@ -33,6 +33,18 @@ namespace Tests
 			return play.Run(ToMaps).Run("tap SelectMapItem TUTORIAL", "wait 10", "tap", "wait 1", "tap", "wait 1", "tap", "wait 1", "tap", "wait 1");
 		}
 
+		/// <summary>
+		/// A new campaign on an ordinary map (STAGE1, open after a tutorial win): a new start whose new-map notice
+		/// a tap closes, then the world's stage popup (a tap), its opening and the first turn.
+		/// </summary>
+		static Play NewStage1Campaign(Play play)
+		{
+			Data.IncreaseVictory(ZenvonixConstants.STAGES.TUTORIAL);
+			play.Start().ToTitle().Run("tap", "wait 8", "tap", "wait 3");
+			Assert.False(Host.Find("NewMapNotifController").transform.Find("panel").gameObject.activeInHierarchy);
+			return play.Run(ToMaps).Run("tap SelectMapItem STAGE1", "wait 10", "tap", "wait 10");
+		}
+
 		[Fact]
 		public void TheCampaignResumesAsSavedAndTheOptionsQuitWithOrWithoutSaving()
 		{
@@ -64,7 +76,7 @@ namespace Tests
 		[Fact]
 		public void EndingTheTurnLetsTheComputerRulersActThenPaysIncomeRefreshesEPAndMovesTheClock()
 		{
-			using (var play = NewCampaign(new Play().ToMenu()))
+			using (var play = NewStage1Campaign(new Play().ToMenu()))
 			{
 				WorldController world = WorldController.Instance;
 				Ruler player = world.GetRuler(0);
@@ -115,15 +127,15 @@ namespace Tests
 		}
 
 		/// <summary>Continues the saved campaign after a new start of the program.</summary>
-		static Play Continue(Play play)
+		static Play Continue(Play play, string map = "TUTORIAL")
 		{
-			return play.Start().ToTitle().Run("tap", "wait 5").Run(ToMaps).Run("tap SelectMapItem TUTORIAL", "wait 3");
+			return play.Start().ToTitle().Run("tap", "wait 5").Run(ToMaps).Run("tap SelectMapItem " + map, "wait 3");
 		}
 
 		[Fact]
 		public void AnAttackLoadsTheBattleAndItsSavedResultIsAppliedOnTheNextWorldLoad()
 		{
-			using (var play = NewCampaign(new Play().ToMenu()))
+			using (var play = NewStage1Campaign(new Play().ToMenu()))
 			{
 				WorldController world = WorldController.Instance;
 				Fortress capital = world.GetPlayerCapital(0), target = capital.GetEnemyNeighbors()[0];
@@ -143,7 +155,7 @@ namespace Tests
 				Assert.False(Data.LoadBattleResult().isAttackerWin);
 
 				// Leaving the battle loses it: the attackers come home.
-				Continue(play).Run("wait 5");
+				Continue(play, "STAGE1").Run("wait 5");
 				world = WorldController.Instance;
 				Assert.Equal("Invasion failed", world.notifDesc.text);
 				Assert.Null(Data.LoadBattleResult());
@@ -187,9 +199,10 @@ namespace Tests
 		{
 			using (var play = new Play().ToMenu())
 			{
-				foreach (var stage in new[] { ZenvonixConstants.STAGES.STAGE1, ZenvonixConstants.STAGES.STAGE2, ZenvonixConstants.STAGES.STAGE3 })
+				foreach (var stage in new[] { ZenvonixConstants.STAGES.TUTORIAL, ZenvonixConstants.STAGES.STAGE1, ZenvonixConstants.STAGES.STAGE2, ZenvonixConstants.STAGES.STAGE3 })
 					Data.IncreaseVictory(stage);
-				play.Run(ToMaps).Run("tap SelectMapItem TUTORIAL", "wait 10", "tap", "wait 1");
+				// STAGE1 (open after the tutorial win): its stage popup closes on a tap; the intro follows the first turn.
+				play.Run(ToMaps).Run("tap SelectMapItem STAGE1", "wait 10", "tap", "wait 10", "tap", "wait 1");
 				var intro = Object.FindObjectOfType<TutorialTactics>();
 				foreach (UISprite dialog in new[] { intro.dialogQuest, intro.dialogScout, intro.dialogRiot, intro.dialogAssassin })
 				{
@@ -228,7 +241,7 @@ namespace Tests
 		[Fact]
 		public void TheClockShowsTheStageWeathersAChangeIsAnnouncedAndTheInfoPopupsOpenOnPress()
 		{
-			using (var play = NewCampaign(new Play().ToMenu()))
+			using (var play = NewStage1Campaign(new Play().ToMenu()))
 			{
 				WorldController world = WorldController.Instance;
 				ClockController clock = world.clockController;
