@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 
 /// <summary>
 /// Tutorial step 6 on the world map (its ID fixed by TutorialController): points at the fortress
@@ -7,97 +6,25 @@ using System.Collections;
 /// while the dialog lines are read; each tap shows the next line, and the tap on the last line
 /// hides the dialog and finishes the step.
 /// </summary>
-public class TutorialWorldFortressInfoUpgrade : TutorialModule
+public class TutorialWorldFortressInfoUpgrade : TutorialWorldPointerModule
 {
-	public GameObject root;
-	public UILabel dialog;
-	public string[] dialogs = {
-		"Tap this button to see the info of your fortress.",
-		"Upgrade a fortress with gold and stone to raise its level and its income."
-	};
-
 	/// <summary>
 	/// The fortress info/upgrade button of the map, set by the scene.
 	/// </summary>
 	public Transform infoButton;
-	public Transform pointer;
 
-	private bool isShown;
-	private int line;
-
-	protected override void HandleModuleChanged(int module)
+	public TutorialWorldFortressInfoUpgrade()
 	{
-		if (module == moduleID) {
-			Show();
-		}
+		dialogs = new string[] {
+			"Tap this button to see the info of your fortress.",
+			"Upgrade a fortress with gold and stone to raise its level and its income."
+		};
 	}
 
-	/// <summary>
-	/// The step can arrive while the map is still loading, so the dialog waits for the loading
-	/// screen to go, as TutorialModule1 does.
-	/// </summary>
-	protected override IEnumerator StartShowing()
+	protected override void PlacePointer()
 	{
-		while (LoadingController.IsLoading) {
-			yield return new WaitForSeconds(0.1f);
-		}
-
-		line = 0;
-		dialog.text = dialogs[line];
-		root.SetActive(true);
 		// The pointer sits 50 units above the button.
 		pointer.parent = infoButton;
 		pointer.localPosition = new Vector3(0, 50, 0);
-		pointer.gameObject.SetActive(true);
-
-		AzureSoundManager2D.PlaySFX("SFX_ShowDialog");
-
-		isShown = true;
-		StartCoroutine(EnableInput());
-	}
-
-	/// <summary>
-	/// Puts the pointer back under root, so it hides with it, and reports the step finished only
-	/// after that.
-	/// </summary>
-	protected override IEnumerator StartHiding()
-	{
-		isShown = false;
-		pointer.parent = root.transform;
-		root.SetActive(false);
-
-		AzureSoundManager2D.PlaySFX("SFX_DialogueClose");
-
-		ThrowFinishedEvent();
-		yield break;
-	}
-
-	/// <summary>
-	/// A tap is a press then a release seen here, so the release that ended the previous step
-	/// does not skip a line.
-	/// </summary>
-	private IEnumerator EnableInput()
-	{
-		bool pressed = false;
-
-		while (isShown) {
-			if (Input.GetMouseButtonDown(0)) {
-				pressed = true;
-			}
-			else if (pressed && Input.GetMouseButtonUp(0)) {
-				pressed = false;
-				line++;
-
-				if (line >= dialogs.Length) {
-					Hide();
-					yield break;
-				}
-
-				dialog.text = dialogs[line];
-				AzureSoundManager2D.PlaySFX("SFX_Assign");
-			}
-
-			yield return null;
-		}
 	}
 }
