@@ -82,7 +82,7 @@ namespace Start
 			}
 			if (typeof(UnityEngine.Object).IsAssignableFrom(type) || typeof(Delegate).IsAssignableFrom(type))
 				return null;
-			if (type.Assembly == game && type.IsClass && !type.IsAbstract && type.Attributes.HasFlag(TypeAttributes.Serializable) && type.GetConstructor(Type.EmptyTypes) != null)
+			if (type.Assembly == game && type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
 				return Activator.CreateInstance(type);
 			return null;
 		}
