@@ -6,16 +6,6 @@ public class UICamera : MonoBehaviour
 {
 	static readonly List<UICamera> list = new List<UICamera>();
 
-	/// <summary>
-	/// The object under the pointer while a tap is handed out; null otherwise.
-	/// </summary>
-	public static GameObject hoveredObject;
-
-	/// <summary>
-	/// The UICamera handing out the current event; null outside of one.
-	/// </summary>
-	public static UICamera current;
-
 	public bool useMouse = true;
 	public bool useTouch = true;
 
@@ -74,19 +64,9 @@ public class UICamera : MonoBehaviour
 		if (button != null && !button.isEnabled)
 			return false;
 
-		current = taker;
-		hoveredObject = target;
-		try
-		{
-			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
-		}
-		finally
-		{
-			current = null;
-			hoveredObject = null;
-		}
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 }

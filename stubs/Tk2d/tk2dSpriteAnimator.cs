@@ -6,11 +6,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 {
 	public tk2dSpriteAnimation Library;
 
-	/// <summary>
-	/// Raised when a clip that does not loop has played for its length.
-	/// </summary>
-	public event Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
-
 	tk2dBaseSprite mSprite;
 	tk2dSpriteAnimationClip mClip;
 	float mTime;
@@ -83,8 +78,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		if (mTime >= mClip.Length)
 		{
 			mPlaying = false;
-			if (AnimationCompleted != null)
-				AnimationCompleted(this, mClip);
 		}
 	}
 }
