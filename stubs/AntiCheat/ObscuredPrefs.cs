@@ -38,16 +38,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			PlayerPrefs.SetString(key, value);
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			return PlayerPrefs.GetFloat(key, defaultValue);
-		}
-
-		public static void SetFloat(string key, float value)
-		{
-			PlayerPrefs.SetFloat(key, value);
-		}
-
 		public static bool HasKey(string key)
 		{
 			return PlayerPrefs.HasKey(key);
@@ -56,11 +46,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static void DeleteKey(string key)
 		{
 			PlayerPrefs.DeleteKey(key);
-		}
-
-		public static void DeleteAll()
-		{
-			PlayerPrefs.DeleteAll();
 		}
 
 		public static void Save()

@@ -20,11 +20,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return instanceID;
-		}
-
 		internal void NewIdentity()
 		{
 			instanceID = nextID++;
@@ -492,10 +487,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled
-		{
-			get { return isEnabled && gameObject.activeInHierarchy; }
-		}
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -528,11 +519,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time)
 		{
 			Engine.Invoke(this, methodName, time);
-		}
-
-		public void CancelInvoke()
-		{
-			Engine.CancelInvoke(this);
 		}
 
 		public static void print(object message)
@@ -666,12 +652,6 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value.x, value.y, value.z); }
-		}
-
 		public Vector3 up
 		{
 			get { return rotation * Vector3.up; }
@@ -708,11 +688,6 @@ namespace UnityEngine
 		public void Rotate(float x, float y, float z)
 		{
 			Rotate(new Vector3(x, y, z));
-		}
-
-		public void Translate(Vector3 delta)
-		{
-			position = position + rotation * delta;
 		}
 
 		internal void Detach()

@@ -455,11 +455,6 @@ namespace UnityEngine
 			invokes.Add(new Invocation { Target = target, Method = method, Due = Time.time + delay });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour target)
-		{
-			invokes.RemoveAll(i => ReferenceEquals(i.Target, target));
-		}
-
 		static void Finish(Coroutine co, bool resumeWaiters)
 		{
 			if (co.Finished)

@@ -182,11 +182,6 @@ namespace UnityEngine
 			return values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			return values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			return values.TryGetValue(key, out string v) ? v : defaultValue;
@@ -195,11 +190,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value)
 		{
 			Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-		}
-
-		public static void SetFloat(string key, float value)
-		{
-			Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		public static void SetString(string key, string value)
@@ -216,12 +206,6 @@ namespace UnityEngine
 		public static void DeleteKey(string key)
 		{
 			dirty |= values.Remove(key);
-		}
-
-		public static void DeleteAll()
-		{
-			values.Clear();
-			dirty = true;
 		}
 
 		public static void Save()
@@ -587,11 +571,6 @@ namespace UnityEngine
 					main = Engine.BuildAsset(() => AssetBuilder != null ? AssetBuilder(name) : new GameObject(name));
 				return main;
 			}
-		}
-
-		public Object mainAsset
-		{
-			get { return Main; }
 		}
 
 		public Object LoadAsset(string assetName, Type type)
