@@ -19,11 +19,14 @@ namespace Start
 			typeof(ShopFusionSpecialController), typeof(AzureAdMobAds), typeof(AzureVideoAdsController), typeof(NotEnoughJewelController),
 			typeof(UpgradeBonusController), typeof(FusionAnimationController), typeof(SpecialFusionAnimationController),
 			typeof(MainMenuEmeraldController), typeof(MainMenuSapphireController), typeof(TutorialController),
-			typeof(TutorialModuleGreetings), typeof(TutorialModuleEquipHero), typeof(TutorialGoSkirmish),
+			typeof(TutorialModuleGreetings), typeof(TutorialModuleEquipHero), typeof(TutorialGoSkirmish), typeof(TutorialLevelUp),
 		};
 
 		/// <summary>Buttons that hand out free currency: a release scene holds none.</summary>
 		static readonly MainMenuButton.ACTION[] debug = { MainMenuButton.ACTION.DEBUG_GETGP, MainMenuButton.ACTION.DEBUG_GETJEWEL };
+
+		/// <summary>Close buttons of screens the menu holds none of (their show actions do nothing), so no back key lands on them.</summary>
+		static readonly MainMenuButton.ACTION[] noScreen = { MainMenuButton.ACTION.CLOSE_REDEEM, MainMenuButton.ACTION.FB_LIKE_CONFIRM_HIDE };
 
 		/// <summary>What a screen holds beyond its filled references: its arrays and starting state.</summary>
 		static Component Setup(Component c)
@@ -40,7 +43,17 @@ namespace Start
 					plus.gameObject.AddComponent<BoxCollider>();
 				}
 				Hidden(rank, "level", "progressLabel", "progressBar", "levelBonus");
+				// The window is stored opaque: the level-up shows it as it is, only the rank info fades it in.
+				rank.panel.alpha = 1f;
 				return c;
+			case MainMenuController menu:
+				menu.backgroundPanel.alpha = 0f;
+				menu.backgroundPanel.gameObject.SetActive(false);
+				break;
+			case TutorialLevelUp hint:
+				hint.dialogs = new[] { "Your rank went up, my lord!", "A higher rank gives your units more HP, damage, evasion and accuracy." };
+				hint.tweeners = new[] { Compose.Add<AzureTweener>("tweener", hint.transform) };
+				break;
 			case UpgradeBonusController upgrade:
 				Buttons<UpgradeBonusConfirmButton, UpgradeBonusConfirmButton.ACTION>(upgrade.transform, (b, a) => b.action = a);
 				break;
@@ -194,6 +207,21 @@ namespace Start
 			}
 		}
 
+		/// <summary>
+		/// The menu's city: a rotator and the drag handler on its collider, seen by the main camera
+		/// below the menu's buttons, so a drag on it never starts on a button.
+		/// </summary>
+		static GameObject City(Camera cam)
+		{
+			GameObject city = Compose.Node("City");
+			city.transform.position = new Vector3(0f, -3f, 1f);
+			var drag = city.AddComponent<MainMenuRotatorDrag>();
+			drag.rotator = city.AddComponent<MainMenuRotator>();
+			drag.cam = cam;
+			city.AddComponent<BoxCollider>().size = new Vector3(16f, 3f, 1f);
+			return city;
+		}
+
 		/// <summary>One button per action of a button type, named after its class and action.</summary>
 		internal static void Buttons<T, A>(Transform parent, Action<T, A> set) where T : Component
 		{
@@ -244,7 +272,7 @@ namespace Start
 			var built = screens.Select(type => Setup(Compose.Add(type, type.Name))).ToList();
 			roots.AddRange(built.Select(c => c.gameObject));
 			GameObject menu = Compose.Node("Menu");
-			foreach (MainMenuButton.ACTION action in Enum.GetValues(typeof(MainMenuButton.ACTION)).Cast<MainMenuButton.ACTION>().Except(debug))
+			foreach (MainMenuButton.ACTION action in Enum.GetValues(typeof(MainMenuButton.ACTION)).Cast<MainMenuButton.ACTION>().Except(debug).Except(noScreen))
 			{
 				var b = Compose.Add<MainMenuButton>("MainMenuButton " + action, PlaceOf(action, menu.transform, built));
 				b.action = action;
@@ -254,6 +282,7 @@ namespace Start
 			Extras(menu.transform, built);
 			Tutorial(menu.transform, built);
 			roots.Add(menu);
+			roots.Add(City(roots[0].GetComponent<Camera>()));
 			return roots;
 		}
 	}

@@ -18,6 +18,8 @@ namespace Start
 				MainMenu.Buttons<ShopChestButton, ShopChestButton.ACTION>(chest.transform, (b, a) => b.action = a);
 				chest.transform.Find("ShopChestButton CHEST_CHARACTER").SetParent(chest.charBox.transform, false);
 				chest.transform.Find("ShopChestButton CHEST_STARTER").SetParent(chest.promoBox.transform, false);
+				// Neither the button nor the shop sells CHEST_EPIC2.
+				UnityEngine.Object.DestroyImmediate(chest.transform.Find("ShopChestButton CHEST_EPIC2").gameObject);
 				Button<ShopChestCancelButton>("ShopChestCancelButton", chest.transform);
 				break;
 			case ShopJewelController jewel:

@@ -19,14 +19,22 @@ namespace Tests
 			using (var play = new Play().ToMenu())
 			{
 				int items = Data.LoadEquipments().Values.Sum();
-				Data.SaveCampaignReward(new CampaignReward(100, 50) { Boxes = new[] { 1 } });
+				Data.SaveCampaignReward(new CampaignReward(100, 150) { Boxes = new[] { 1 } });
 				Data.IncreaseVictory(ZenvonixConstants.STAGES.TUTORIAL);
 				Data.IncreaseVictory(ZenvonixConstants.STAGES.STAGE2);
-				play.Start().ToTitle().Run("tap", "wait 8");
+				play.Start().ToTitle().Run("tap", "wait 10");
 				Assert.Equal(400, Data.LoadEmerald());
-				Assert.Equal(50, Data.LoadEXP());
+				Assert.Equal(150, Data.LoadEXP());
 				Assert.Equal(items + 1, Data.LoadEquipments().Values.Sum());
 				Assert.Null(Data.LoadCampaignReward());
+
+				// The rank goes up: the level-up window shows the new rank and bonus, then the one-time
+				// hint; the notices wait until the window is closed.
+				Assert.Equal("2", Play.Find<UILabel>("RankInfoController/panel/infoLevel").text);
+				Assert.Equal("+10", Play.Find<UILabel>("RankInfoController/panel/infoHP").text);
+				Assert.True(Showing("RankInfoController/panel") && Showing("TutorialLevelUp/panel"));
+				play.Run("tap", "wait 1", "tap", "wait 2", "tap MainMenuButton CLOSE_RANK_INFO", "wait 3");
+				Assert.True(Data.LoadLevelUpInfo());
 
 				Assert.True(Play.Find<UIPanel>("NewMapNotifController/panel").gameObject.activeInHierarchy);
 				play.Run("tap", "wait 3", "tap", "wait 3");
@@ -43,8 +51,21 @@ namespace Tests
 		{
 			using (var play = new Play().ToMenu())
 			{
+				// On the plain menu the back key asks to quit, and no background covers the menu.
+				play.Run("key escape");
+				Assert.Equal("Notice: Are you sure want to quit the game?", AndroidNativePrompts.Pending);
+				play.Run("answer NO");
+				Assert.False(play.Ended);
+				UIPanel background = Object.FindObjectOfType<MainMenuController>().backgroundPanel;
+				Assert.False(background.gameObject.activeSelf);
+
+				// A drag on the city tilts it up to its limit, then it springs back.
+				play.Run("drag City 600 0", "wait 1");
+				Assert.Equal(10f, Object.FindObjectOfType<MainMenuRotator>().t);
+
 				play.Run("tap MainMenuButton SHOW_ACHIEVEMENT", "wait 1");
 				Assert.True(Showing("AchievementController/panel"));
+				Assert.Equal(1f, background.alpha);
 				play.Run("tap MainMenuButton HIDE_ACHIEVEMENT", "wait 1");
 				Assert.False(Host.Find("AchievementController").transform.Find("panel").gameObject.activeSelf && Play.Find<UIPanel>("AchievementController/panel").alpha > 0f);
 

@@ -26,6 +26,7 @@ namespace Tests
 				var before = Data.LoadEquipments();
 				int items = before.Values.Sum();
 				play.Run("tap MainMenuButton SHOW_SHOP", "wait 2", "tap MainMenuButton SHOW_SHOP_CHEST", "wait 2");
+				Assert.Throws<System.ArgumentException>(() => Host.Find("ShopChestButton CHEST_EPIC2"));
 				play.Run("tap ShopChestButton CHEST_COMMON", "wait 1", "tap ShopChestCancelButton", "wait 2");
 				Assert.Equal(300, Data.LoadEmerald());
 

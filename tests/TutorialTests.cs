@@ -44,7 +44,9 @@ namespace Tests
 				Assert.Equal(3, TutorialController.LastModule);
 
 				// To the skirmish maps and the tutorial map: step 4 is saved.
-				play.Run("tap", "wait 2", "tap MainMenuButton SHOW_BATTLE_TOP", "wait 2", "tap", "wait 2", "tap MainMenuButton SHOW_MAPS", "wait 2", "tap SelectMapItem TUTORIAL", "wait 10");
+				play.Run("tap", "wait 2", "tap MainMenuButton SHOW_BATTLE_TOP", "wait 2", "tap", "wait 2", "tap MainMenuButton SHOW_MAPS", "wait 2");
+				Assert.Equal(2.8f, Object.FindObjectOfType<MainMenuRotator>().t, 3);
+				play.Run("tap SelectMapItem TUTORIAL", "wait 10");
 				Assert.Equal("WorldMap1", play.Scene);
 				Assert.Equal(4, Saved);
 

@@ -248,6 +248,8 @@ namespace UnityEngine
 
 		internal static void Activate(GameObject go)
 		{
+			// A child that a component switches on here is brought to life by that SetActive alone.
+			Transform[] children = go.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
 			foreach (Component c in go.components.ToArray())
 			{
 				if (!go.activeInHierarchy)
@@ -256,7 +258,7 @@ namespace UnityEngine
 					continue;
 				Awaken(c);
 			}
-			foreach (Transform child in go.transform)
+			foreach (Transform child in children)
 			{
 				if (child.gameObject.activeSelf && go.activeInHierarchy)
 					Activate(child.gameObject);
