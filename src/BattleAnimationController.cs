@@ -769,6 +769,7 @@ public class BattleAnimationController : MonoBehaviour
 		ShowTextWithIndex(AttackText(result.IsHit, result.IsCritical, result.Damage), target, 0);
 		target.UpdateHealth();
 		target.UpdateAP();
+		attacker.UpdateAP();
 		target.ShowAilments();
 
 		yield return attack;

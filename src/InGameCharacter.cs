@@ -9,8 +9,8 @@ using System.Collections.Generic;
 /// counts as dead and is not drawn.
 /// The deploy code sets BaseChar, equipmentID and the handicap, and InitCharacter (run on Start,
 /// or by the dungeon when it deploys a wave) builds the battle stats from them: the unit's level
-/// row of the unit table, scaled by the handicap, plus the equipment. Buffs add to the Total*
-/// stats while they last.
+/// row of the unit table, scaled by the handicap, plus the equipment and the side's bonus. Buffs
+/// add to the Total* stats while they last.
 /// </summary>
 [AddComponentMenu("Ingame/InGameCharacter")]
 public class InGameCharacter : MonoBehaviour
@@ -513,8 +513,8 @@ public class InGameCharacter : MonoBehaviour
 	/// Builds the battle stats from BaseChar, the handicap and equipmentID, and starts the unit
 	/// fresh: no buffs, no ailments, health and AP as the handicap's hp and ap shares of the
 	/// maximum (full without a handicap, at least 1 HP). The handicap scales damage (str),
-	/// accuracy and evasion (agi), maximum HP (vit) and the regeneration rates. An empty slot
-	/// gets zero stats and is hidden.
+	/// accuracy and evasion (agi), maximum HP (vit) and the regeneration rates; the side's bonus
+	/// adds to HP, damage, evasion and accuracy. An empty slot gets zero stats and is hidden.
 	/// </summary>
 	public void InitCharacter()
 	{
@@ -532,6 +532,7 @@ public class InGameCharacter : MonoBehaviour
 			equipment = null;
 
 			SetVisible(false);
+			UpdateAP();
 			return;
 		}
 
@@ -550,12 +551,12 @@ public class InGameCharacter : MonoBehaviour
 
 		level = baseChar.Level;
 
-		maxHealth = System.Math.Max(1, Mathf.FloorToInt(baseChar.MaxHealth * vit + 0.5f) + (equipment != null ? equipment.HP : 0));
+		maxHealth = System.Math.Max(1, Mathf.FloorToInt(baseChar.MaxHealth * vit + 0.5f) + (equipment != null ? equipment.HP : 0) + (int)Bonus(UpgradeBonus.STATS.HP));
 		maxAP = baseChar.MaxAP + (equipment != null ? equipment.AP : 0);
 		apRegen = baseChar.APRegen + (equipment != null ? equipment.RegenAP : 0);
-		damage = baseChar.Damage * str + (equipment != null ? equipment.Damage : 0);
-		accuracy = baseChar.Accuracy * agi + (equipment != null ? equipment.Accuracy : 0f);
-		evasion = baseChar.Evasion * agi + (equipment != null ? equipment.Evasion : 0f);
+		damage = baseChar.Damage * str + (equipment != null ? equipment.Damage : 0) + Bonus(UpgradeBonus.STATS.DMG);
+		accuracy = baseChar.Accuracy * agi + (equipment != null ? equipment.Accuracy : 0f) + Bonus(UpgradeBonus.STATS.ACC);
+		evasion = baseChar.Evasion * agi + (equipment != null ? equipment.Evasion : 0f) + Bonus(UpgradeBonus.STATS.EVA);
 		criticalRate = baseChar.CriticalRate + (equipment != null ? equipment.CR : 0f);
 		criticalDamage = baseChar.CriticalDamage + (equipment != null ? equipment.CD / 100f : 0f);
 
@@ -574,6 +575,22 @@ public class InGameCharacter : MonoBehaviour
 			Debug.Log(name + ": " + PortraitName + " lv " + level + " HP " + health + "/" + maxHealth + " AP " + ap + "/" + maxAP
 				+ " DMG " + damage + " ACC " + accuracy + " EVA " + evasion + " CR " + criticalRate + " CD " + criticalDamage);
 		}
+	}
+
+	/// <summary>
+	/// The side's bonus to a stat: the player's units get their rank's plus the bought boost (the
+	/// sums the rank window shows), the PvP rival's units the rival's ("HP:n|DMG:n|EVA:n|ACC:n"),
+	/// other enemies none.
+	/// </summary>
+	float Bonus(UpgradeBonus.STATS stat)
+	{
+		if (isEnemy)
+		{
+			return Communicator.IsPVP ? float.Parse(Communicator.RivalBonus.Split('|')[(int)stat].Split(':')[1], System.Globalization.CultureInfo.InvariantCulture) : 0f;
+		}
+
+		RankData.RankBonus rank = ZenvonixData.RankDictionary[PVPController.PlayerLevel()].Bonus;
+		return new float[] { rank.HP, rank.DMG, rank.EVA, rank.ACC }[(int)stat] + UpgradeBonus.GetCurrentBonus(stat);
 	}
 
 	void LoadAnimation()

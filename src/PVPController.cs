@@ -251,7 +251,7 @@ public class PVPController : MainMenuGUIController
 	/// <summary>
 	/// The highest rank the player's EXP reaches, walked as RankInfoController walks the ranks.
 	/// </summary>
-	int PlayerLevel ()
+	public static int PlayerLevel ()
 	{
 		int level = 0;
 		foreach (RankData rank in ZenvonixData.RankDictionary.Values) {

@@ -38,8 +38,9 @@ namespace Start
 		/// <summary>
 		/// The dungeon screen: a picker per unit a player can own (common, special and hero units) in
 		/// the grid, a slot per team member (its unit sprite on the Character layer, circle and draw
-		/// order), BEGIN under the disabler and HELP with its popup; the reward list with SHOW, HIDE
-		/// and CLAIM (under the claim blocker) in its own panel.
+		/// order), BEGIN under the disabler and HELP with its popup; the reward list (current white,
+		/// disabled grey, claimed green) with SHOW, HIDE and CLAIM (under the claim blocker) in its
+		/// own panel.
 		/// </summary>
 		static void Dungeon(SelectUnitDungeonController c)
 		{
@@ -75,6 +76,9 @@ namespace Start
 			c.info.panel.gameObject.SetActive(false);
 
 			c.rewards = rewards;
+			c.textColorCurrent = c.frameColorCurrent = Color.white;
+			c.textColorDisabled = c.frameColorDisabled = Color.gray;
+			c.textColorClaimed = c.frameColorClaimed = new Color(0.4f, 0.8f, 0.3f, 1f);
 			Transform list = c.rewardPanel.transform;
 			c.rewardRequirements = rewards.Select((r, i) => Compose.Add<UILabel>("requirement " + (i + 1), list)).ToArray();
 			c.rewardLabels = rewards.Select((r, i) => Compose.Add<UILabel>("reward " + (i + 1), list)).ToArray();

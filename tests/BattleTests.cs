@@ -100,6 +100,7 @@ namespace Tests
 				int hp = front.Health;
 				play.Run("tap Enemy 0", "wait 1");
 				Assert.True(front.Health < hp);
+				Assert.Equal(knight.AP.ToString(), knight.apLabel.text);
 				Assert.Contains(Object.FindObjectsOfType<DamageTextAnimation>(), t => t.text.text.EndsWith((hp - front.Health).ToString()));
 				ToCommand(play);
 

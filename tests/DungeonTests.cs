@@ -72,6 +72,7 @@ namespace Tests
 					if (wave == 4)
 					{
 						Assert.Single(Input.enemies, u => u.IsExist);
+						Assert.All(Input.enemies.Skip(1), u => Assert.Equal("", u.apLabel.text));
 						Assert.Contains(Input.enemies[0].BaseChar.ID, new[] { 18, 20, 21, 27 });
 					}
 				}
@@ -114,6 +115,8 @@ namespace Tests
 				play.Run("tap OpenBoxButton", "wait 1", "tap OpenBoxButton", "wait 2", "tap SelectUnitDungeonButton REWARD_CLAIM", "wait 1");
 				Assert.Equal(1, Data.GetRewardDungeonIndex());
 				Assert.Equal("Claimed", Text("reward 1"));
+				Assert.Contains("reward 1: Claimed", Host.Show());
+				Assert.Equal(3, Enumerable.Range(1, 3).Select(i => Play.Find<UILabel>("reward " + i).color).Distinct().Count());
 			}
 		}
 	}

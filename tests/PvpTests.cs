@@ -26,6 +26,9 @@ namespace Tests
 		{
 			using (var play = new Play().ToMenu())
 			{
+				// An HP boost bought, and rank 2 reached: both reach the player's units in the battle.
+				play.Run("tap MainMenuButton RANK_INFO", "wait 3", "tap UpgradeBonusButton HP", "wait 1", "tap UpgradeBonusConfirmButton CONFIRM", "wait 7", "tap MainMenuButton CLOSE_RANK_INFO", "wait 2");
+				Data.SaveEXP(ZenvonixData.RankDictionary[2].RequiredEXP);
 				play.Run("tap MainMenuButton PVP_SHOW", "wait 1", "tap PVPNavigationButton TEAM");
 				play.Run("tap SelectUnitPVPItem Knight", "tap SelectUnitPVPItem Archer", "tap SelectUnitPVPItem Mage", "tap SelectUnitPVPItem Levanti");
 				play.Run("tap PVPNavigationButton RANKING", "tap PVPNavigationButton BATTLE", "wait 1");
@@ -52,6 +55,8 @@ namespace Tests
 					play.Run("wait 0.25");
 				Assert.Equal(new[] { 1, 2, 3, 9 }, battle.allies.Where(u => u.IsExist).Select(u => u.BaseChar.ID));
 				Assert.Equal(new[] { 9, 10, 1, 2 }, battle.enemies.Where(u => u.IsExist).Select(u => u.BaseChar.ID));
+				Assert.Equal((int)battle.allies[0].BaseChar.MaxHealth + 10 + 10, battle.allies[0].MaxHealth);
+				Assert.Equal((int)battle.enemies[0].BaseChar.MaxHealth + 5, battle.enemies[0].MaxHealth);
 				foreach (InGameCharacter u in battle.enemies.Where(u => !u.IsDead))
 				{
 					u.ReduceHealth(u.Health - 1);
