@@ -9,7 +9,7 @@ using UnityEngine;
 public class TutorialWorldFortressInfoUpgrade : TutorialWorldPointerModule
 {
 	/// <summary>
-	/// The fortress info/upgrade button of the map, set by the scene.
+	/// Where the fortress info/upgrade button shows, set by the scene.
 	/// </summary>
 	public Transform infoButton;
 

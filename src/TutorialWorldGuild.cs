@@ -9,7 +9,7 @@ using UnityEngine;
 public class TutorialWorldGuild : TutorialWorldPointerModule
 {
 	/// <summary>
-	/// The guild (quest) button of the map, set by the scene.
+	/// Where the guild (quest) button shows, set by the scene.
 	/// </summary>
 	public Transform guildButton;
 

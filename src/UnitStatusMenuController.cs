@@ -31,7 +31,7 @@ public class UnitStatusMenuController : MonoBehaviour
 
 	/// <summary>
 	/// Pages and their tab buttons, in the order of ShowTab: 0 first skill, 1 second skill,
-	/// 2 equipment.
+	/// 2 equipment. The two skill tabs show the one set of skill widgets, so they share a page.
 	/// </summary>
 	public GameObject[] tabPages;
 	public GameObject[] tabButtons;
@@ -110,7 +110,7 @@ public class UnitStatusMenuController : MonoBehaviour
 
 		currentTab = tab;
 		for (int i = 0; i < tabPages.Length; i++)
-			tabPages[i].SetActive(i == tab);
+			tabPages[i].SetActive(tabPages[i] == tabPages[tab]);
 
 		if (tab == TAB_EQUIPMENT)
 			ShowEquipment();

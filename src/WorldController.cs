@@ -1896,8 +1896,11 @@ public class WorldController : MonoBehaviour
 
         for (int i = 0; i < req.attackingUnits.Count; i++)
             attackedFort.AssignUnit(req.attackingUnits[i], i);
+        rulers[0].OnPopulationChanged();
 
-        SaveWorld();
+        // A claim that ended the game has deleted the campaign already.
+        if (!isEnded)
+            SaveWorld();
 
         shouldShowSides = false;
         SelectedFortress = null;
@@ -2092,6 +2095,8 @@ public class WorldController : MonoBehaviour
             }
         }
 
+        // The units placed back change the player's population.
+        rulers[0].OnPopulationChanged();
         Data.DeleteBattleResult();
 
         // No save after the game has ended, because the campaign data was already deleted by the

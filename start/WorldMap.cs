@@ -90,6 +90,9 @@ namespace Start
 				world.assassinateTweeners = Tweeners(world.assassinatePanel.transform);
 				foreach (UIPanel panel in new[] { world.scoutPanel, world.riotPanel, world.assassinatePanel, world.notifPanel })
 					panel.gameObject.SetActive(false);
+				// The scene's release button takes the fort's selection back, so the side panels (end turn) show again.
+				world.fortressReleaseButton.AddComponent<BoxCollider>();
+				world.fortressReleaseButton.AddComponent<UIButton>().onClick.Add(world.RelaseaseSelectedFortress);
 				world.fortressReleaseButton.SetActive(false);
 				Cancel<ScoutButton>(world.scoutCancel, "ScoutButton SCOUT_OFF").action = ScoutButton.ACTION.SCOUT_OFF;
 				Cancel<RiotButton>(world.riotCancel, "RiotButton RIOT_OFF").action = RiotButton.ACTION.RIOT_OFF;
@@ -160,7 +163,6 @@ namespace Start
 				confirm.text.transform.SetParent(confirm.ConfirmPanel.transform, false);
 				confirm.subText.transform.SetParent(confirm.ConfirmPanel.transform, false);
 				confirm.ConfirmPanel.SetActive(false);
-				Button<ConfirmShowButton>("ConfirmShowButton END_TURN", confirm.transform.parent).state = ConfirmWindowController.STATE.END_TURN;
 				break;
 			case WorldActionButtonController actions:
 				actions.attackButton = Action<InvadeButton>(actions, actions.attackButton, "InvadeButton INVADE_ON");
@@ -186,6 +188,8 @@ namespace Start
 				var tactics = Button<CommandButton>("CommandButton TACTICS", command.transform);
 				tactics.action = CommandButton.ACTION.TACTICS;
 				tactics.gameObject.AddComponent<UIButton>();
+				// End turn is one of the player's commands; the panel's colliders start off until a player turn shows it.
+				Button<ConfirmShowButton>("ConfirmShowButton END_TURN", command.transform).state = ConfirmWindowController.STATE.END_TURN;
 				command.tacticsCurve = Linear();
 				command.tacticsButtons = new[]
 				{
@@ -194,6 +198,8 @@ namespace Start
 					Tactic<RiotButton>(command, "RiotButton RIOT_ON"),
 					Tactic<AssassinateButton>(command, "AssassinateButton ASSASSINATE_ON"),
 				};
+				foreach (Collider button in command.GetComponentsInChildren<Collider>(true))
+					button.enabled = false;
 				break;
 			case ExitController exit:
 				foreach (ConfirmExitButton.ACTION action in Enum.GetValues(typeof(ConfirmExitButton.ACTION)))

@@ -152,7 +152,7 @@ namespace Start
 		}
 
 		/// <summary>A popup's text pages: the shown label, and the hidden labels whose texts it takes in turn.</summary>
-		static UILabel[] Pages(Transform parent, UILabel shown, params string[] texts)
+		internal static UILabel[] Pages(Transform parent, UILabel shown, params string[] texts)
 		{
 			shown.transform.SetParent(parent, false);
 			return texts.Select((text, i) =>
@@ -268,7 +268,8 @@ namespace Start
 			c.name = "UnitStatusMenuController";
 			var tabs = new[] { UnitStatusMenuButton.ACTION.TAB_SKILL1, UnitStatusMenuButton.ACTION.TAB_SKILL2, UnitStatusMenuButton.ACTION.TAB_EQUIPMENT };
 			c.tabButtons = tabs.Select(a => Status(a, c.transform).gameObject).ToArray();
-			c.tabPages = tabs.Select(a => Compose.Node("page " + a, c.transform)).ToArray();
+			GameObject skills = Compose.Node("page skills", c.transform);
+			c.tabPages = new[] { skills, skills, Compose.Node("page " + tabs[2], c.transform) };
 			foreach (Component part in new Component[] { c.skillIcon, c.skillName, c.skillLevel, c.skillDescription, c.skillCostGold, c.skillCostStone, c.skillUpgradeButton.transform, c.skillMaxLabel.transform })
 				part.transform.SetParent(c.tabPages[0].transform, false);
 			foreach (Component part in new Component[] { c.equipIcon, c.equipName, c.equipStats })

@@ -16,11 +16,13 @@ namespace Start
 			resources.pointer = Pointer(resources.root.transform);
 			var fortress = Step<TutorialWorldFortress>(ui, built);
 			fortress.pointer = Pointer(fortress.root.transform);
+			// The fort's info button and the guild sit in panels that are off while steps 6 and 7 show (no fort
+			// chosen; the guild locked until the tutorial ends), so each step marks their place in its own dialog.
 			var info = Step<TutorialWorldFortressInfoUpgrade>(ui, built);
-			info.infoButton = Named("FortressInfoButton SHOW");
+			info.infoButton = Compose.Node("infoButton", info.root.transform).transform;
 			info.pointer = Pointer(info.root.transform);
 			var guild = Step<TutorialWorldGuild>(ui, built);
-			guild.guildButton = Named("CommandButton GUILD");
+			guild.guildButton = Compose.Node("guildButton", guild.root.transform).transform;
 			guild.pointer = Pointer(guild.root.transform);
 			foreach (int id in new[] { 42, 43, 44 })
 				Step<TutorialModule1>(ui, built, id);
@@ -46,6 +48,13 @@ namespace Start
 			}
 			foreach (int id in new[] { 47, 70 })
 				Step<TutorialModule70>(ui, built, id);
+			// The leprechaun's hint on its first appearance: the shown label (texts[0]) takes each page's text in turn.
+			var hint = Compose.Add<TutorialLeprechaun>("TutorialLeprechaun", ui);
+			hint.tweeners = new[] { Compose.Add<AzureTweener>("tweener", hint.panel.transform) };
+			var shown = Compose.Add<UILabel>("text", hint.panel.transform);
+			shown.text = "A leprechaun! Where he sits, the fortress's income is doubled.";
+			hint.texts = WorldMapPanels.Pages(hint.panel.transform, shown, "He moves every two turns, and he may offer you a mysterious box or potion.").Prepend(shown).ToArray();
+			hint.panel.gameObject.SetActive(false);
 		}
 
 		/// <summary>The scene's link of a step's mainCam to the map's camera (tagged MainCamera), which the scene sets apart from the UI.</summary>

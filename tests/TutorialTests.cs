@@ -50,8 +50,12 @@ namespace Tests
 				Assert.Equal("WorldMap1", play.Scene);
 				Assert.Equal(4, Saved);
 
-				// Resources, fortress, fortress info and upgrade, guild (two pages each), then 42–44.
-				Taps(play, 8);
+				// Resources, fortress, fortress info and upgrade, guild (two pages each, a hand on each), then 42–44.
+				Taps(play, 4);
+				Assert.True(Object.FindObjectOfType<TutorialWorldFortressInfoUpgrade>().pointer.gameObject.activeInHierarchy);
+				Taps(play, 2);
+				Assert.True(Object.FindObjectOfType<TutorialWorldGuild>().pointer.gameObject.activeInHierarchy);
+				Taps(play, 2);
 				Assert.Equal(42, TutorialController.LastModule);
 				Taps(play, 3);
 				Assert.Equal(45, TutorialController.LastModule);
@@ -102,7 +106,7 @@ namespace Tests
 				// now its capital (69), and the attack (70): step 71 is saved.
 				world = WorldController.Instance;
 				Fortress taken = world.GetFortresses().Single(f => f.IsOwnedByPlayer && f != world.GetPlayerCapital(0));
-				play.Run("tap ConfirmShowButton END_TURN", "wait 1", "tap ConfirmButton CONFIRM", "wait 30");
+				play.Run("tap fortressReleaseButton", "wait 1", "tap ConfirmShowButton END_TURN", "wait 1", "tap ConfirmButton CONFIRM", "wait 30");
 				Assert.True(world.IsPlayerTurn);
 				play.Run("tap " + taken.name, "wait 2", "tap InvadeButton INVADE_ON", "wait 2");
 				Assert.Equal(69, TutorialController.LastModule);
@@ -124,6 +128,7 @@ namespace Tests
 					play.Run("wait 0.5");
 				Assert.True(victory.panel.gameObject.activeSelf);
 				Assert.Equal("TUTOrIAL FINISHED", victory.label.text);
+				Assert.False(Data.HasCampaign());
 				play.Run("wait 12");
 				Assert.Equal("MainMenu", play.Scene);
 

@@ -93,6 +93,14 @@ namespace Tests
 				play.Run("tap UnitStatusMenuButton CONFIRM_SKILL", "wait 1", "tap UnitStatusMenuButton CONFIRM_OK", "wait 1");
 				Assert.Equal(level + 1, player.GetCurrentSkill1Level(1));
 				Assert.Equal(before - ZenvonixConstants.UNIT_UPGRADE_SKILL_COST[skill][level], player.TotalResources);
+
+				// A hero's second skill, on its own tab.
+				int hero1 = player.Hero1ID;
+				level = player.GetCurrentSkill2Level(hero1);
+				play.Run("tap UnitItemHero HERO1/UnitMenuButton UNIT_INFO", "wait 1", "tap UnitStatusMenuButton TAB_SKILL2", "wait 1");
+				Assert.Equal(ZenvonixData.SkillDictionary[ZenvonixData.UnitDictionary[hero1].Skill2].Name.Capitalize(), Play.Find<UILabel>("UnitStatusMenuController/page skills/skillName").text);
+				play.Run("tap UnitStatusMenuButton CONFIRM_SKILL", "wait 1", "tap UnitStatusMenuButton CONFIRM_OK", "wait 1");
+				Assert.Equal(level + 1, player.GetCurrentSkill2Level(hero1));
 			}
 		}
 
@@ -144,6 +152,10 @@ namespace Tests
 				Ruler player = WorldController.Instance.GetRuler(0);
 				int skills = Skills(player);
 				play.Run(EndTurn);
+				// Its first appearance shows the hint once (two pages), and saves that it was seen.
+				Assert.True(Host.Find("TutorialLeprechaun/panel").activeSelf);
+				play.Run("tap", "wait 1", "tap", "wait 10");
+				Assert.True(Data.LoadLeprechaunInfo());
 				Fortress capital = player.Capital;
 				Assert.True(LeprechaunController.IsLeprechaunInPlayer());
 				Assert.EndsWith("∞" + WorldController.Instance.GetFortressIndex(capital), Data.LoadLeprechaun());

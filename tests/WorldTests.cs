@@ -90,7 +90,11 @@ namespace Tests
 				Assert.Equal("Are you sure want to end your turn?", Play.Find<UILabel>("ConfirmPanel/text").text);
 				play.Run("tap ConfirmButton CONFIRM", "wait 1");
 				Assert.False(world.IsPlayerTurn);
-				play.Run("wait 30");
+				// End turn is off on the computer's turn.
+				play.Run("tap ConfirmShowButton END_TURN", "wait 1");
+				Assert.False(Object.FindObjectOfType<ConfirmWindowController>().ConfirmPanel.activeSelf);
+				// At the round's end the leprechaun shows up, with its hint (two pages).
+				play.Run("wait 30", "tap", "wait 1", "tap", "wait 10");
 
 				Assert.True(world.IsPlayerTurn);
 				Assert.All(world.GetRulers().Skip(1).Select((r, i) => r.ToString() != others[i]), Assert.True);
@@ -158,6 +162,7 @@ namespace Tests
 				Continue(play, "STAGE1").Run("wait 5");
 				world = WorldController.Instance;
 				Assert.Equal("Invasion failed", world.notifDesc.text);
+				Assert.StartsWith(world.GetRuler(0).Population + "/", Play.Find<UILabel>("TopBarController/population").text);
 				Assert.Null(Data.LoadBattleResult());
 				Assert.Equal(2, world.GetPlayerCapital(0).Units.Count(u => u != null));
 
@@ -191,6 +196,7 @@ namespace Tests
 				Assert.Equal(1, empty.Owner);
 				Assert.Equal("Invasion Success", world.notifDesc.text);
 				Assert.Equal(0, player.EP);
+				Assert.StartsWith(player.Population + "/", Play.Find<UILabel>("TopBarController/population").text);
 			}
 		}
 
@@ -262,7 +268,7 @@ namespace Tests
 				// Three rounds on, the next one turns the clock to its second weather.
 				for (int i = 0; i < 3; i++)
 					clock.ProgressClock();
-				play.Run("tap ConfirmShowButton END_TURN", "wait 1", "tap ConfirmButton CONFIRM", "wait 40");
+				play.Run("tap fortressReleaseButton", "wait 1", "tap ConfirmShowButton END_TURN", "wait 1", "tap ConfirmButton CONFIRM", "wait 40", "tap", "wait 1", "tap", "wait 15");
 				int weather = int.Parse(weathers[1]);
 				Assert.Equal(weather, clock.CurrentWeather);
 				Assert.Equal("weather_" + weather, clock.weatherIcon.CurrentSprite.name);
