@@ -46,6 +46,9 @@ public class AchievementItem : MonoBehaviour
         // claim leaves no half-faded state.
         StopAllCoroutines();
         isClaiming = false;
+        notif.alpha = 1;
+        notif.transform.localScale = Vector3.one;
+        claimButton.GetComponent<UIWidget>().alpha = 1;
 
         bool claimed = ZenvonixAchievement.IsClaimed(achievementID);
         bool completed = ZenvonixAchievement.IsCompleted(achievementID);

@@ -5,11 +5,11 @@ public class AzureRNG
 {
 	public static bool TryChance(float successRate)
 	{
-		// Works in hundredths of a percent: 12.5 gives 1200 + 50 = 1250, checked against 0..10000,
-		// so 100 always succeeds.
+		// Works in hundredths of a percent: 12.5 gives 1200 + 50 = 1250, checked against 0..9999,
+		// so 0 never and 100 always succeeds.
 		int minRange = Mathf.FloorToInt(successRate) * 100 + (int)((successRate % 1)*100);
-		int randomInt = Random.Range(0, 10001);
-		return randomInt <= minRange;
+		int randomInt = Random.Range(0, 10000);
+		return randomInt < minRange;
 	}
 
 	public static int GetWithChance(List<float> chances)

@@ -30,6 +30,9 @@ public class AzureScaleTweenerHelper : MonoBehaviour {
 	public static void TweenScale(Transform obj){
 		// A repeat call for the object that is already animating is ignored.
 		if(obj != Instance.lastObj){
+			// A tween still running for another object is ended first.
+			if(instance.lastObj != null)
+				instance.SkipTween();
 			Instance.StartCoroutine(instance.Tween(obj));
 		}
 	}

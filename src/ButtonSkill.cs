@@ -68,14 +68,14 @@ public class ButtonSkill : ButtonInGame
 
     private void CharacterChangedHandler(InGameCharacter character)
     {
-        chara = character;
         switch (state)
         {
             case InGameInputController.STATE.ACTION:
             case InGameInputController.STATE.NONE:
                 // Enemy selections are ignored so the buttons keep the player's skills.
-                if (chara && !chara.isEnemy)
+                if (character && !character.isEnemy)
                 {
+                    chara = character;
                     UpdateSkillID(chara);
                     UpdateButton();
                 }

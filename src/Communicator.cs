@@ -475,6 +475,11 @@ public class Communicator : MonoBehaviour
 		if (!instance) {
 			instance = this;
 			DontDestroyOnLoad (gameObject);	
+			// A copy that a scene places is kept without CheckInstance, so it restores the saved
+			// state here too.
+			Load ();
+			if (items == null)
+				items = new Dictionary<int, int> ();
 		} else if (instance != this) {
 			Destroy (gameObject);
 		}

@@ -130,6 +130,8 @@ public class ConfirmRetreatController : MonoBehaviour
 		if (Retreated != null) Retreated ();
 		
 		yield return StartCoroutine (StartHidingConfirm (false));
+		// The hide cleared the flag; the retreat still runs.
+		isAnimating = true;
 		
 		controller.ChangeState (InGameInputController.STATE.RESULT);
 		

@@ -65,6 +65,8 @@ public class DetailedStatusController : MonoBehaviour
 
 	void ShowStatus (InGameCharacter character)
 	{
+		hp.text = character.Health.ToString();
+		ap.text = character.AP.ToString();
 		acc.text = character.Accuracy + "%";
 		eva.text = character.Evasion + "%";
 		cr.text = character.CriticalRate + "%";

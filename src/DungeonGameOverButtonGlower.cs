@@ -25,6 +25,8 @@ public class DungeonGameOverButtonGlower : MonoBehaviour
 
     void OnDisable()
     {
+        // A disabled component's coroutines keep running, so the loop is stopped here.
+        StopAllCoroutines();
         isGlowing = false;
     }
 
@@ -38,8 +40,7 @@ public class DungeonGameOverButtonGlower : MonoBehaviour
 		var t = 0f;
 		var dur = 1f;
 
-        // OnDisable clears isGlowing, which ends this loop once its current cycle finishes, and
-        // lets OnEnable start a new one.
+        // OnDisable stops this loop and clears isGlowing, which lets OnEnable start a new one.
         while (isGlowing)
         {
             t = 0;

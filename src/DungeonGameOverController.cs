@@ -146,8 +146,9 @@ public class DungeonGameOverController : MonoBehaviour
 			break;
 		
 		case DungeonGameOverButton.ACTION.REVIVE:
-			// With too few gems the press is ignored and the revive panel stays up.
-			if( player.Emerald < cost)
+			// With too few gems the press is ignored and the revive panel stays up; a press
+			// after the panel began to close is ignored too.
+			if( player.Emerald < cost || !showRevive)
 				break;
 			player.ReduceEmerald(cost);
 			UpdateReviveButton();

@@ -77,7 +77,8 @@ public class EmptySpaceController : MonoBehaviour {
 			yield return null;
 		}
 		
-		isGlowing = true;
+		// A Hide during the fade-in goes straight on to the fade-out.
+		isGlowing = !isHidden;
 		
 		dur = 1;
 		while (isGlowing)

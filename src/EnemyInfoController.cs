@@ -50,7 +50,8 @@ public class EnemyInfoController : MonoBehaviour {
 	}
 	
 	void OnDestroy () {
-		instance = null;
+		if (instance == this)
+			instance = null;
 		WorldController.Instance.FortressChanged -= FortressChangedHandler; 
 		FortressInfoButton.ButtonPressed -= ButtonHandler;
 	}

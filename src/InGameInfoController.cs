@@ -77,7 +77,7 @@ public class InGameInfoController : MonoBehaviour
 		}
 		
 		
-		while( t > 0)
+		while( t > 0 && !isShowing)
 		{
 			t -= Time.deltaTime;
 			if(t < 0)
@@ -86,8 +86,10 @@ public class InGameInfoController : MonoBehaviour
 			tweener.Interpolate(t);
 			yield return null;
 		}
-		// A Show during the fade-out leaves the panel active.
+		// A Show during the fade-out stops it and fades the panel in again.
 		panel.gameObject.SetActive(isShowing);
 		isInterpolating = false;
+		if(isShowing)
+			StartCoroutine(Interpolate());
 	}
 }

@@ -2740,12 +2740,12 @@ public class InGameInputController : MonoBehaviour
                                             if (result != null)
                                             {
                                                 StartCoroutine(PlayerTurnAttack(result));
-                                            }
 
-                                            // The state is set to BATTLE straight away, so Update
-                                            // stops taking input before the turn coroutine sets
-                                            // it.
-                                            ChangeState(STATE.BATTLE);
+                                                // The state is set to BATTLE straight away, so
+                                                // Update stops taking input before the turn
+                                                // coroutine sets it.
+                                                ChangeState(STATE.BATTLE);
+                                            }
                                             
                                             AzureSoundManager2D.PlaySFX("SFX_Assign");
                                         }

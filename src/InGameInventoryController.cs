@@ -39,6 +39,7 @@ public class InGameInventoryController : MonoBehaviour {
 	{
 		InGameInputController.Instance.ItemUsed -= ItemUsedHandler;
 		InGameInputController.Instance.CharacterChanged -= CharacterHandler;
+		InGameInputController.Instance.StateChanged -= HandleStateChanged;
 	}
 
 	void HandleStateChanged (InGameInputController.STATE state)

@@ -42,20 +42,20 @@ public class InGameItemDescriptionController : MonoBehaviour
 	{
 		string name = HolyEmpireHelper.Capitalize(item.Name);
 		
-		// Skips the rewrite when the same item is picked again; items are told apart by
-		// capitalized name.
+		// Skips the text rewrite when the same item is picked again; items are told apart by
+		// capitalized name. The owned count changes with use, so it is always refreshed.
 		if (itemName.text != name)
 		{
 			itemName.text = name;
 			// Turns literal backslash-n sequences in the data into real line breaks.
 			itemDescription.text = item.Description.Replace("\\n", "\n");
 			itemSprite.spriteName = item.Name;
-			// Items the player does not own have no entry and show 0.
-			if (Communicator.Items.ContainsKey(item.ID))
-				itemAmount.text = Communicator.Items[item.ID].ToString();
-			else
-				itemAmount.text = "0";
 		}
+		// Items the player does not own have no entry and show 0.
+		if (Communicator.Items.ContainsKey(item.ID))
+			itemAmount.text = Communicator.Items[item.ID].ToString();
+		else
+			itemAmount.text = "0";
 	}
 
 	void StateHandler (InGameInputController.STATE state)

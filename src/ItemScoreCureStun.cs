@@ -52,8 +52,7 @@ public class ItemScoreCureStun
                 curScore += (ally.BaseChar.IsHero) ? 0.1f : 0;
                 curScore += ally.level / 5.0f;
                 curScore += ally.AP / 10.0f;
-                // The division is 0/0 when every enemy has zero damage, which throws for int.
-                int lostHp = ally.Health - (zonedDamage / zonedDamage);
+                int lostHp = ally.MaxHealth - ally.Health;
                 if (lostHp < 0)
                 {
                     lostHp = 0;

@@ -104,6 +104,7 @@ public class LeprechaunController : MonoBehaviour
 			BottomPanelController.Showing += HandleShowing;
 			world.RulerChanged += HandleRulerChanged;
 			world.PhaseChanged += HandlePhaseChanged;
+			isLoaded = true;
 			
 			while(!world.IsLoaded) yield return null;
 			
@@ -111,8 +112,6 @@ public class LeprechaunController : MonoBehaviour
 			{
 				ShowIconInstantly();
 			}
-
-			isLoaded = true;
 		}
 	}
 	

@@ -27,9 +27,9 @@ public class ParticleSFX : MonoBehaviour {
 	IEnumerator PlaySound ()
 	{
 		isPlayingSound = true;
-		// With duration 2 and rate 10, the interval is 0.2s and count is 20, so 18 sounds play;
+		// With duration 2 and rate 10, the interval is 0.1s and count is 20, so 18 sounds play;
 		// two are left out of the count.
-		float interval = GetComponent<ParticleSystem>().duration/GetComponent<ParticleSystem>().emissionRate;
+		float interval = 1f/GetComponent<ParticleSystem>().emissionRate;
 		int count = (int)(GetComponent<ParticleSystem>().emissionRate * GetComponent<ParticleSystem>().duration);
 		
 		for (int i = 0; i < count - 2; i++) {

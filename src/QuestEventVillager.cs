@@ -247,7 +247,7 @@ public class QuestEventVillager : QuestEventModule
                 yield return new WaitForSeconds(0.1f);
             }
 
-            while (rewardTweeners[rewardTweeners.Length - 1].IsTweening)
+            while (rewardTweeners[items.Length - 1].IsTweening)
             {
                 yield return null;
             }

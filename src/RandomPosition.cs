@@ -26,6 +26,6 @@ public class RandomPosition : MonoBehaviour
 	void Update ()
 	{
 		Vector3 t = new Vector3(Time.deltaTime * Mathf.Sin(Time.time + rangeX) * x, Time.deltaTime * Mathf.Sin(Time.time + rangeY) * y, Time.deltaTime * Mathf.Sin(Time.time + rangeZ) * z);
-		transform.position += t * Time.deltaTime;
+		transform.position += t;
 	}
 }

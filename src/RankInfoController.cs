@@ -398,9 +398,9 @@ public class RankInfoController : MainMenuGUIController {
 		while(infoPaperTweener.IsTweening)
 			yield return null;
 
-		// The flag is cleared one frame before deactivation.
-		IsAnimatingProgress = false;
+		// The flag is cleared once the root is off, so a show cannot start before it.
 		yield return null;
 		infoRoot.SetActive(false);
+		IsAnimatingProgress = false;
 	}
 }

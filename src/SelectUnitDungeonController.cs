@@ -360,7 +360,8 @@ public class SelectUnitDungeonController : MonoBehaviour {
 					}
 				}
 			}
-			else if (Input.GetMouseButtonUp(0)) {
+			// Checked on its own, so a release in the frame of the press still ends it.
+			if (Input.GetMouseButtonUp(0)) {
 				if (hitObj != null) {
 					if (isDragging) {
 						//Drop

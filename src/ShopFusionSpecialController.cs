@@ -125,7 +125,7 @@ public class ShopFusionSpecialController : MainMenuGUIController
         }
 		bool enable = player.GetEquipAmount(lastData.requirements[0]) > 0  && player.GetEquipAmount(lastData.requirements[1]) > 0 && player.GetEquipAmount(lastData.requirements[2]) > 0;
         createButtonCollider.enabled = enable;
-        createButton.alpha = enable ? 0 : 0.5f;
+        createButton.alpha = enable ? 1 : 0.5f;
     }
 
     void UpdateSprite(UISprite sprite, int id, bool updateColor)

@@ -91,7 +91,7 @@ public class SkillAnimationAnchorRam : SkillAnimationModule {
                 // start delay; a startDelay below 0.1 gives a negative wait, which ends at once.
                 yield return new WaitForSeconds (delay - 0.1f);
 
-                battleAnim.PlayStagger (skill.Targets[1], staggerDuration);
+                stagger = battleAnim.PlayStagger (skill.Targets[1], staggerDuration);
                 battleAnim.PlayHitSound (skill.User);
                 battleAnim.PlayGetHitSound (skill.Targets[1]);
             } else {

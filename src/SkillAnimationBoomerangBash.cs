@@ -102,7 +102,7 @@ public class SkillAnimationBoomerangBash : SkillAnimationModule {
 		// set.
 		yield return stagger;
 		
-		battleAnim.PlayUnitAnimation (user, "castoff");
+		yield return battleAnim.PlayUnitAnimation (user, "castoff");
 		if (!target.IsDead)
 			target.PlayIdleAnimation ();
 		

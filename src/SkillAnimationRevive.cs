@@ -35,7 +35,7 @@ public class SkillAnimationRevive: MonoBehaviour {
         transform.position = pos;
 
         // The array has a fixed size of six, but only entries up to positions.Length are filled.
-        // The loop below walks all six, and heals needs at least as many entries.
+        // The loop below heals the filled ones, so heals needs as many entries as positions.
         InGameCharacter[] targets = new InGameCharacter[6];
         for (int i = 0; i < positions.Length; i++) {
             targets[i] = (positions[i].Character);
@@ -51,6 +51,8 @@ public class SkillAnimationRevive: MonoBehaviour {
 		yield return new WaitForSeconds(0.2f);
 
         for (int i = 0; i < targets.Length; i++) {
+            if (targets[i] == null)
+                continue;
             // Each heal starts 0.1 seconds after the previous one, giving a staggered wave.
             StartCoroutine(ShowHeal(targets[i], heals[i], i));
             yield return new WaitForSeconds(0.1f);

@@ -62,7 +62,7 @@ public class SkillResolver{
 		CalculateTargets( user, targetValue, selectedTarget, ref targets, ref texts, ref hits, ref affectedBySkill, ref damages, ref allies, ref enemies);
 
 		// No targets means the skill is not used, so neither AP nor HP is paid.
-		if( targets == null)
+		if( targets == null || targets.Length == 0)
 			return null;
 
 		// Costs are paid after targets are known but before any roll, so a skill that misses
@@ -82,7 +82,7 @@ public class SkillResolver{
 		result.User = user;
 		result.Targets = targets;
 		result.SkillName = skill.Name;
-        result.TargetID = skill.Effects[0][0].Target;
+        result.TargetID = targetValue;
 
 		// Each target is rolled and processed on its own; one miss does not stop the rest.
 		for(int i = 0; i < targets.Length; ++i){
@@ -382,8 +382,8 @@ public class SkillResolver{
 
 			InGameCharacter[] targetable = enemies.Where(e => e.Range != 2 && e.IsExist && !e.IsDead).ToArray();
 			// Three picks are made with repeats allowed, so one enemy can be hit more than once;
-			// an empty targetable list cannot be indexed.
-			for( int i = 0; i < 3; i++){
+			// an empty targetable list gives no target.
+			for( int i = 0; i < 3 && targetable.Length > 0; i++){
 				int index = AzureRNG.PickRandomIndex( targetable.Length);
 				InGameCharacter inGame = targetable[index];
 				temp.Add(inGame);

@@ -25,8 +25,7 @@ public class SkillScoreCR
             if (target.AP >= 4)
             {
 
-                // Reads level 0 effect data whatever the skill level.
-                bool crCrit = (target.TotalCR + skill.Effects[0][0].Value) >= 40;
+                bool crCrit = (target.TotalCR + skill.Effects[skillLevel][0].Value) >= 40;
                 if (target.Health < 180)
                 {
                     continue;

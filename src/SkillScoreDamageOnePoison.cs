@@ -18,7 +18,8 @@ public class SkillScoreDamageOnePoison
             remainHp = affectedTargets[i].Health - dmg;
             if (remainHp > 0)
             {
-                remainHp -= ((effects[0].Value - affectedTargets[i].PoisonDuration)) * 15f;
+                // A longer poison already on the target adds nothing.
+                remainHp -= System.Math.Max(0f, effects[0].Value - affectedTargets[i].PoisonDuration) * 15f;
                 // Keeps a surviving target above 0 before poison is taken off.
                 remainHp += 1;
             }

@@ -73,8 +73,7 @@ public class SkillTargetAnimationRow : SkillTargetAnimation
 
 		while (isShowing)
 		{
-			// With neither row available, this loop yields nothing and never ends, so Show should
-			// only be called when a row has a living target.
+			// Each round ends on a frame, so a round with neither row available does not hang.
 			if (IsRowAvailable(true)) // top
 			{
 				for (int i = 0; i < upperArrows.Length; ++i)
@@ -118,6 +117,7 @@ public class SkillTargetAnimationRow : SkillTargetAnimation
 					}
 				}
 			}
+			yield return null;
 		}
 		root.SetActive(false);
 	}

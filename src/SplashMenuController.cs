@@ -149,9 +149,9 @@ public class SplashMenuController : MonoBehaviour
 
     IEnumerator BlinkFlash ()
     {
-        // Ping-pongs the blinker forever; the tap handler calls Finish and TweenBack on it
+        // Ping-pongs the blinker until the tap; the tap handler calls Finish and TweenBack on it
         // directly.
-        while (true) {
+        while (!isTapped) {
             blinker.Tween ();
             while (blinker.IsTweening)
                 yield return null;

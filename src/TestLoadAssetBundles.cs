@@ -85,9 +85,14 @@ public class TestLoadAssetBundles : MonoBehaviour {
 			
 			// Get the asset bundle
 			AssetBundle assetBundle = www.assetBundle ;
-			// The bundle must contain a GameObject named exactly like the unit, or go is null
-			// here.
+			// The bundle must contain a GameObject named exactly like the unit; without one the
+			// bundle is let go and the load ends.
 			GameObject go = assetBundle.LoadAsset (spritename  ,typeof(GameObject)) as GameObject ;
+			if (go == null)
+			{
+			    assetBundle.Unload (false);
+			    yield break;
+			}
 			listGO.Add ( go );
 			
 			Instantiate(go);

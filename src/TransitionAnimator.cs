@@ -28,7 +28,11 @@ public class TransitionAnimator : MonoBehaviour {
 	public void Show()
 	{
 		if( !isAnimating )
+		{
+			// A finished Hide left the object inactive, and an inactive object runs no coroutine.
+			gameObject.SetActive(true);
 			StartCoroutine(StartShowing());
+		}
 	}
 	
 	IEnumerator StartShowing()

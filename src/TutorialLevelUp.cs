@@ -29,6 +29,9 @@ public class TutorialLevelUp : MonoBehaviour {
 	}
 
 	void HandleLeveledUp() {
+		// Shown once a scene; a later scene shows it again only if it was never saved.
+		RankInfoController.LeveledUp -= HandleLeveledUp;
+		isRegistered = false;
 		Trigger();
 	}
 

@@ -30,6 +30,7 @@ public class UnitItemHero : UnitItem
 		if (hero.IsDead())
 		{
 			unassignedUnit.text = "DEAD";
+			unassignedUnit.color = Color.white;
 		}
 		else
 		{

@@ -114,7 +114,7 @@ public class UnitMenuController : MonoBehaviour
 			panel.gameObject.SetActive(true);
 			isShowing = true;
 			// If an animation is running, it reads isShowing only at its start, so a flip
-			// mid-animation leaves the panel in the old direction.
+			// mid-animation runs the other way once it ends.
 			if (!isAnimating)
 			{
 				StartCoroutine(Animate());
@@ -174,6 +174,10 @@ public class UnitMenuController : MonoBehaviour
 		}
 		
 		isAnimating = false;
+		if (isShowing ? t < dur : t > 0f)
+		{
+			StartCoroutine(Animate());
+		}
 	}
 	
 	private void Interpolate()

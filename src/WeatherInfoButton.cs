@@ -38,7 +38,9 @@ public class WeatherInfoButton : MonoBehaviour {
 		StopAllCoroutines();
 		isWaiting = false;
 		isShowing = false;
-		StartCoroutine(Interpolate());
+		// A panel already hidden has nothing to fade out.
+		if (t > 0 || isInterpolating)
+			StartCoroutine(Interpolate());
 	}
 	
 	private void HandleFortressChanged(Fortress fort) {

@@ -2585,7 +2585,7 @@ public class WorldController : MonoBehaviour
         AI.UnassignAllUnits();
         
         // attack
-        while (AI.EP >= 3)
+        while (AI.EP >= 3 && !isChangingScene)
         {
             AttackRequest req = isTutorial ? ZenvonixAI.TryAttackTutorial() : ZenvonixAI.TryAttack();
             if (req == null)
@@ -3144,7 +3144,11 @@ public class WorldController : MonoBehaviour
                             if (hit.collider.gameObject == lastObject)
                             {
                                 Fortress fort = hit.collider.gameObject.GetComponent<Fortress>();
-								if(rulers[0].EP < 3)
+								// Only the highlighted forts, not the player's and not empty, take
+								// an assassin.
+								if(fort.IsOwnedByPlayer || fort.IsEmpty)
+									AzureSoundManager2D.PlaySFX("SFX_NextFail");
+								else if(rulers[0].EP < 3)
 								{
 									AzureSoundManager2D.PlaySFX("SFX_NextFail");
 									hintController.Show(HintPanelController.HINT.MARCH_NO_EP);	
