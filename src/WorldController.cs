@@ -3144,11 +3144,7 @@ public class WorldController : MonoBehaviour
                             if (hit.collider.gameObject == lastObject)
                             {
                                 Fortress fort = hit.collider.gameObject.GetComponent<Fortress>();
-								// Only the highlighted forts, not the player's and not empty, take
-								// an assassin.
-								if(fort.IsOwnedByPlayer || fort.IsEmpty)
-									AzureSoundManager2D.PlaySFX("SFX_NextFail");
-								else if(rulers[0].EP < 3)
+								if(rulers[0].EP < 3)
 								{
 									AzureSoundManager2D.PlaySFX("SFX_NextFail");
 									hintController.Show(HintPanelController.HINT.MARCH_NO_EP);	

@@ -104,16 +104,17 @@ namespace Tests
 				Assert.Contains(Object.FindObjectsOfType<DamageTextAnimation>(), t => t.text.text.EndsWith((hp - front.Health).ToString()));
 				ToCommand(play);
 
-				// A skill short of AP is refused with the reason; with the AP it hits and costs its AP.
+				// A skill short of AP is refused with the reason, also while an enemy is inspected; with
+				// the AP it hits and costs its AP.
 				SkillData smash = ZenvonixData.SkillDictionary[knight.Skill1];
 				knight.ReduceAP(knight.AP - (smash.APCost - 1));
-				play.Run("tap Ally 0", "wait 0.5");
+				play.Run("tap Ally 0", "wait 0.5", "tap Enemy 0", "wait 0.5");
 				play.Run("tap ButtonSkill FIRST_SKILL", "wait 0.5");
 				Assert.Equal(InGameInputController.STATE.ACTION, Input.State);
 				Assert.Equal("Not enough AP".Capitalize(), Play.Find<UILabel>("InGameInfoController/panel/infoText").text);
 				knight.RecoverAP(1);
 				hp = front.Health;
-				play.Run("tap Ally 0", "wait 0.5", "tap Ally 0", "wait 0.5", "tap ButtonSkill FIRST_SKILL", "wait 0.5");
+				play.Run("tap Ally 0", "wait 0.5", "tap ButtonSkill FIRST_SKILL", "wait 0.5");
 				Assert.Equal(InGameInputController.STATE.TARGETING_SKILL, Input.State);
 				play.Run("tap Enemy 0", "wait 0.1");
 				Assert.Equal(0, knight.AP);
@@ -133,6 +134,11 @@ namespace Tests
 				Assert.Equal(hp + 100, archer.Health);
 				Assert.Equal(1, Communicator.Items[1]);
 				Assert.Equal("4", Play.Find<UILabel>("ButtonShowInventory/usesLeft").text);
+				// Picked again, the item shows the count left.
+				ToCommand(play);
+				play.Run("tap ButtonShowInventory", "wait 1", "tap InGameItemElement 1", "wait 1");
+				Assert.Equal("1", Object.FindObjectOfType<InGameItemDescriptionController>().itemAmount.text);
+				play.Run("tap Ally 1", "wait 3");
 
 				// Arrange: swipe to the own side, confirm, drag the knight onto the archer's slot, done.
 				ToCommand(play);
@@ -180,7 +186,12 @@ namespace Tests
 			using (var play = Battle(new[] { 1 }, new[] { 4 }))
 			{
 				ToCommand(play);
-				play.Run("tap ConfirmRetreatButton SHOW", "wait 1", "tap ConfirmRetreatButton RETREAT", "wait 1");
+				int retreats = 0;
+				System.Action count = () => retreats++;
+				ConfirmRetreatController.Retreated += count;
+				play.Run("tap ConfirmRetreatButton SHOW", "wait 1", "tap ConfirmRetreatButton RETREAT", "wait 1", "tap ConfirmRetreatButton RETREAT");
+				ConfirmRetreatController.Retreated -= count;
+				Assert.Equal(1, retreats);
 				Assert.True(Data.LoadBattleResult().isAttackerRetreated);
 				Assert.Equal("RETREAT", Play.Find<UILabel>("BattleMiddleTextAnimation/panel/label").text);
 			}
@@ -218,7 +229,7 @@ namespace Tests
 		[Fact]
 		public void TheRulesOfHitsCriticalsShieldsAilmentsAndCostsHold()
 		{
-			using (var play = Battle(new[] { 2 }, new[] { 4 }))
+			using (var play = Battle(new[] { 2, 12, 27 }, new[] { 4 }))
 			{
 				ToCommand(play);
 				InGameCharacter archer = Unit("Ally 0"), thief = Unit("Enemy 0");
@@ -269,6 +280,17 @@ namespace Tests
 				Assert.NotNull(archer.UseSkill(thief, 0));
 				Assert.Equal(ap - ZenvonixData.SkillDictionary[archer.Skill1].APCost, archer.AP);
 
+				// A group or random-target skill with no living enemy is not used and costs nothing.
+				thief.ReduceHealth(thief.Health);
+				foreach (InGameCharacter user in new[] { Unit("Ally 1"), Unit("Ally 2") })
+				{
+					user.RecoverAP(user.BaseChar.MaxAP);
+					ap = user.AP;
+					Assert.Null(user.UseSkill(thief, 0));
+					Assert.Equal(ap, user.AP);
+				}
+				thief.Revive();
+
 				// The poison tick takes 15 to 30 health.
 				thief.ApplyPoison(2);
 				hp = thief.Health;
@@ -293,6 +315,11 @@ namespace Tests
 				Assert.Equal(0f, SkillAIScore.CalculateSkillScore(archer, vulcan, 0, thief, new List<InGameCharacter> { thief }));
 				SkillData hawk = ZenvonixData.SkillDictionary[11];
 				Assert.Equal(1f, SkillAIScore.CalculateSkillScore(archer, hawk, 0, archer, new List<InGameCharacter> { archer }));
+
+				// A stunned ally, none able to attack, no enemy: the stun cure goes to it.
+				archer.ApplyStun(1);
+				var cure = ItemAIScore.CalculateScore(ZenvonixData.ItemDictionary[10], new List<InGameCharacter> { archer }, new List<InGameCharacter>());
+				Assert.Same(archer, cure.Key);
 			}
 		}
 }

@@ -86,8 +86,9 @@ namespace Tests
 				play.Run("tap DungeonGameOverButton REVIVE", "tap DungeonGameOverButton BUY_JEWEL", "wait 1", "answer OK");
 				Assert.Equal(10, Data.LoadEmerald());
 				Assert.All(Input.allies, u => Assert.True(u.IsDead));
+				// A second press while the panel closes pays for no second revive.
 				player.AddEmerald(30);
-				play.Run("tap DungeonGameOverButton REVIVE", "wait 6");
+				play.Run("tap DungeonGameOverButton REVIVE", "tap DungeonGameOverButton REVIVE", "wait 6");
 				Assert.Equal(20, Data.LoadEmerald());
 				Assert.All(Input.allies, u => Assert.False(u.IsDead));
 

@@ -111,7 +111,9 @@ namespace Tests
 				Assert.False(Play.Find<BoxCollider>("ShopFusionSpecialConfirmButton SHOW_CONFIRM").enabled);
 
 				PlayerController.Instance.AddToInventory(recipe.requirements[2]);
-				play.Run("tap ShopFusionSpecialButton " + recipe.ID, "wait 1", "tap ShopFusionSpecialConfirmButton SHOW_CONFIRM", "wait 1", "tap ShopFusionSpecialConfirmButton CONFIRM", "wait 12");
+				play.Run("tap ShopFusionSpecialButton " + recipe.ID, "wait 1");
+				Assert.Equal(1f, Object.FindObjectOfType<ShopFusionSpecialController>().createButton.alpha);
+				play.Run("tap ShopFusionSpecialConfirmButton SHOW_CONFIRM", "wait 1", "tap ShopFusionSpecialConfirmButton CONFIRM", "wait 12");
 				Assert.Equal(30, Data.LoadSapphire());
 				Assert.Equal(1, Owned(recipe.ID));
 				Assert.All(recipe.requirements, id => Assert.Equal(0, Owned(id)));

@@ -67,7 +67,14 @@ namespace Tests
 				int count = player.GetTotalUnitCount(1);
 				Resource before = player.TotalResources;
 
-				play.Run("tap " + player.Capital.name, "wait 2", "tap OrganizeButton SHOW_OR_END", "wait 1", "tap UnitItem 1/UnitMenuButton UNIT_BUY", "wait 1");
+				// Closed while it fades in, the menu fades out; opened while it fades out, it fades in.
+				play.Run("tap " + player.Capital.name, "wait 2", "tap OrganizeButton SHOW_OR_END");
+				UIPanel menu = Play.Find<UIPanel>("UnitMenuController");
+				play.Run("tap UnitMenuController CLOSE", "wait 1");
+				Assert.Equal(0f, menu.alpha);
+				play.Run("tap OrganizeButton SHOW_OR_END", "wait 1", "tap UnitMenuController CLOSE", "tap OrganizeButton SHOW_OR_END", "wait 1");
+				Assert.Equal(1f, menu.alpha);
+				play.Run("tap UnitItem 1/UnitMenuButton UNIT_BUY", "wait 1");
 				Assert.Equal(count + 1, player.GetTotalUnitCount(1));
 				Assert.Equal(before - ZenvonixConstants.UNIT_COST[1], player.TotalResources);
 				Assert.Equal("HIRED: " + (count + 1), Play.Find<UILabel>("UnitItem 1/totalUnit").text);
