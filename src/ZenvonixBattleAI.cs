@@ -51,7 +51,7 @@ public class ZenvonixBattleAI
 				continue;
 			}
 			int target = item.Effect[0].Target;
-			if (target != 1 && target != 3 && target != 6)
+			if (target != ZenvonixConstants.TARGET_SELF && target != ZenvonixConstants.TARGET_ENEMY && target != ZenvonixConstants.TARGET_ALLY)
 			{
 				continue;
 			}
@@ -181,7 +181,7 @@ public class ZenvonixBattleAI
 		for (int i = 0; i < positions.Length && i < 4; i++)
 		{
 			InGameCharacter character = positions[i].Character;
-			if (character != null && character.IsExist && !character.IsDead && character.Range != 2)
+			if (character != null && character.IsExist && !character.IsDead && character.Range != ZenvonixConstants.RANGE_RESERVE)
 			{
 				result.Add(character);
 			}
@@ -223,23 +223,23 @@ public class ZenvonixBattleAI
 		List<InGameCharacter> candidates = new List<InGameCharacter>();
 		switch (targetCode)
 		{
-			case 1:
+			case ZenvonixConstants.TARGET_SELF:
 				candidates.Add(user);
 				break;
-			case 2:
-			case 6:
+			case ZenvonixConstants.TARGET_ALLIES:
+			case ZenvonixConstants.TARGET_ALLY:
 				candidates = GetFieldUnits(ownPositions);
 				break;
-			case 3:
-			case 4:
-			case 5:
-			case 7:
-			case 8:
+			case ZenvonixConstants.TARGET_ENEMY:
+			case ZenvonixConstants.TARGET_ENEMIES:
+			case ZenvonixConstants.TARGET_ENEMYROW:
+			case ZenvonixConstants.TARGET_ENEMIES_RANDOM3:
+			case ZenvonixConstants.TARGET_ENEMYCOLUMN:
 				List<InGameCharacter> opponents = GetFieldUnits(opponentPositions);
 				for (int i = 0; i < opponents.Count; i++)
 				{
 					// A melee user reaches only the front slots.
-					if (user.IsMelee && opponents[i].Range != 0)
+					if (user.IsMelee && opponents[i].Range != ZenvonixConstants.RANGE_FRONT)
 					{
 						continue;
 					}
@@ -250,7 +250,7 @@ public class ZenvonixBattleAI
 
 		// The side-wide and random patterns hit the same units whichever target is picked, so
 		// they are scored once; scoring them per target would also draw the random scorers again.
-		if (candidates.Count > 1 && (targetCode == 2 || targetCode == 4 || targetCode == 7))
+		if (candidates.Count > 1 && (targetCode == ZenvonixConstants.TARGET_ALLIES || targetCode == ZenvonixConstants.TARGET_ENEMIES || targetCode == ZenvonixConstants.TARGET_ENEMIES_RANDOM3))
 		{
 			candidates.RemoveRange(1, candidates.Count - 1);
 		}
@@ -285,30 +285,30 @@ public class ZenvonixBattleAI
 		int selectedIndex = System.Array.IndexOf(enemies, selected);
 		switch (targetCode)
 		{
-			case 1:
-			case 3:
-			case 6:
+			case ZenvonixConstants.TARGET_SELF:
+			case ZenvonixConstants.TARGET_ENEMY:
+			case ZenvonixConstants.TARGET_ALLY:
 				result.Add(selected);
 				break;
-			case 2:
-			case 4:
-			case 7:
-				InGameCharacter[] side = targetCode == 2 ? user.Allies : enemies;
+			case ZenvonixConstants.TARGET_ALLIES:
+			case ZenvonixConstants.TARGET_ENEMIES:
+			case ZenvonixConstants.TARGET_ENEMIES_RANDOM3:
+				InGameCharacter[] side = targetCode == ZenvonixConstants.TARGET_ALLIES ? user.Allies : enemies;
 				for (int i = 0; i < side.Length; i++)
 				{
-					if (side[i] != null && side[i].IsExist && !side[i].IsDead && side[i].Range != 2)
+					if (side[i] != null && side[i].IsExist && !side[i].IsDead && side[i].Range != ZenvonixConstants.RANGE_RESERVE)
 					{
 						result.Add(side[i]);
 					}
 				}
 				break;
-			case 5:
+			case ZenvonixConstants.TARGET_ENEMYROW:
 				// A lane: slots 0 and 2, or 1 and 3.
 				int lane = selectedIndex % 2 == 0 ? 0 : 1;
 				AddIfAlive(result, enemies, lane);
 				AddIfAlive(result, enemies, lane + 2);
 				break;
-			case 8:
+			case ZenvonixConstants.TARGET_ENEMYCOLUMN:
 				// A line: slots 0 and 1, or 2 and 3.
 				int line = selectedIndex < 2 ? 0 : 2;
 				AddIfAlive(result, enemies, line);
@@ -336,7 +336,7 @@ public class ZenvonixBattleAI
 			ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], target.GetShield());
 		if (target.IsPoisoned)
 		{
-			dmg += 15;
+			dmg += ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
 		}
 		float remainHp = target.Health - dmg;
 		if (remainHp < 0)
@@ -352,7 +352,7 @@ public class ZenvonixBattleAI
 	/// </summary>
 	private int GetThreat(InGameCharacter unit, int range)
 	{
-		if (range == 2)
+		if (range == ZenvonixConstants.RANGE_RESERVE)
 		{
 			return 0;
 		}
@@ -360,7 +360,7 @@ public class ZenvonixBattleAI
 		List<InGameCharacter> opponents = GetFieldUnits(opponentPositions);
 		for (int i = 0; i < opponents.Count; i++)
 		{
-			if (opponents[i].IsMelee && range != 0)
+			if (opponents[i].IsMelee && range != ZenvonixConstants.RANGE_FRONT)
 			{
 				continue;
 			}
@@ -373,7 +373,7 @@ public class ZenvonixBattleAI
 		}
 		if (unit.IsPoisoned)
 		{
-			threat += 15;
+			threat += ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
 		}
 		return threat;
 	}
