@@ -19,7 +19,7 @@ InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
 		for (int i = 0; i < enemies.Length; i++)
 		{
 			// Range 2 and dead enemies are left out of the highest evasion.
-			if (enemies[i].Range == 2 || enemies[i].IsDead)
+			if (enemies[i].Range == ZenvonixConstants.RANGE_RESERVE || enemies[i].IsDead)
 			{
 				continue;
 			}

@@ -24,7 +24,7 @@ public class SkillScoreBuffShield
 				{
 					continue;
 				}
-				if (user.Enemies[i].Range == 2)
+				if (user.Enemies[i].Range == ZenvonixConstants.RANGE_RESERVE)
 				{
 					continue;
 				}

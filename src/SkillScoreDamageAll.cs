@@ -17,7 +17,7 @@ public class SkillScoreDamageAll
             if (affectedTargets[i].IsPoisoned)
             {
                 // Poisoned targets take 15 extra in this estimate.
-                dmg += 15;
+                dmg += ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
             }
             if (affectedTargets[i].Health - dmg <= 0)
             {

@@ -15,7 +15,7 @@ public class SkillScoreDamageAllPoison
         {
             int dmg = DamageCalculator.CalculateDamage(user.TotalDamage, effects[1].Value, affectedTargets[i].IsDefending,
                 ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], affectedTargets[i].GetShield());
-            dmg += (int)(15f * effects[0].Value);
+            dmg += (int)(ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN * effects[0].Value);
             if (affectedTargets[i].Health - dmg <= 0)
             {
                 lethalAllies++;

@@ -15,7 +15,7 @@ public class SkillScoreDamageAllSilence
         bool hasInDangerTarget = false;
         InGameCharacter[] enemies = user.Enemies;
         // An enemy with 150 HP or less not at range 2 and alive is in danger.
-        enemies = enemies.Where(e => e.Range != 2 && !e.IsDead && e.Health <= 150).ToArray();
+        enemies = enemies.Where(e => e.Range != ZenvonixConstants.RANGE_RESERVE && !e.IsDead && e.Health <= 150).ToArray();
         if (enemies.Length > 0)
         {
             hasInDangerTarget = true;
@@ -28,7 +28,7 @@ public class SkillScoreDamageAllSilence
                 ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], affectedTargets[i].GetShield());
             if (affectedTargets[i].IsPoisoned)
             {
-                dmg += 15;
+                dmg += ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
             }
             if (affectedTargets[i].Health - dmg <= 0)
             {

@@ -17,7 +17,7 @@ public class SkillScoreDamageOne
                 ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], affectedTargets[i].GetShield());
             if (affectedTargets[i].IsPoisoned)
             {
-                dmg += 15;
+                dmg += ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
             }
             // Each pass overwrites the result, so only the last target counts.
             remainHp = affectedTargets[i].Health - dmg;

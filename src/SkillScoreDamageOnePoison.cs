@@ -19,7 +19,7 @@ public class SkillScoreDamageOnePoison
             if (remainHp > 0)
             {
                 // A longer poison already on the target adds nothing.
-                remainHp -= System.Math.Max(0f, effects[0].Value - affectedTargets[i].PoisonDuration) * 15f;
+                remainHp -= System.Math.Max(0f, effects[0].Value - affectedTargets[i].PoisonDuration) * ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
                 // Keeps a surviving target above 0 before poison is taken off.
                 remainHp += 1;
             }

@@ -17,7 +17,7 @@ public class SkillScoreDamageRow
 				ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], affectedTargets[i].GetShield());
 			if (affectedTargets[i].IsPoisoned)
 			{
-				dmg += 15;
+				dmg += ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
 			}
 			if (affectedTargets[i].Health - dmg <= 0)
 			{

@@ -14,7 +14,7 @@ public class SkillScoreDamageRowStun
         EffectData[] effects = skill.Effects[skillLevel];
         bool hasInDangerTarget = false;
         InGameCharacter[] enemies = user.Enemies;
-        enemies = enemies.Where(e => e.Range != 2 && !e.IsDead && e.Health <= 150).ToArray();
+        enemies = enemies.Where(e => e.Range != ZenvonixConstants.RANGE_RESERVE && !e.IsDead && e.Health <= 150).ToArray();
         if (enemies.Length > 0)
         {
             hasInDangerTarget = true;
@@ -27,7 +27,7 @@ public class SkillScoreDamageRowStun
                 ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], affectedTargets[i].GetShield());
             if (affectedTargets[i].IsPoisoned)
             {
-                dmg += 15;
+                dmg += ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
             }
             if (affectedTargets[i].Health - dmg <= 0)
             {

@@ -20,7 +20,7 @@ public class SkillScoreDrainOne
 			for (int j = 0; j < effects.Length; ++j)
 			{
 				// Effect 5 is plain damage and 15 the drain that heals the user by the same amount.
-				if (effects[j].ID != 5 && effects[j].ID != ZenvonixConstants.EFFECT_DRAINHP)
+				if (effects[j].ID != ZenvonixConstants.EFFECT_DMG && effects[j].ID != ZenvonixConstants.EFFECT_DRAINHP)
 				{
 					continue;
 				}
@@ -34,7 +34,7 @@ public class SkillScoreDrainOne
 			}
 			if (target.IsPoisoned)
 			{
-				dmg += 15;
+				dmg += ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
 			}
 			// As in the other single-target scorers, only the last target counts.
 			remainHp = target.Health - dmg;

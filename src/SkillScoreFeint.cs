@@ -19,19 +19,19 @@ public class SkillScoreFeint
 			int dmg = 0;
 			for (int j = 0; j < effects.Length; ++j)
 			{
-				if (effects[j].ID == 5 || effects[j].ID == ZenvonixConstants.EFFECT_DRAINHP)
+				if (effects[j].ID == ZenvonixConstants.EFFECT_DMG || effects[j].ID == ZenvonixConstants.EFFECT_DRAINHP)
 				{
 					dmg += DamageCalculator.CalculateDamage(user.TotalDamage, effects[j].Value, target.IsDefending,
 						ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], target.GetShield());
 				}
-				else if (effects[j].ID == 9 && !target.IsPoisoned)
+				else if (effects[j].ID == ZenvonixConstants.EFFECT_POISON && !target.IsPoisoned)
 				{
-					dmg += (int)(15f * effects[j].Value);
+					dmg += (int)(ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN * effects[j].Value);
 				}
 			}
 			if (target.IsPoisoned)
 			{
-				dmg += 15;
+				dmg += ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
 			}
 			remainHp = target.Health - dmg;
 			if (remainHp < 0)
@@ -47,13 +47,13 @@ public class SkillScoreFeint
 			{
 				switch (effects[j].ID)
 				{
-					case 4:
+					case ZenvonixConstants.EFFECT_STUN:
 						if (!target.IsStunned && target.CanAttack())
 						{
 							remainHp -= 0.5f;
 						}
 						break;
-					case 11:
+					case ZenvonixConstants.EFFECT_SILENCE:
 						if (!target.IsSilenced)
 						{
 							if (target.CanUseSkill(target.Skill1) || target.CanUseSkill(target.Skill2))

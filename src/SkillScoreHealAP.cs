@@ -13,7 +13,7 @@ public class SkillScoreHealAP
 		int gain = 0;
 		for (int j = 0; j < effects.Length; ++j)
 		{
-			if (effects[j].ID == 2 && effects[j].Value > 0)
+			if (effects[j].ID == ZenvonixConstants.EFFECT_AP && effects[j].Value > 0)
 			{
 				gain += (int)effects[j].Value;
 			}

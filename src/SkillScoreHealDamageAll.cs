@@ -15,7 +15,7 @@ public class SkillScoreHealDamageAll
 		InGameCharacter[] enemies = user.Enemies;
 		for (int i = 0; i < enemies.Length; ++i)
 		{
-			if (enemies[i] == null || !enemies[i].IsExist || enemies[i].IsDead || enemies[i].Range == 2)
+			if (enemies[i] == null || !enemies[i].IsExist || enemies[i].IsDead || enemies[i].Range == ZenvonixConstants.RANGE_RESERVE)
 			{
 				continue;
 			}
@@ -39,19 +39,19 @@ public class SkillScoreHealDamageAll
 			{
 				switch (effects[j].ID)
 				{
-					case 1:
+					case ZenvonixConstants.EFFECT_HP:
 						heal += (int)effects[j].Value;
 						break;
 					case ZenvonixConstants.EFFECT_HEAL:
 						heal += (int)((effects[j].Value / 100f) * (float)user.TotalDamage);
 						break;
-					case 7:
+					case ZenvonixConstants.EFFECT_REGEN_HP:
 						if (!target.HasBuff(skill.Name))
 						{
 							heal += (int)(effects[j].Value * effects[j].Value2);
 						}
 						break;
-					case 3:
+					case ZenvonixConstants.EFFECT_CURE:
 						// 999 cures every ailment, any other value the one kind.
 						int kind = (int)effects[j].Value;
 						bool all = kind == 999;

@@ -17,7 +17,7 @@ public class SkillScoreHealDamageOne
 		InGameCharacter[] enemies = user.Enemies;
 		for (int i = 0; i < enemies.Length; ++i)
 		{
-			if (enemies[i] == null || !enemies[i].IsExist || enemies[i].IsDead || enemies[i].Range == 2)
+			if (enemies[i] == null || !enemies[i].IsExist || enemies[i].IsDead || enemies[i].Range == ZenvonixConstants.RANGE_RESERVE)
 			{
 				continue;
 			}
@@ -45,13 +45,13 @@ public class SkillScoreHealDamageOne
 			{
 				switch (effects[j].ID)
 				{
-					case 1:
+					case ZenvonixConstants.EFFECT_HP:
 						heal += (int)effects[j].Value;
 						break;
 					case ZenvonixConstants.EFFECT_HEAL:
 						heal += (int)((effects[j].Value / 100f) * (float)user.TotalDamage);
 						break;
-					case 7:
+					case ZenvonixConstants.EFFECT_REGEN_HP:
 						if (!target.HasBuff(skill.Name))
 						{
 							heal += (int)(effects[j].Value * effects[j].Value2);

@@ -18,7 +18,7 @@ public class SkillScoreMassacre
 			int dmg = 0;
 			for (int j = 0; j < effects.Length; ++j)
 			{
-				if (effects[j].ID == 5 || effects[j].ID == ZenvonixConstants.EFFECT_DRAINHP)
+				if (effects[j].ID == ZenvonixConstants.EFFECT_DMG || effects[j].ID == ZenvonixConstants.EFFECT_DRAINHP)
 				{
 					dmg += DamageCalculator.CalculateDamage(user.TotalDamage, effects[j].Value, target.IsDefending,
 						ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], target.GetShield());
@@ -26,7 +26,7 @@ public class SkillScoreMassacre
 			}
 			if (target.IsPoisoned)
 			{
-				dmg += 15;
+				dmg += ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
 			}
 			if (target.Health - dmg <= 0)
 			{

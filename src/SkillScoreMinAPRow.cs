@@ -15,7 +15,7 @@ public class SkillScoreMinAPRow
 		int apLoss = 0;
 		for (int j = 0; j < effects.Length; ++j)
 		{
-			if (effects[j].ID == 2 && effects[j].Value < 0)
+			if (effects[j].ID == ZenvonixConstants.EFFECT_AP && effects[j].Value < 0)
 			{
 				apLoss += (int)(-effects[j].Value);
 			}
@@ -29,7 +29,7 @@ public class SkillScoreMinAPRow
 			int dmg = 0;
 			for (int j = 0; j < effects.Length; ++j)
 			{
-				if (effects[j].ID == 5 || effects[j].ID == ZenvonixConstants.EFFECT_DRAINHP)
+				if (effects[j].ID == ZenvonixConstants.EFFECT_DMG || effects[j].ID == ZenvonixConstants.EFFECT_DRAINHP)
 				{
 					dmg += DamageCalculator.CalculateDamage(user.TotalDamage, effects[j].Value, target.IsDefending,
 						ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], target.GetShield());
@@ -37,7 +37,7 @@ public class SkillScoreMinAPRow
 			}
 			if (dmg > 0 && target.IsPoisoned)
 			{
-				dmg += 15;
+				dmg += ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
 			}
 			if (dmg > 0 && target.Health - dmg <= 0)
 			{

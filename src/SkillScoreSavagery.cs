@@ -15,7 +15,7 @@ public class SkillScoreSavagery
 		bool isDamage = false;
 		for (int j = 0; j < effects.Length; ++j)
 		{
-			if (effects[j].ID == 5 || effects[j].ID == ZenvonixConstants.EFFECT_DRAINHP)
+			if (effects[j].ID == ZenvonixConstants.EFFECT_DMG || effects[j].ID == ZenvonixConstants.EFFECT_DRAINHP)
 			{
 				isDamage = true;
 			}
@@ -29,7 +29,7 @@ public class SkillScoreSavagery
 				int dmg = 0;
 				for (int j = 0; j < effects.Length; ++j)
 				{
-					if (effects[j].ID == 5 || effects[j].ID == ZenvonixConstants.EFFECT_DRAINHP)
+					if (effects[j].ID == ZenvonixConstants.EFFECT_DMG || effects[j].ID == ZenvonixConstants.EFFECT_DRAINHP)
 					{
 						dmg += DamageCalculator.CalculateDamage(user.TotalDamage, effects[j].Value, target.IsDefending,
 							ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], target.GetShield());
@@ -37,7 +37,7 @@ public class SkillScoreSavagery
 				}
 				if (target.IsPoisoned)
 				{
-					dmg += 15;
+					dmg += ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN;
 				}
 				remainHp = target.Health - dmg;
 				if (remainHp < 0)
