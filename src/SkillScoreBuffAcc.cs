@@ -23,10 +23,10 @@ InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
 			{
 				continue;
 			}
-			float calculateSilentEvaRate = enemies[i].TotalEvasion;
-			if (calculateSilentEvaRate > highestEvaRate)
+			float evasion = enemies[i].TotalEvasion;
+			if (evasion > highestEvaRate)
 			{
-				highestEvaRate = calculateSilentEvaRate;
+				highestEvaRate = evasion;
 			}
 		}
 		int scoreCount = 0;
@@ -41,8 +41,8 @@ InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
 			// this buff.
 			if (target.AP >= 4)
 			{
-				bool accWillHit = target.TotalAccuracy - highestEvaRate <= 70;
-				if (target.Health > 180 && accWillHit)
+				bool needsAccuracy = target.TotalAccuracy - highestEvaRate <= 70;
+				if (target.Health > 180 && needsAccuracy)
 				{
 					scoreCount++;
 				}

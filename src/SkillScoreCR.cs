@@ -25,12 +25,12 @@ public class SkillScoreCR
             if (target.AP >= 4)
             {
 
-                bool crCrit = (target.TotalCR + skill.Effects[skillLevel][0].Value) >= 40;
+                bool reachesCrit = (target.TotalCR + skill.Effects[skillLevel][0].Value) >= 40;
                 if (target.Health < 180)
                 {
                     continue;
                 }
-                if (crCrit)
+                if (reachesCrit)
                 {
                     affectedCount++;
                 }

@@ -9,7 +9,7 @@ public class SkillScoreDamageAll
         InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
     {
         EffectData[] effects = skill.Effects[skillLevel];
-        int lethalAllies = 0;
+        int lethalTargets = 0;
         for (int i = 0; i < affectedTargets.Count; ++i)
         {
             int dmg = DamageCalculator.CalculateDamage(user.TotalDamage, effects[0].Value, affectedTargets[i].IsDefending,
@@ -21,10 +21,10 @@ public class SkillScoreDamageAll
             }
             if (affectedTargets[i].Health - dmg <= 0)
             {
-                lethalAllies++;
+                lethalTargets++;
             }
         }
-        if (lethalAllies > 1 && affectedTargets.Count > 2)
+        if (lethalTargets > 1 && affectedTargets.Count > 2)
         {
             return 0.0f;
         }

@@ -10,7 +10,7 @@ public class SkillScoreDamageAllPoison
         InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
     {
         EffectData[] effects = skill.Effects[skillLevel];
-        int lethalAllies = 0;
+        int lethalTargets = 0;
         for (int i = 0; i < affectedTargets.Count; ++i)
         {
             int dmg = DamageCalculator.CalculateDamage(user.TotalDamage, effects[1].Value, affectedTargets[i].IsDefending,
@@ -18,10 +18,10 @@ public class SkillScoreDamageAllPoison
             dmg += (int)(ZenvonixConstants.AILMENTS_POISON_DAMAGE_MIN * effects[0].Value);
             if (affectedTargets[i].Health - dmg <= 0)
             {
-                lethalAllies++;
+                lethalTargets++;
             }
         }
-        if (lethalAllies > 1 && affectedTargets.Count > 2)
+        if (lethalTargets > 1 && affectedTargets.Count > 2)
         {
             return 0.0f;
         }

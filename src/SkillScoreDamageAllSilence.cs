@@ -20,8 +20,8 @@ public class SkillScoreDamageAllSilence
         {
             hasInDangerTarget = true;
         }
-        int lethalAllies = 0;
-        int allyCount = affectedTargets.Count;
+        int lethalTargets = 0;
+        int targetCount = affectedTargets.Count;
         for (int i = 0; i < affectedTargets.Count; ++i)
         {
             int dmg = DamageCalculator.CalculateDamage(user.TotalDamage, effects[1].Value, affectedTargets[i].IsDefending,
@@ -32,19 +32,19 @@ public class SkillScoreDamageAllSilence
             }
             if (affectedTargets[i].Health - dmg <= 0)
             {
-                lethalAllies++;
+                lethalTargets++;
             }
             else if (ZenvonixAIConstants.UNIT_HAS_HEALING.Contains(affectedTargets[i].BaseChar.ID) && affectedTargets[i].AP >= 9 && hasInDangerTarget)
             {
-                lethalAllies++;
+                lethalTargets++;
             }
         }
-        if (lethalAllies > 0 && allyCount > 1)
+        if (lethalTargets > 0 && targetCount > 1)
         {
             return 0.0f;
         }
         // Over three targets without a lethal case score 0.25.
-        if (allyCount > 3)
+        if (targetCount > 3)
         {
             return 0.25f;
         }

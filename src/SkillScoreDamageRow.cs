@@ -9,8 +9,8 @@ public class SkillScoreDamageRow
 		InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
 	{
 		EffectData[] effects = skill.Effects[skillLevel];
-		int lethalAllies = 0;
-		int allyCount = affectedTargets.Count;
+		int lethalTargets = 0;
+		int targetCount = affectedTargets.Count;
 		for (int i = 0; i < affectedTargets.Count; ++i)
 		{
 			int dmg = DamageCalculator.CalculateDamage(user.TotalDamage, effects[0].Value, affectedTargets[i].IsDefending,
@@ -21,9 +21,9 @@ public class SkillScoreDamageRow
 			}
 			if (affectedTargets[i].Health - dmg <= 0)
 			{
-				lethalAllies++;
+				lethalTargets++;
 			}
 		}
-		return (lethalAllies > 0 && allyCount > 1) ? 0.0f : 1;
+		return (lethalTargets > 0 && targetCount > 1) ? 0.0f : 1;
 	}
 }

@@ -19,8 +19,8 @@ public class SkillScoreDamageRowSilence
 		{
 			hasInDangerTarget = true;
 		}
-		int lethalAllies = 0;
-		int allyCount = affectedTargets.Count;
+		int lethalTargets = 0;
+		int targetCount = affectedTargets.Count;
 		for (int i = 0; i < affectedTargets.Count; ++i)
 		{
 			int dmg = DamageCalculator.CalculateDamage(user.TotalDamage, effects[1].Value, affectedTargets[i].IsDefending,
@@ -31,13 +31,13 @@ public class SkillScoreDamageRowSilence
 			}
 			if (affectedTargets[i].Health - dmg <= 0)
 			{
-				lethalAllies++;
+				lethalTargets++;
 			}
 			else if (ZenvonixAIConstants.UNIT_HAS_HEALING.Contains(affectedTargets[i].BaseChar.ID) && affectedTargets[i].AP >= 9 && hasInDangerTarget)
 			{
-				lethalAllies++;
+				lethalTargets++;
 			}
 		}
-		return (lethalAllies > 0 && allyCount > 1) ? 0.0f : 1;
+		return (lethalTargets > 0 && targetCount > 1) ? 0.0f : 1;
 	}
 }

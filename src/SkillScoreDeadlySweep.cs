@@ -10,8 +10,8 @@ public class SkillScoreDeadlySweep
 		InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
 	{
 		EffectData[] effects = skill.Effects[skillLevel];
-		int lethalAllies = 0;
-		int woundedAllies = 0;
+		int lethalTargets = 0;
+		int woundedTargets = 0;
 		for (int i = 0; i < affectedTargets.Count; ++i)
 		{
 			InGameCharacter target = affectedTargets[i];
@@ -31,18 +31,18 @@ public class SkillScoreDeadlySweep
 			int remain = target.Health - dmg;
 			if (remain <= 0)
 			{
-				lethalAllies++;
+				lethalTargets++;
 			}
 			else if ((float)remain / (float)target.MaxHealth <= 0.5f)
 			{
-				woundedAllies++;
+				woundedTargets++;
 			}
 		}
-		if (lethalAllies > 0)
+		if (lethalTargets > 0)
 		{
 			return 0.0f;
 		}
-		if (affectedTargets.Count > 1 && woundedAllies == affectedTargets.Count)
+		if (affectedTargets.Count > 1 && woundedTargets == affectedTargets.Count)
 		{
 			return 0.3f;
 		}

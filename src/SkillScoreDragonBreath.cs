@@ -10,7 +10,7 @@ public class SkillScoreDragonBreath
 		InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
 	{
 		EffectData[] effects = skill.Effects[skillLevel];
-		int lethalAllies = 0;
+		int lethalTargets = 0;
 		for (int i = 0; i < affectedTargets.Count; ++i)
 		{
 			InGameCharacter target = affectedTargets[i];
@@ -33,10 +33,10 @@ public class SkillScoreDragonBreath
 			}
 			if (target.Health - dmg <= 0)
 			{
-				lethalAllies++;
+				lethalTargets++;
 			}
 		}
-		if (lethalAllies > 1 || (lethalAllies > 0 && affectedTargets.Count <= 2))
+		if (lethalTargets > 1 || (lethalTargets > 0 && affectedTargets.Count <= 2))
 		{
 			return 0.0f;
 		}

@@ -11,7 +11,7 @@ public class SkillScoreMassacre
 		InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
 	{
 		EffectData[] effects = skill.Effects[skillLevel];
-		int lethalAllies = 0;
+		int lethalTargets = 0;
 		for (int i = 0; i < affectedTargets.Count; ++i)
 		{
 			InGameCharacter target = affectedTargets[i];
@@ -30,10 +30,10 @@ public class SkillScoreMassacre
 			}
 			if (target.Health - dmg <= 0)
 			{
-				lethalAllies++;
+				lethalTargets++;
 			}
 		}
-		if (lethalAllies > 1 || (lethalAllies > 0 && affectedTargets.Count <= 2))
+		if (lethalTargets > 1 || (lethalTargets > 0 && affectedTargets.Count <= 2))
 		{
 			return 0.0f;
 		}

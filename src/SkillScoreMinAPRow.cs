@@ -20,9 +20,9 @@ public class SkillScoreMinAPRow
 				apLoss += (int)(-effects[j].Value);
 			}
 		}
-		int lethalAllies = 0;
+		int lethalTargets = 0;
 		int deniedWeight = 0;
-		int allyCount = affectedTargets.Count;
+		int targetCount = affectedTargets.Count;
 		for (int i = 0; i < affectedTargets.Count; ++i)
 		{
 			InGameCharacter target = affectedTargets[i];
@@ -41,7 +41,7 @@ public class SkillScoreMinAPRow
 			}
 			if (dmg > 0 && target.Health - dmg <= 0)
 			{
-				lethalAllies++;
+				lethalTargets++;
 				continue;
 			}
 			if (apLoss <= 0)
@@ -62,7 +62,7 @@ public class SkillScoreMinAPRow
 				}
 			}
 		}
-		if (lethalAllies > 0 && allyCount > 1)
+		if (lethalTargets > 0 && targetCount > 1)
 		{
 			return 0.0f;
 		}

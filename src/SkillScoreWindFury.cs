@@ -10,7 +10,7 @@ public class SkillScoreWindFury
 		InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
 	{
 		EffectData[] effects = skill.Effects[skillLevel];
-		int lethalAllies = 0;
+		int lethalTargets = 0;
 		float remainHp = 1.0f;
 		for (int i = 0; i < affectedTargets.Count; ++i)
 		{
@@ -32,7 +32,7 @@ public class SkillScoreWindFury
 			if (remainHp <= 0)
 			{
 				remainHp = 0;
-				lethalAllies++;
+				lethalTargets++;
 			}
 			remainHp = remainHp / target.MaxHealth;
 		}
@@ -40,7 +40,7 @@ public class SkillScoreWindFury
 		{
 			return remainHp;
 		}
-		if (lethalAllies > 0)
+		if (lethalTargets > 0)
 		{
 			return 0.0f;
 		}
