@@ -8,14 +8,14 @@ public class ItemScoreCurePoison
 		float bestScore = 0;
 		InGameCharacter target = null;
 		
-		int lowestDmg = 30;
+		int poisonDamage = ZenvonixConstants.AILMENTS_POISON_DAMAGE_MAX;
 		
 		//Check your target first
 		foreach (InGameCharacter ally in allies)
 		{
 			float score = 0;
 			//if is healable
-			if (ally.IsPoisoned && ally.Health <= lowestDmg * ally.PoisonDuration)
+			if (ally.IsPoisoned && ally.Health <= poisonDamage * ally.PoisonDuration)
 			{
 				// Hero adds 0.1, plus level/5 and AP/10; a level 5 hero with AP 10 scores 3.1.
 				score = 1;

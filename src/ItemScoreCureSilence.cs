@@ -8,14 +8,14 @@ public class ItemScoreCureSilence
 		float bestScore = 0;
 		InGameCharacter target = null;
 
-		int lowestDmg = 0;
-		// lowestDmg becomes the largest enemy TotalDamage, or 0 with no enemies.
+		int strongestHit = 0;
+		// strongestHit becomes the largest enemy TotalDamage, or 0 with no enemies.
 		for (int i = 0; i < enemies.Count; i++)
 		{
 			int dmg = enemies[i].TotalDamage;
-			if (lowestDmg < dmg)
+			if (strongestHit < dmg)
 			{
-				lowestDmg = dmg;
+				strongestHit = dmg;
 			}
 		}
 		
@@ -24,7 +24,7 @@ public class ItemScoreCureSilence
 		{
 			float score = 0;
 			//if is healable
-			if (ally.Health > lowestDmg && ally.SilenceDuration > 1)
+			if (ally.Health > strongestHit && ally.SilenceDuration > 1)
 			{
 				score = 1;
 				score += ally.BaseChar.IsHero ? 0.1f : 0;

@@ -10,41 +10,40 @@ public class ItemScoreCureStun
     {
         float score = 0;
         InGameCharacter target = null;
-        List<InGameCharacter> aliveAllies = allies;
         // Check if no ally can attack
-        bool attackable = true;
-        foreach (InGameCharacter ally in aliveAllies)
+        bool noneCanAttack = true;
+        foreach (InGameCharacter ally in allies)
         {
             if (ally.CanAttack())
             {
-                attackable = false;
+                noneCanAttack = false;
                 break;
             }
         }
         // Highest single enemy damage, used as the threat any ally may take next; stays 0 with no
         // enemies.
-        int zonedDamage = 0;
+        int strongestHit = 0;
         for (int i = 0; i < enemies.Count; i++)
         {
             int damage = enemies[i].TotalDamage;
-            if (zonedDamage < damage)
+            if (strongestHit < damage)
             {
-                zonedDamage = damage;
+                strongestHit = damage;
             }
         }
-        for (int i = 0; i < aliveAllies.Count; i++)
+        for (int i = 0; i < allies.Count; i++)
         {
-            InGameCharacter ally = aliveAllies[i];
+            InGameCharacter ally = allies[i];
             float curScore = 0;
             bool hasFA = ally.HasBuff("Forbidden Adrenaline");
-            bool oneshotEnemy = ally.Health <= zonedDamage;
+            bool killableInOneHit = ally.Health <= strongestHit;
             // A stunned ally holding Forbidden Adrenaline always outranks the other cases with a
             // flat 5.
             if (ally.IsStunned && hasFA)
             {
                 curScore = 5;
             }
-            else if (ally.IsStunned && attackable)
+            else if (ally.IsStunned && noneCanAttack)
             {
                 curScore = 1;
 
@@ -59,7 +58,7 @@ public class ItemScoreCureStun
                 }
                 curScore += lostHp;
             }
-            else if (ally.IsStunned && oneshotEnemy)
+            else if (ally.IsStunned && killableInOneHit)
             {
                 curScore = ally.AP / 10.0f;
             }

@@ -11,58 +11,58 @@ public class ItemScoreSingleHP
     {
         float score = 0;
         InGameCharacter target = null;
-        int zonedDamage = 0;
+        int strongestHit = 0;
         for (int i = 0; i < enemies.Count; i++)
         {
             int damage = enemies[i].TotalDamage;
-            if (zonedDamage < damage)
+            if (strongestHit < damage)
             {
-                zonedDamage = damage;
+                strongestHit = damage;
             }
         }
         foreach (InGameCharacter ally in allies)
         {
-            float hpLostAdv = 0, ternaryDamageAvoid = 0;
+            float hpLostScore = 0, damageAvoidScore = 0;
             // A hero at half health or less scores its missing fraction, e.g. 30/100 HP gives 0.7.
             if (ally.BaseChar.IsHero && allies.Count <= 4)
             {
                 float hpRatio = (float)ally.Health / (float)ally.MaxHealth;
                 if (hpRatio <= 0.5f)
                 {
-                    hpLostAdv += (1.0f - hpRatio);
+                    hpLostScore += (1.0f - hpRatio);
                 }
             }
             // Only applies when the ally would die to the strongest enemy hit.
-            if (ally.Health <= zonedDamage && allies.Count < 4)
+            if (ally.Health <= strongestHit && allies.Count < 4)
             {
-                int healthFlip = ally.Health + (int)item.Effect[0].Value;
+                int healedHealth = ally.Health + (int)item.Effect[0].Value;
                 // Healing past max health is not counted.
-                if (healthFlip > ally.MaxHealth)
+                if (healedHealth > ally.MaxHealth)
                 {
-                    healthFlip = ally.MaxHealth;
+                    healedHealth = ally.MaxHealth;
                 }
                 // Worth healing only if the heal lifts the ally above the killing hit; this
                 // replaces the hero bonus.
-                if (healthFlip > zonedDamage)
+                if (healedHealth > strongestHit)
                 {
-                    hpLostAdv = 0;
-                    ternaryDamageAvoid = 1;
+                    hpLostScore = 0;
+                    damageAvoidScore = 1;
                     // Integer division: healing 50 against 60 damage adds 0, against 40 adds 1.
                     // Zero damage cannot reach here because Health must be at most 0.
-                    ternaryDamageAvoid += (healthFlip - ally.Health) / zonedDamage;
-                    ternaryDamageAvoid += ally.level / 5.0f;
-                    ternaryDamageAvoid += ally.AP / 10.0f;
+                    damageAvoidScore += (healedHealth - ally.Health) / strongestHit;
+                    damageAvoidScore += ally.level / 5.0f;
+                    damageAvoidScore += ally.AP / 10.0f;
                 }
 
             }
-            float score0 = hpLostAdv + ternaryDamageAvoid;
+            float allyScore = hpLostScore + damageAvoidScore;
 
-            if (score0 > score)
+            if (allyScore > score)
             {
                 target = ally;
-                score = score0;
+                score = allyScore;
             }
-            else if (score0 > 0 && score0 == score)
+            else if (allyScore > 0 && allyScore == score)
             {
                 target = (AzureRNG.FlipCoin()) ? ally : target;
             }

@@ -11,7 +11,7 @@ public class SkillScoreHealDamageAll
 		InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
 	{
 		EffectData[] effects = skill.Effects[skillLevel];
-		int zonedDamage = 0;
+		int strongestHit = 0;
 		InGameCharacter[] enemies = user.Enemies;
 		for (int i = 0; i < enemies.Length; ++i)
 		{
@@ -19,9 +19,9 @@ public class SkillScoreHealDamageAll
 			{
 				continue;
 			}
-			if (enemies[i].TotalDamage > zonedDamage)
+			if (enemies[i].TotalDamage > strongestHit)
 			{
-				zonedDamage = enemies[i].TotalDamage;
+				strongestHit = enemies[i].TotalDamage;
 			}
 		}
 		int savedCount = 0;
@@ -75,7 +75,7 @@ public class SkillScoreHealDamageAll
 			{
 				heal = missing;
 			}
-			if (heal > 0 && target.Health <= zonedDamage && target.Health + heal > zonedDamage)
+			if (heal > 0 && target.Health <= strongestHit && target.Health + heal > strongestHit)
 			{
 				savedCount++;
 			}

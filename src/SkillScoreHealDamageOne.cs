@@ -13,7 +13,7 @@ public class SkillScoreHealDamageOne
 		float score = 1.0f;
 		EffectData[] effects = skill.Effects[skillLevel];
 		// The strongest single hit among the living enemies on the field, as in ItemScoreSingleHP.
-		int zonedDamage = 0;
+		int strongestHit = 0;
 		InGameCharacter[] enemies = user.Enemies;
 		for (int i = 0; i < enemies.Length; ++i)
 		{
@@ -21,9 +21,9 @@ public class SkillScoreHealDamageOne
 			{
 				continue;
 			}
-			if (enemies[i].TotalDamage > zonedDamage)
+			if (enemies[i].TotalDamage > strongestHit)
 			{
-				zonedDamage = enemies[i].TotalDamage;
+				strongestHit = enemies[i].TotalDamage;
 			}
 		}
 		for (int i = 0; i < affectedTargets.Count; ++i)
@@ -69,7 +69,7 @@ public class SkillScoreHealDamageOne
 			}
 			float targetScore = 1.0f;
 			float hpRatio = (float)target.Health / (float)target.MaxHealth;
-			if (target.Health <= zonedDamage && target.Health + heal > zonedDamage)
+			if (target.Health <= strongestHit && target.Health + heal > strongestHit)
 			{
 				targetScore = 0.0f;
 			}
