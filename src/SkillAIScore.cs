@@ -9,7 +9,7 @@ public class SkillAIScore
 	public static float CalculateSkillScore(InGameCharacter user, SkillData skill, int skillLevel,
 		InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
 	{
-		// Callers treat scores near 0 as reasons to avoid a skill and 1 as neutral.
+		// Callers treat scores near 0 as the best use of a skill and 1 as neutral.
 		float score = 1.0f;
 		// The cast assumes skill IDs match the enum values.
 		ZenvonixConstants.SKILL_ID skillID = (ZenvonixConstants.SKILL_ID) skill.ID;
