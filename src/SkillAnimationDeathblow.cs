@@ -27,7 +27,7 @@ public class SkillAnimationDeathblow : SkillAnimationModule {
 		// Range 0 marks the front target. If several targets share a range, the last one wins; if
 		// none has range 0, target1 stays null and the next line throws.
 		for (int a = 0; a < skill.Targets.Length; a++) {
-			if (skill.Targets[a].Range == 0)
+			if (skill.Targets[a].Range == ZenvonixConstants.RANGE_FRONT)
 				target1 = skill.Targets[a];
 			else
 				target2 = skill.Targets[a];

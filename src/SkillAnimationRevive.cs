@@ -38,7 +38,7 @@ public class SkillAnimationRevive: MonoBehaviour {
         // The loop below heals the filled ones, so heals needs as many entries as positions.
         InGameCharacter[] targets = new InGameCharacter[6];
         for (int i = 0; i < positions.Length; i++) {
-            targets[i] = (positions[i].Character);
+            targets[i] = positions[i].Character;
         }
 	
 		battleAnim.HighlightUnits(targets);

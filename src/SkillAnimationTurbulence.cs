@@ -67,7 +67,7 @@ public class SkillAnimationTurbulence : SkillAnimationModule {
 		
 		AzureSoundManager2D.PlaySFX("Dash");
 		// Moving to the centre uses the opposite flag from a normal dash.
-		yield return battleAnim.MoveUnitTo(user, targetPos + Vector3.back, moveToCenterX ? false : true);
+		yield return battleAnim.MoveUnitTo(user, targetPos + Vector3.back, !moveToCenterX);
 		
 		user.UpdateAP();
 		AzureSoundManager2D.PlaySFX(ZenvonixSounds.UnitAttackSFX[user.BaseChar.ID]);
