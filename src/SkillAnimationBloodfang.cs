@@ -106,7 +106,7 @@ public class SkillAnimationBloodfang : SkillAnimationModule {
 
             // The damage text is reused as the heal amount with its colour tag swapped and " HP"
             // appended.
-            string healText = skill.Texts[0].Replace ("^ge55fe22f", "^g6e6f5c3f") + " HP";
+            string healText = skill.Texts[0].Replace (ZenvonixConstants.COLOR_RED, ZenvonixConstants.COLOR_GREEN) + " HP";
             battleAnim.ShowTextWithIndex (healText, user, 0);
 
             while (battleAnim.IsShowingText) {
