@@ -184,13 +184,12 @@ public class ZenvonixConstants
 	public const int	ACTION_ASSASSINATE_COST	= 3;
 	public const float 	ASSASSINATE_CHANCE		= 65f;
 	/// <summary>
-	/// Keyed 0 to 6, with chances falling from 100 to 20. Entry 1 reads LEPRECHAUN_MOVE_CHANCE
-	/// (70), so tuning the leprechaun also changes this row.
+	/// Keyed 0 to 6, with chances falling from 100 to 20.
 	/// </summary>
 	public static readonly Dictionary<int, float> RIOT_CHANCE = new Dictionary<int, float>
 	{
 		{0, 100},
-		{1, LEPRECHAUN_MOVE_CHANCE},
+		{1, 70},
 		{2, 60},
 		{3, 50},
 		{4, 40},
@@ -455,16 +454,15 @@ public class ZenvonixConstants
 	public const float EPIC_CHANCE 	= 75f;
 	public const float LEGEND_CHANCE 	= 15f;
 
-	public static readonly List<int> MysteryBoxItems = new List<int>{2, 3, 4};
+	public static readonly List<int> MysteryBoxItems = new List<int>{(int)CHEST.RARE, (int)CHEST.EPIC, (int)CHEST.LEGEND};
 	/// <summary>
-	/// These weights repeat RARE_CHANCE, EPIC_CHANCE and LEGEND_CHANCE (10 + 75 + 15 = 100).
-	/// Changing those constants does not change this list.
+	/// The weights are RARE_CHANCE, EPIC_CHANCE and LEGEND_CHANCE (10 + 75 + 15 = 100).
 	/// </summary>
-	public static readonly AzureRRList MysteryRRList = AzureRNG.MakeRRList(new List<float>{10, 75, 15});
+	public static readonly AzureRRList MysteryRRList = AzureRNG.MakeRRList(new List<float>{RARE_CHANCE, EPIC_CHANCE, LEGEND_CHANCE});
 	/// <summary>
 	/// The index drawn from MysteryRRList is used to pick from MysteryBoxItems. Both lists must
-	/// keep the same length and order, so weight 10 goes with item 2, 75 with item 3 and 15 with
-	/// item 4.
+	/// keep the same length and order, so RARE_CHANCE goes with CHEST.RARE, EPIC_CHANCE with
+	/// CHEST.EPIC and LEGEND_CHANCE with CHEST.LEGEND.
 	/// </summary>
 	public static int GetMystery()
 	{
@@ -827,8 +825,7 @@ public class ZenvonixConstants
 
 
 	/// <summary>
-	/// Keys 1 to 4 are the weather ids. Key 99 equals the REGION.DUNGEON value, and
-	/// WEATHER_METEOR_DAMAGE_MAX is 100, the same value as REGION.PVP.
+	/// Keyed by region: the weather ids 1 to 4 are also the map regions, then the dungeon and PvP.
 	/// </summary>
 	public static readonly Dictionary<int, KeyValuePair<string, string>> BACKGROUND_FILENAME = new Dictionary<int, KeyValuePair<string, string>>
 	{
@@ -837,8 +834,8 @@ public class ZenvonixConstants
 		{WEATHER_BLIZZARD, new KeyValuePair<string, string>("IBGSnow", "IBGCastle") },
 		{WEATHER_MIST, new KeyValuePair<string, string>("IBGDark", "IBGCastle") },
 
-		{99, new KeyValuePair<string, string>("IBGDungeon1", "IBGDungeon2") },
-		{WEATHER_METEOR_DAMAGE_MAX, new KeyValuePair<string, string>("IBGPVP1", "IBGPVP2") },
+		{(int)REGION.DUNGEON, new KeyValuePair<string, string>("IBGDungeon1", "IBGDungeon2") },
+		{(int)REGION.PVP, new KeyValuePair<string, string>("IBGPVP1", "IBGPVP2") },
 	};
 
 	public const int UNIT_CATEGORY_COMMON 	= 0;
