@@ -190,7 +190,7 @@ public class Character
 
 	public bool IsHero
 	{
-		get{ return (this.category == 2); }
+		get{ return (this.category == ZenvonixConstants.UNIT_CATEGORY_HERO); }
 	}
 	
 	/// <summary>
@@ -216,9 +216,9 @@ public class Character
 		this.deployCost = ud.DeployCost;
 		this.portraitName = ud.Name;
 		switch (id) {
-			case 11:
-			case 12:
-			case 2:
+			case (int)ZenvonixConstants.UNIT_ID.VAUGLIN:
+			case (int)ZenvonixConstants.UNIT_ID.REMIELLZ:
+			case (int)ZenvonixConstants.UNIT_ID.ARCHER:
 					this.projectileName = "ArrowProjectile";
 					break;
 		default:
@@ -233,8 +233,7 @@ public class Character
 	/// </summary>
 	public override string ToString()
 	{
-		string skills = id.ToString()+"|"+level.ToString()+"|"+skill1Level.ToString()+"|"+skill2Level.ToString() ;
-		return skills;
+		return id.ToString()+"|"+level.ToString()+"|"+skill1Level.ToString()+"|"+skill2Level.ToString() ;
 	}
 	
 	/// <summary>
@@ -244,9 +243,8 @@ public class Character
 	{
 		if( data != string.Empty )
 		{
-			string[] skills = data.Split('|');
-			Character ch = new Character( int.Parse( skills[0] ), int.Parse( skills[1] ), int.Parse( skills[2] ), int.Parse( skills[3] ));
-			return ch;
+			string[] fields = data.Split('|');
+			return new Character( int.Parse( fields[0] ), int.Parse( fields[1] ), int.Parse( fields[2] ), int.Parse( fields[3] ));
 		}
 		
 		return null;

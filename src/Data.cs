@@ -513,7 +513,7 @@ public static class Data
 	/// <summary>
 	/// The heroes a new game starts with: Levanti and Noistra, the campaign's first pair.
 	/// </summary>
-	private static readonly int[] STARTING_HEROES = { 9, 10 };
+	private static readonly int[] STARTING_HEROES = { (int)ZenvonixConstants.UNIT_ID.LEVANTI, (int)ZenvonixConstants.UNIT_ID.NOISTRA };
 
 	/// <summary>
 	/// DATA_HERO[id] holds the hero's equipped item id, 0 for none; it is absent while the hero is

@@ -35,8 +35,7 @@ public class Equipment
 	public static Equipment Parse(string eqString)
 	{
 		string[] result = eqString.Split(new char[] { ',' });
-		Equipment eqmt = new Equipment(int.Parse(result[0]), int.Parse(result[1]));
-		return eqmt;
+		return new Equipment(int.Parse(result[0]), int.Parse(result[1]));
 	}
 	public int ID
 	{

@@ -45,7 +45,7 @@ public struct UnitData{
 	/// Only Category 2 counts as a hero.
 	/// </summary>
 	public bool IsHero() {
-		return (Category == 2);
+		return (Category == ZenvonixConstants.UNIT_CATEGORY_HERO);
 	}
 	
 	/// <summary>
