@@ -36,9 +36,9 @@ public class AndroidPermission : MonoBehaviour {
 		PermissionsManager.ActionPermissionsRequestCompleted -= HandleActionPermissionsRequestCompleted;
 	}
 
-	void Dialog_ActionComplete (AndroidDialogResult obj)
+	void Dialog_ActionComplete (AndroidDialogResult result)
 	{
-		if(obj == AndroidDialogResult.YES) {
+		if(result == AndroidDialogResult.YES) {
 
 			PermissionsManager.Instance.RequestPermissions(new AN_Permission[] {
 				AN_Permission.READ_PHONE_STATE

@@ -9,12 +9,12 @@ public class AzureIOSUtilities : MonoBehaviour
 	{
 		get
 		{
-			float n = -1;
-			string text = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);;
+			float version = -1;
+			string text = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
 			int dot = text.IndexOf('.');
-			float.TryParse(dot > 0 ? text.Substring(0, dot) : text, out n);
+			float.TryParse(dot > 0 ? text.Substring(0, dot) : text, out version);
 			
-			return n;
+			return version;
 		}
 	}
 

@@ -6,8 +6,8 @@ public class ParsePlayerData {
 	
 	private ParseUser user;
 	
-	private char[] delim1 = new char[]{'|'};
-	private char[] delim2 = new char[]{':'};
+	private char[] entrySeparator = new char[]{'|'};
+	private char[] idSeparator = new char[]{':'};
     
 	public ParsePlayerData (ParseUser user)
 	{
@@ -56,14 +56,13 @@ public class ParsePlayerData {
 	/// </summary>
 	public int[] FormationArray {
 		get {
-			string[] fmSplit = Formation.Split (delim1);
-			int[] fmInt = new int[fmSplit.Length];
-			for (int i=0; i<fmSplit.Length; i++) {
-				string[] fm1 = fmSplit[i].Split (delim2);
-				int fm2 = int.Parse (fm1[0]);
-				fmInt[i] = fm2;
+			string[] entries = Formation.Split (entrySeparator);
+			int[] ids = new int[entries.Length];
+			for (int i=0; i<entries.Length; i++) {
+				string[] parts = entries[i].Split (idSeparator);
+				ids[i] = int.Parse (parts[0]);
 			}
-			return fmInt;
+			return ids;
 		}
 	}
 	
