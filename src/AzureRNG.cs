@@ -7,9 +7,9 @@ public class AzureRNG
 	{
 		// Works in hundredths of a percent: 12.5 gives 1200 + 50 = 1250, checked against 0..9999,
 		// so 0 never and 100 always succeeds.
-		int minRange = Mathf.FloorToInt(successRate) * 100 + (int)((successRate % 1)*100);
+		int successRange = Mathf.FloorToInt(successRate) * 100 + (int)((successRate % 1)*100);
 		int randomInt = Random.Range(0, 10000);
-		return randomInt < minRange;
+		return randomInt < successRange;
 	}
 
 	public static int GetWithChance(List<float> chances)
@@ -92,9 +92,9 @@ public class AzureRRList
 			float chance = chances[i];
 			// Chances 30 and 70 give ranges 0..2999 and 3000..9999; a zero chance gives an empty
 			// range such as min..min-1.
-			int max = Mathf.FloorToInt(chance) * 100 + (int)((chance % 1)*100);
-			AzureRandomRange range = new AzureRandomRange(min, min + max - 1);
-			min += max;
+			int width = Mathf.FloorToInt(chance) * 100 + (int)((chance % 1)*100);
+			AzureRandomRange range = new AzureRandomRange(min, min + width - 1);
+			min += width;
 			rangeList.Add(range);
 		}
 	}
@@ -123,17 +123,17 @@ public class DamageCalculator
 	public static int CalculateDamage(int baseDamage, float effectRate, bool isTargetDefending, float damageReduction, float shieldReduction)
 	{
 		float effDamage = ((float)baseDamage) * effectRate / 100;
-		float deff = isTargetDefending ? damageReduction : 0;
+		float defenceReduction = isTargetDefending ? damageReduction : 0;
 		// Shield 20 plus defence 30 leaves 0.5 of the damage; reductions totalling over 100 are
 		// clamped to zero damage.
-		float shieldDamage = (100 - shieldReduction - deff) / 100;
+		float damageLeft = (100 - shieldReduction - defenceReduction) / 100;
 
-		if(shieldDamage < 0)
+		if(damageLeft < 0)
 		{
-			shieldDamage = 0;
+			damageLeft = 0;
 		}
 
-		effDamage *= shieldDamage;
+		effDamage *= damageLeft;
 
 		// The cast truncates toward zero, so 9.9 becomes 9.
 		return (int)effDamage;
