@@ -61,7 +61,7 @@ public class TestLoadAssetBundles : MonoBehaviour {
 	    isloading  =false;
 	}
 	
-	private  IEnumerator LoadBundlesAsset(string  spritename)
+	private  IEnumerator LoadBundlesAsset(string  assetName)
 	{
 		// Start a download of the given URL
 		using (WWW www = WWW.LoadFromCacheOrDownload (path ,1)) {
@@ -87,7 +87,7 @@ public class TestLoadAssetBundles : MonoBehaviour {
 			AssetBundle assetBundle = www.assetBundle ;
 			// The bundle must contain a GameObject named exactly like the unit; without one the
 			// bundle is let go and the load ends.
-			GameObject go = assetBundle.LoadAsset (spritename  ,typeof(GameObject)) as GameObject ;
+			GameObject go = assetBundle.LoadAsset (assetName  ,typeof(GameObject)) as GameObject ;
 			if (go == null)
 			{
 			    assetBundle.Unload (false);
@@ -128,7 +128,7 @@ public class TestLoadAssetBundles : MonoBehaviour {
 		print ("--------------------------------");
 	}
 	[ContextMenu ("clean")]
-	void  asdsad()
+	void  CleanCache()
 	{
 	    Caching.CleanCache ();
 	}
@@ -249,11 +249,11 @@ public class TestLoadAssetBundles : MonoBehaviour {
 	}
 	void GetNameUnit()
 	{
-	    foreach(UnitData lizt in UnitDictionary.Values)
+	    foreach(UnitData unit in UnitDictionary.Values)
 	    {
 	        // The order of names follows the dictionary's enumeration order, not the table's row
 	        // order.
-	        listName.Add (lizt.Name );
+	        listName.Add (unit.Name );
 	    }
 	}
 	public bool useFromUnitData = true;
