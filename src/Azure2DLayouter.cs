@@ -57,8 +57,7 @@ public class Azure2DLayouter : MonoBehaviour {
 			itemPerRow = 1;
 		}
 		
-		Vector3 center = new Vector3();
-		center = (topLeft.localPosition + bottomRight.localPosition) * 0.5f;
+		Vector3 center = (topLeft.localPosition + bottomRight.localPosition) * 0.5f;
 		
 		// For example, 7 items at 3 per row gives 3 rows.
 		int rowCount = Mathf.CeilToInt((float)items.Count / (float)itemPerRow);

@@ -11,7 +11,7 @@ public class AzureInput
 	/// Mouse slots 0 to 2 map straight onto Unity mouse buttons; any other index never reports a
 	/// mouse event.
 	/// </summary>
-	private const int MOUSE_INDEX = 3;
+	private const int MOUSE_BUTTON_COUNT = 3;
 	private const int INVALID_INDEX = -1;
 
 	/// <summary>
@@ -44,7 +44,7 @@ public class AzureInput
                 break;
             case RuntimePlatform.OSXEditor:
             case RuntimePlatform.WindowsEditor:
-                if (index > -1 && index < MOUSE_INDEX)
+                if (index > -1 && index < MOUSE_BUTTON_COUNT)
                 {
                     return Input.mousePosition;
                 }
@@ -78,7 +78,7 @@ public class AzureInput
                 break;
             case RuntimePlatform.OSXEditor:
             case RuntimePlatform.WindowsEditor:
-                if (index > -1 && index < MOUSE_INDEX)
+                if (index > -1 && index < MOUSE_BUTTON_COUNT)
                 {
                     return Input.GetMouseButtonDown(index);
                 }
@@ -110,7 +110,7 @@ public class AzureInput
                 break;
             case RuntimePlatform.OSXEditor:
             case RuntimePlatform.WindowsEditor:
-                if (index > -1 && index < MOUSE_INDEX)
+                if (index > -1 && index < MOUSE_BUTTON_COUNT)
                 {
                     return Input.GetMouseButton(index);
                 }
@@ -120,7 +120,7 @@ public class AzureInput
         return false;
     }
 
-    private static int GetReleasedFingers()
+    private static int GetReleasedFinger()
     {
         // Only looks for a release when fewer touches are active than tracked, and returns just
         // the first missing finger id, or -1 when none is missing.
@@ -157,7 +157,7 @@ public class AzureInput
                 // The released finger is removed whether or not it matches the slot, so the first
                 // IsReleasing call after a lift consumes it; a later call for the right slot will
                 // miss it.
-                int fingerReleased = GetReleasedFingers();
+                int fingerReleased = GetReleasedFinger();
 
                 if (fingerReleased > -1)
                 {
@@ -174,7 +174,7 @@ public class AzureInput
                 break;
             case RuntimePlatform.OSXEditor:
             case RuntimePlatform.WindowsEditor:
-                if (index > -1 && index < MOUSE_INDEX)
+                if (index > -1 && index < MOUSE_BUTTON_COUNT)
                 {
                     return Input.GetMouseButtonUp(index);
                 }

@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class RandomPosition : MonoBehaviour
 {
-	float rangeX;
-	float rangeY;
-	float rangeZ;
+	float phaseX;
+	float phaseY;
+	float phaseZ;
 
 	public int fps = 30;
 
@@ -17,15 +17,15 @@ public class RandomPosition : MonoBehaviour
 	{
 		// Random phase per axis keeps objects drifting out of step; x, y and z still set each
 		// axis's amplitude.
-		rangeX = Random.Range(0, x);
-		rangeY = Random.Range(0, y);
-		rangeZ = Random.Range(0, z);
+		phaseX = Random.Range(0, x);
+		phaseY = Random.Range(0, y);
+		phaseZ = Random.Range(0, z);
 	}
 	
 	// Update is called once per frame
 	void Update ()
 	{
-		Vector3 t = new Vector3(Time.deltaTime * Mathf.Sin(Time.time + rangeX) * x, Time.deltaTime * Mathf.Sin(Time.time + rangeY) * y, Time.deltaTime * Mathf.Sin(Time.time + rangeZ) * z);
-		transform.position += t;
+		Vector3 offset = new Vector3(Time.deltaTime * Mathf.Sin(Time.time + phaseX) * x, Time.deltaTime * Mathf.Sin(Time.time + phaseY) * y, Time.deltaTime * Mathf.Sin(Time.time + phaseZ) * z);
+		transform.position += offset;
 	}
 }
