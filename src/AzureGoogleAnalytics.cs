@@ -16,8 +16,8 @@ public class AzureGoogleAnalytics : MonoBehaviour {
 			// The first access instantiates the _AzureGoogleAnalytics prefab from Resources, and
 			// that prefab must carry this component.
 			if(instance == null){
-				GameObject obj = GameObject.Instantiate(Resources.Load("_AzureGoogleAnalytics")) as GameObject;
-				instance = obj.GetComponent<AzureGoogleAnalytics>();
+				GameObject analyticsObject = GameObject.Instantiate(Resources.Load("_AzureGoogleAnalytics")) as GameObject;
+				instance = analyticsObject.GetComponent<AzureGoogleAnalytics>();
 			}
 			
 			return instance;

@@ -59,9 +59,9 @@ public class Communicator : MonoBehaviour
     {
         if (instance == null)
         {
-            GameObject obj1 = Instantiate(Resources.Load("Prefabs/_Communicator", typeof(GameObject))) as GameObject;
-            obj1.name = "_Communicator";
-            instance = obj1.GetComponent<Communicator>();
+            GameObject communicatorObject = Instantiate(Resources.Load("Prefabs/_Communicator", typeof(GameObject))) as GameObject;
+            communicatorObject.name = "_Communicator";
+            instance = communicatorObject.GetComponent<Communicator>();
             instance.Load();
             // Load only builds the dictionary when saved data exists, so an empty inventory is
             // created here for a first run.
@@ -439,21 +439,21 @@ public class Communicator : MonoBehaviour
         string data = Data.LoadCommunicator();
         if (data != null)
         {
-            string[] dataArray = data.Split('#');
-            this.fortressIndex = int.Parse(dataArray[0]);
-            this.isolated = bool.Parse(dataArray[1]);
-            this.isAttacking = bool.Parse(dataArray[2]);
-            this.currentWeather = int.Parse(dataArray[3]);
-            this.fortressLevel = int.Parse(dataArray[5]);
-            this.fortressType = (FORTRESS_TYPE)int.Parse(dataArray[6]);
-            this.mode = (GameMode)int.Parse(dataArray[7]);
-            this.questID = int.Parse(dataArray[8]);
-            this.questLevel = int.Parse(dataArray[9]);
-            this.fortressIndexAttacker = int.Parse(dataArray[10]);
+            string[] fields = data.Split('#');
+            this.fortressIndex = int.Parse(fields[0]);
+            this.isolated = bool.Parse(fields[1]);
+            this.isAttacking = bool.Parse(fields[2]);
+            this.currentWeather = int.Parse(fields[3]);
+            this.fortressLevel = int.Parse(fields[5]);
+            this.fortressType = (FORTRESS_TYPE)int.Parse(fields[6]);
+            this.mode = (GameMode)int.Parse(fields[7]);
+            this.questID = int.Parse(fields[8]);
+            this.questLevel = int.Parse(fields[9]);
+            this.fortressIndexAttacker = int.Parse(fields[10]);
             items = new Dictionary<int, int>();
             // Only pairs that split into exactly two parts are added, so an empty inventory string
             // adds nothing. A duplicate key makes Add throw.
-            string[] inventory = dataArray[4].Split(Tag.ItemSeparator, System.StringSplitOptions.None);
+            string[] inventory = fields[4].Split(Tag.ItemSeparator, System.StringSplitOptions.None);
             
             for (int i = 0; i < inventory.Length; ++i)
             {

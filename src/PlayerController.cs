@@ -43,8 +43,8 @@ public class PlayerController : MonoBehaviour
 			}
 			if (instance == null)
 			{
-				GameObject obj = new GameObject("_PlayerController");
-				instance = obj.AddComponent<PlayerController>();
+				GameObject playerObject = new GameObject("_PlayerController");
+				instance = playerObject.AddComponent<PlayerController>();
 			}
 			return instance;
 		}

@@ -657,9 +657,9 @@ public static class ZenvonixData
 		{
 			if (loader == null)
 			{
-				GameObject obj = new GameObject("_ZenvonixData");
-				UnityEngine.Object.DontDestroyOnLoad(obj);
-				loader = obj.AddComponent<AnimationLoader>();
+				GameObject loaderObject = new GameObject("_ZenvonixData");
+				UnityEngine.Object.DontDestroyOnLoad(loaderObject);
+				loader = loaderObject.AddComponent<AnimationLoader>();
 			}
 			return loader;
 		}
