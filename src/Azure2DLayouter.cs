@@ -60,12 +60,12 @@ public class Azure2DLayouter : MonoBehaviour {
 		Vector3 center = (topLeft.localPosition + bottomRight.localPosition) * 0.5f;
 		
 		// For example, 7 items at 3 per row gives 3 rows.
-		int rowCount = Mathf.CeilToInt((float)items.Count / (float)itemPerRow);
+		int rowCount = Mathf.CeilToInt((float)items.Count / itemPerRow);
 		
 		
 		Vector2 space = new Vector2();
-		space.x = (bottomRight.localPosition.x - topLeft.localPosition.x) / (float)itemPerRow;
-		space.y = (topLeft.localPosition.y - bottomRight.localPosition.y) / (float)rowCount;
+		space.x = (bottomRight.localPosition.x - topLeft.localPosition.x) / itemPerRow;
+		space.y = (topLeft.localPosition.y - bottomRight.localPosition.y) / rowCount;
 		
 		Vector3 startPos = new Vector3();
 		

@@ -122,7 +122,7 @@ public class DamageCalculator
 {
 	public static int CalculateDamage(int baseDamage, float effectRate, bool isTargetDefending, float damageReduction, float shieldReduction)
 	{
-		float effDamage = ((float)baseDamage) * effectRate / 100;
+		float effDamage = baseDamage * effectRate / 100;
 		float defenceReduction = isTargetDefending ? damageReduction : 0;
 		// Shield 20 plus defence 30 leaves 0.5 of the damage; reductions totalling over 100 are
 		// clamped to zero damage.
