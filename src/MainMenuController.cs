@@ -205,12 +205,12 @@ public class MainMenuController : MonoBehaviour
 		yield return new WaitForSeconds(1f);
 
 		// Check Rank Level
-		menuNotifController.AddRoutines(rankController.TryLevelUp());
+		menuNotifController.AddWait(rankController.TryLevelUp());
 		
 		// One frame between queueing the rank level-up and the rank-info wait.
 		yield return null;
 		
-		menuNotifController.AddRoutines(StartCoroutine(WaitRankInfo()));
+		menuNotifController.AddWait(StartCoroutine(WaitRankInfo()));
 	}
 	
 	void HandleMenuShown (MainMenuGUIController menu, bool shown)
@@ -388,10 +388,10 @@ public class MainMenuController : MonoBehaviour
 				break;
 			case MainMenuButton.ACTION.UNLOCK_DUNGEON:
 				// Sapphire is checked before any unlock so a failed purchase changes no data.
-				if (playerController.CanReduceSapphire(135)) {
+				if (playerController.CanReduceSapphire(ZenvonixConstants.DUNGEON_UNLOCK_COST)) {
 					Data.UnlockStage(ZenvonixConstants.STAGES.DUNGEON);
 					Data.ClearUnlockedMap();
-					playerController.ReduceSapphire(135);
+					playerController.ReduceSapphire(ZenvonixConstants.DUNGEON_UNLOCK_COST);
 					yield return battleTopController.Unlock();
 				}
 				else

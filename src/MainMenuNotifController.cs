@@ -27,11 +27,9 @@ public class MainMenuNotifController : MonoBehaviour
 	
 	void Start ()
 	{
-		if (Data.IsFinishedTutorial())
-		{}
 	}
 	
-	public void AddRoutines (Coroutine routine)
+	public void AddWait (Coroutine routine)
 	{
 		waits.Add(routine);
 	}
