@@ -71,8 +71,8 @@ public class LoadingController : MonoBehaviour {
 	{
 		if( instance == null )
 		{
-			GameObject obj = Instantiate( Resources.Load("Prefabs/_Loading", typeof(GameObject)) ) as GameObject;
-			obj.name = "_Loading";
+			GameObject loading = Instantiate( Resources.Load("Prefabs/_Loading", typeof(GameObject)) ) as GameObject;
+			loading.name = "_Loading";
 		
 		}
 

@@ -20,7 +20,7 @@ public class MainMenuEmeraldController : MonoBehaviour
 	{
 		// Caps the shown value at 999999; "#,#" gives an empty string for 0, hence the explicit
 		// "0".
-		int disp = amount > 999999 ? 999999 : amount;
-		emeraldAmount.text = amount == 0 ? "0" : disp.ToString("#,#");
+		int shown = amount > 999999 ? 999999 : amount;
+		emeraldAmount.text = amount == 0 ? "0" : shown.ToString("#,#");
 	}
 }

@@ -138,10 +138,10 @@ public class MainMenuRotator : MonoBehaviour {
             if (time > target)
                 time = target;
 
-            Vector2 del = Vector2.Lerp(MinRotation, MaxRotation, time / target);
+            Vector2 rotation = Vector2.Lerp(MinRotation, MaxRotation, time / target);
 
             transform.rotation = Quaternion.identity;
-            Vector3 angles = new Vector3(0f, 0f, del.y * multiplier);
+            Vector3 angles = new Vector3(0f, 0f, rotation.y * multiplier);
             transform.Rotate(angles);
 
             yield return null;

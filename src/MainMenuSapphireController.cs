@@ -37,10 +37,10 @@ public class MainMenuSapphireController : MonoBehaviour
     {
         // Amounts over 999999 show as 999,999; zero is special-cased because the "#,#" format
         // prints nothing for 0.
-        int del = amount > 999999 ?
+        int shown = amount > 999999 ?
             999999 :
             amount;
-        sapphireAmount.text = amount == 0 ? "0" : del.ToString("#,#");
+        sapphireAmount.text = amount == 0 ? "0" : shown.ToString("#,#");
     }
 
     IEnumerator StartBlinkingLabel(UILabel label)

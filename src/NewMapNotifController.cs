@@ -16,26 +16,26 @@ public class NewMapNotifController : MonoBehaviour
     /// <summary>
     /// NGUI colour tags; "[-]" in the texts ends the colour.
     /// </summary>
-    const string colorCode = "[74E9F9]";
-    const string colorCode2 = "[C43DE1]";
+    const string cyanColor = "[74E9F9]";
+    const string purpleColor = "[C43DE1]";
     /// <summary>
     /// Every stage passed to StartTrigger needs an entry here, or the lookup in StartShowing
     /// throws.
     /// </summary>
     public readonly Dictionary<ZenvonixConstants.STAGES, string> notifTexts = new Dictionary<ZenvonixConstants.STAGES, string>
     {
-        {ZenvonixConstants.STAGES.STAGE1, "New skirmish map " + colorCode + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE1] + "\"[-] has been unlocked"},
-        {ZenvonixConstants.STAGES.STAGE2, "New skirmish map " + colorCode + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE2] + "\"[-] has been unlocked"},
-        {ZenvonixConstants.STAGES.STAGE3, "New skirmish map " + colorCode + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE3] + "\"[-] has been unlocked"},
-        {ZenvonixConstants.STAGES.STAGE4, "New skirmish map " + colorCode + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE4] + "\"[-] has been unlocked"},
-        {ZenvonixConstants.STAGES.STAGE5, "New skirmish map " + colorCode2 + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE5] + "\"[-] has been unlocked"},
-        {ZenvonixConstants.STAGES.STAGE6, "New skirmish map " + colorCode2 + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE6] + "\"[-] has been unlocked"},
-        {ZenvonixConstants.STAGES.STAGE7, "New skirmish map " + colorCode2 + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE7] + "\"[-] has been unlocked"},
-        {ZenvonixConstants.STAGES.STAGE8, "New skirmish map " + colorCode2 + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE8] + "\"[-] has been unlocked"},
-        {ZenvonixConstants.STAGES.STAGE9, "New skirmish map " + colorCode + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE9] + "\"[-] has been unlocked"},
-        {ZenvonixConstants.STAGES.STAGE10, "New skirmish map " + colorCode + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE10] + "\"[-] has been unlocked"},
-        {ZenvonixConstants.STAGES.STAGE11, "New skirmish map " + colorCode2 + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE11] + "\"[-] has been unlocked"},
-        {ZenvonixConstants.STAGES.STAGE12, "New skirmish map " + colorCode2 + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE12] + "\"[-] has been unlocked"},
+        {ZenvonixConstants.STAGES.STAGE1, "New skirmish map " + cyanColor + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE1] + "\"[-] has been unlocked"},
+        {ZenvonixConstants.STAGES.STAGE2, "New skirmish map " + cyanColor + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE2] + "\"[-] has been unlocked"},
+        {ZenvonixConstants.STAGES.STAGE3, "New skirmish map " + cyanColor + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE3] + "\"[-] has been unlocked"},
+        {ZenvonixConstants.STAGES.STAGE4, "New skirmish map " + cyanColor + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE4] + "\"[-] has been unlocked"},
+        {ZenvonixConstants.STAGES.STAGE5, "New skirmish map " + purpleColor + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE5] + "\"[-] has been unlocked"},
+        {ZenvonixConstants.STAGES.STAGE6, "New skirmish map " + purpleColor + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE6] + "\"[-] has been unlocked"},
+        {ZenvonixConstants.STAGES.STAGE7, "New skirmish map " + purpleColor + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE7] + "\"[-] has been unlocked"},
+        {ZenvonixConstants.STAGES.STAGE8, "New skirmish map " + purpleColor + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE8] + "\"[-] has been unlocked"},
+        {ZenvonixConstants.STAGES.STAGE9, "New skirmish map " + cyanColor + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE9] + "\"[-] has been unlocked"},
+        {ZenvonixConstants.STAGES.STAGE10, "New skirmish map " + cyanColor + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE10] + "\"[-] has been unlocked"},
+        {ZenvonixConstants.STAGES.STAGE11, "New skirmish map " + purpleColor + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE11] + "\"[-] has been unlocked"},
+        {ZenvonixConstants.STAGES.STAGE12, "New skirmish map " + purpleColor + "\"" + ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE12] + "\"[-] has been unlocked"},
         {ZenvonixConstants.STAGES.BOSS1, "New [C43DE1]Skirmish Difficulty (BOSS)[-] has been unlocked"},
         {ZenvonixConstants.STAGES.DUNGEON, "[fede99]Dungeon Mode[-] has been unlocked"},
     };
