@@ -329,11 +329,11 @@ public class RankInfoController : MainMenuGUIController {
     /// </summary>
     private Coroutine ShowGetBonus(bool leveledUp)
     {
-        int playNumber = leveledUp ? 4 : 0;
+        int effectCount = leveledUp ? 4 : 0;
         if (!Data.LoadLevelup())
-            playNumber = (currentRank - 1) * 4;
-        if (playNumber > 0)
-            return levelBonus.Play(playNumber);
+            effectCount = (currentRank - 1) * 4;
+        if (effectCount > 0)
+            return levelBonus.Play(effectCount);
         return null;
     }
 	

@@ -81,13 +81,13 @@ public class SelectHeroController : MainMenuGUIController {
 		}
 	}
 	
-	void HandleButtonPressed (SelectHeroButton.ACTION action, int param, UI2DSprite sprite) {
+	void HandleButtonPressed (SelectHeroButton.ACTION action, int unitID, UI2DSprite sprite) {
 		if(isAnimating)
 			return;
 		
 		switch(action) {
 		case SelectHeroButton.ACTION.SELECT:
-			selectedHero = param;
+			selectedHero = unitID;
 			lastSelectedSprite = sprite;
 			UpdatePreview(sprite);
 			AzureSoundManager2D.PlaySFX("SFX_HeroClick");

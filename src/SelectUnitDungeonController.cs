@@ -21,7 +21,7 @@ public class SelectUnitDungeonController : MonoBehaviour {
 	public Camera guiCamera;
 	
 	private bool inputEnabled;
-	private int layer;
+	private int characterMask;
 	
 	private bool isAnimating;
 	private bool isShowing;
@@ -65,13 +65,13 @@ public class SelectUnitDungeonController : MonoBehaviour {
 	
 	
 	private void Start() {
-		int layer = LayerMask.NameToLayer("Character");
+		int characterLayer = LayerMask.NameToLayer("Character");
 		// Stored as a bit mask so it can be passed straight to Physics.Raycast; the local keeps
 		// the plain layer index for assigning to GameObjects.
-		this.layer = 1 << layer;
+		this.characterMask = 1 << characterLayer;
 		
 		for (int i = 0; i < sprites.Length; i++) {
-			sprites[i].gameObject.layer = layer;
+			sprites[i].gameObject.layer = characterLayer;
 		}
 		
 		// One slot per preview sprite, so slot index and sprite index always line up.
@@ -235,9 +235,9 @@ public class SelectUnitDungeonController : MonoBehaviour {
 			circles[i].spriteName = isEmpty ? "unit select.psd" : "unit select glow.psd";
 			
 			if (isEmpty == false) {
-				string unitID = ZenvonixData.UnitDictionary[selectedUnits[i].unitID].Name;
+				string unitName = ZenvonixData.UnitDictionary[selectedUnits[i].unitID].Name;
 				
-				ZenvonixData.LoadAnimation(unitID, this.sprites[i], this.AnimateSprite(i));
+				ZenvonixData.LoadAnimation(unitName, this.sprites[i], this.AnimateSprite(i));
 			}
 			else {
 				isFull = false;
@@ -317,7 +317,7 @@ public class SelectUnitDungeonController : MonoBehaviour {
 			if (Input.GetMouseButtonDown(0)) {
 				RaycastHit hit;
 				
-				if (Physics.Raycast(guiCamera.ScreenPointToRay(Input.mousePosition), out hit, 1000.0f, layer)) {
+				if (Physics.Raycast(guiCamera.ScreenPointToRay(Input.mousePosition), out hit, 1000.0f, characterMask)) {
 					lastPos = Input.mousePosition;
 					
 					GameObject obj = hit.collider.gameObject;
@@ -369,7 +369,7 @@ public class SelectUnitDungeonController : MonoBehaviour {
 					
 						RaycastHit hit;
 						
-						if (Physics.Raycast(guiCamera.ScreenPointToRay(Input.mousePosition), out hit, 1000.0f, layer)) {
+						if (Physics.Raycast(guiCamera.ScreenPointToRay(Input.mousePosition), out hit, 1000.0f, characterMask)) {
 							SwapSelectedIndex(hitIndex, GetIndex(hit.collider.gameObject));
 						}
 					}
@@ -529,21 +529,21 @@ public class SelectUnitDungeonController : MonoBehaviour {
 	private void BeginBattle() {
 		// Every slot is read with no null check; this relies on the disabler blocking BEGIN until
 		// all slots are filled.
-		List<Character> temp = new List<Character>(6);
+		List<Character> allies = new List<Character>(6);
 		
 		for (int i = 0; i < selectedUnits.Length; i++) {
-			temp.Add(new Character(selectedUnits[i].unitID, 5, 5, 5));
+			allies.Add(new Character(selectedUnits[i].unitID, 5, 5, 5));
 		}
 		
-		List<Character> ec = new List<Character>(6);
+		List<Character> enemies = new List<Character>(6);
 		
 		// Six null enemies: the enemy lineup is left empty for the battle scene to fill.
 		for (int i = 0; i < 6; i++) {
-			ec.Add(null);
+			enemies.Add(null);
 		}
 		
-		Communicator.Allies = temp;
-		Communicator.Enemies = ec;
+		Communicator.Allies = allies;
+		Communicator.Enemies = enemies;
 		
 		Communicator.AICanUseItem = false;
 		Communicator.AICanOrganize = false;
@@ -556,7 +556,7 @@ public class SelectUnitDungeonController : MonoBehaviour {
 		Communicator.Isolated = false;
 		Communicator.IsAttacking = true;
 		
-		Communicator.CurrentRegion = 99;
+		Communicator.CurrentRegion = (int)ZenvonixConstants.REGION.DUNGEON;
 		Communicator.CurrentWeather = 0;
 		Communicator.Mode = Communicator.GameMode.Dungeon;	
 		
@@ -598,25 +598,25 @@ public class SelectUnitDungeonController : MonoBehaviour {
 		rewardBack.SetActive(false);
 		
 		string spriteName = string.Empty;
-		int index = 1;
+		int rewardID = 1;
 
 		switch (rewards[highlightIndex].RewardType) {
 		case PlayerReward.Type.Equipment:
-			int type = rewards[this.highlightIndex].RewardValue;
+			int chest = rewards[this.highlightIndex].RewardValue;
 		
-			spriteName = ZenvonixConstants.CHEST_SPRITE_NAMES[(ZenvonixConstants.CHEST)type];
+			spriteName = ZenvonixConstants.CHEST_SPRITE_NAMES[(ZenvonixConstants.CHEST)chest];
 			
-			// A chest value of 6 opens a mystery box; the returned index is what the box animation
+			// A chest value of 6 opens a mystery box; the returned id is what the box animation
 			// reveals.
-			index = type == 6 ? PlayerController.Instance.OpenMysteryBox() : PlayerController.Instance.OpenEquipmentBox(type);
+			rewardID = (ZenvonixConstants.CHEST)chest == ZenvonixConstants.CHEST.MYSTERY ? PlayerController.Instance.OpenMysteryBox() : PlayerController.Instance.OpenEquipmentBox(chest);
 			
 			break;
 		case PlayerReward.Type.Hero:
 			spriteName = ZenvonixConstants.CHEST_SPRITE_NAMES[ZenvonixConstants.CHEST.CHARACTER];
 			
-			index = rewards[this.highlightIndex].RewardValue;
+			rewardID = rewards[this.highlightIndex].RewardValue;
 			
-			Data.UnlockHero(index);
+			Data.UnlockHero(rewardID);
 			break;
 		}
 		
@@ -624,7 +624,7 @@ public class SelectUnitDungeonController : MonoBehaviour {
 		// the animation never calls back.
 		Data.SaveRewardDungeon();
 		
-		openBoxController.Animate(spriteName, index, this.ClaimedCallback);
+		openBoxController.Animate(spriteName, rewardID, this.ClaimedCallback);
 		
 		yield break;
 	}
@@ -678,17 +678,16 @@ public class SelectUnitDungeonController : MonoBehaviour {
 			this.rewardRequirements[i].color = color;
 		}
 		
-		// Despite the name, true means rewards are still left to claim.
-		bool noRemaining = idx < this.rewards.Length;
+		bool hasRemaining = idx < this.rewards.Length;
 		
 		// The claim is blocked until the best wave reaches the current reward's requirement, e.g.
 		// requirement 20 with best 15 keeps it blocked.
-		this.claimBlocker.SetActive(noRemaining ? this.rewards[idx].Requirement > Data.LoadDungeonBest() : false);
-		this.claimButton.SetActive(noRemaining);
+		this.claimBlocker.SetActive(hasRemaining ? this.rewards[idx].Requirement > Data.LoadDungeonBest() : false);
+		this.claimButton.SetActive(hasRemaining);
 		
-		this.requirementWaveFrame.SetActive(noRemaining);
-		this.requirementFrame.SetActive(noRemaining);
-		this.claimed.SetActive(!noRemaining);
+		this.requirementWaveFrame.SetActive(hasRemaining);
+		this.requirementFrame.SetActive(hasRemaining);
+		this.claimed.SetActive(!hasRemaining);
 		
 		// Clamped so the summary shows the last reward after all have been claimed, rather than
 		// indexing past the end.
