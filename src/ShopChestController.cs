@@ -90,7 +90,7 @@ public class ShopChestController : MainMenuGUIController {
 				
 				//Get equipment index, add equipment
 				if (BoxPurchased != null) {
-					BoxPurchased(ZenvonixConstants.CHEST_SPRITE_NAMES[ZenvonixConstants.CHEST.COMMON], player.OpenEquipmentBox(0), PurchasedCallback);
+					BoxPurchased(ZenvonixConstants.CHEST_SPRITE_NAMES[ZenvonixConstants.CHEST.COMMON], player.OpenEquipmentBox((int)ZenvonixConstants.CHEST.COMMON), PurchasedCallback);
 				}
 				break;
 			case ShopChestButton.ACTION.CHEST_UNCOMMON:
@@ -98,7 +98,7 @@ public class ShopChestController : MainMenuGUIController {
 				
 				//Get equipment index, add equipment
 				if (BoxPurchased != null) {
-					BoxPurchased(ZenvonixConstants.CHEST_SPRITE_NAMES[ZenvonixConstants.CHEST.UNCOMMON], player.OpenEquipmentBox(1), PurchasedCallback);
+					BoxPurchased(ZenvonixConstants.CHEST_SPRITE_NAMES[ZenvonixConstants.CHEST.UNCOMMON], player.OpenEquipmentBox((int)ZenvonixConstants.CHEST.UNCOMMON), PurchasedCallback);
 				}
 				break;
 			case ShopChestButton.ACTION.CHEST_RARE:
@@ -106,7 +106,7 @@ public class ShopChestController : MainMenuGUIController {
 				
 				//Get equipment index, add equipment
 				if (BoxPurchased != null) {
-					BoxPurchased(ZenvonixConstants.CHEST_SPRITE_NAMES[ZenvonixConstants.CHEST.RARE], player.OpenEquipmentBox(2), PurchasedCallback);
+					BoxPurchased(ZenvonixConstants.CHEST_SPRITE_NAMES[ZenvonixConstants.CHEST.RARE], player.OpenEquipmentBox((int)ZenvonixConstants.CHEST.RARE), PurchasedCallback);
 				}
 			
 				break;
@@ -115,7 +115,7 @@ public class ShopChestController : MainMenuGUIController {
 				
 				//Get equipment index, add equipment
 				if (BoxPurchased != null) {
-					BoxPurchased(ZenvonixConstants.CHEST_SPRITE_NAMES[ZenvonixConstants.CHEST.EPIC], player.OpenEquipmentBox(3), PurchasedCallback);
+					BoxPurchased(ZenvonixConstants.CHEST_SPRITE_NAMES[ZenvonixConstants.CHEST.EPIC], player.OpenEquipmentBox((int)ZenvonixConstants.CHEST.EPIC), PurchasedCallback);
 				}
 				break;
 			case ShopChestButton.ACTION.CHEST_CHARACTER:

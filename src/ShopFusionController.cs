@@ -12,8 +12,8 @@ public class ShopFusionController : MainMenuGUIController
 {
     public UIPanel panel;
 
-    private const string normalStore = "NOrmAL FUSION";
-    private const string safeStore = "SAFE FUSION";
+    private const string normalTitle = "NOrmAL FUSION";
+    private const string safeTitle = "SAFE FUSION";
 
     public UILabel menuTitle;
     public UILabel equipName;
@@ -43,7 +43,7 @@ public class ShopFusionController : MainMenuGUIController
     public UILabel successRate;
     private bool isAnimatingConfirm;
     private bool isShowingConfirm;
-    private float tC;
+    private float confirmT;
 
     private MainEquipmentTab lastTab;
     private MainEquipmentItem lastItem;
@@ -93,7 +93,7 @@ public class ShopFusionController : MainMenuGUIController
         sapphireIcon.SetActive(safe);
         // Selects which gem pays for fusion; it should be set before an item is selected, since
         // the cost label is read in HandleEquipmentSelected.
-        menuTitle.text = safe ? safeStore : normalStore;
+        menuTitle.text = safe ? safeTitle : normalTitle;
     }
 
     public override Coroutine Show()
@@ -197,15 +197,15 @@ public class ShopFusionController : MainMenuGUIController
         EnableConfirmButton(false);
 
         float dur = confirmTweener.Duration;
-        while (isShowingConfirm ? tC < dur : tC > 0)
+        while (isShowingConfirm ? confirmT < dur : confirmT > 0)
         {
-            tC += isShowingConfirm ? Time.deltaTime : -Time.deltaTime;
+            confirmT += isShowingConfirm ? Time.deltaTime : -Time.deltaTime;
 
-            if (isShowingConfirm ? tC > dur : tC < 0)
-                tC = isShowingConfirm ? dur : 0;
+            if (isShowingConfirm ? confirmT > dur : confirmT < 0)
+                confirmT = isShowingConfirm ? dur : 0;
 
-            confirmPanel.alpha = tC / dur;
-            confirmTweener.Interpolate(tC);
+            confirmPanel.alpha = confirmT / dur;
+            confirmTweener.Interpolate(confirmT);
 
             yield return null;
         }
@@ -252,19 +252,19 @@ public class ShopFusionController : MainMenuGUIController
                 if (lastItem == null)
                     return;
 
-                EquipmentData data2 = ZenvonixData.EquipmentDictionary[lastItem.id];
-                int cost2 = isSafe ?
-                    ZenvonixConstants.FUSION_COST_SAPPHIRE[data2.Rarity] :
-                    ZenvonixConstants.FUSION_COST_EMERALD[data2.Rarity];
+                EquipmentData fusedData = ZenvonixData.EquipmentDictionary[lastItem.id];
+                int price = isSafe ?
+                    ZenvonixConstants.FUSION_COST_SAPPHIRE[fusedData.Rarity] :
+                    ZenvonixConstants.FUSION_COST_EMERALD[fusedData.Rarity];
 
                 if (isSafe)
-                    player.ReduceSapphire(cost2);
+                    player.ReduceSapphire(price);
                 else
-                    player.ReduceEmerald(cost2);
+                    player.ReduceEmerald(price);
 
                 // Gems are taken before Fuse runs; the result is kept so CLOSE_FUSION can select
                 // the new item.
-                fuseResult = player.Fuse(data2.ID, isSafe);
+                fuseResult = player.Fuse(fusedData.ID, isSafe);
                 HideConfirm();
                 Hide();
                 fusion.Play(fuseResult.FusedID, fuseResult.NewItemID, fuseResult.IsSafe);
@@ -318,11 +318,11 @@ public class ShopFusionController : MainMenuGUIController
             {
                 // Fusion needs at least two copies; with one, the button is shown but its collider
                 // is off.
-                bool owned = eq.OwnedAmount > 1;
+                bool canFuse = eq.OwnedAmount > 1;
 
-                equipButtonLabel.text = owned ? "FUSE" : "NEED TwO SAmE ITEm";
+                equipButtonLabel.text = canFuse ? "FUSE" : "NEED TwO SAmE ITEm";
                 fuseCostLabel.text = fuseCosts[data.Rarity].ToString();
-                fuseButton.GetComponent<Collider>().enabled = owned;
+                fuseButton.GetComponent<Collider>().enabled = canFuse;
                 fuseButton.SetActive(true);
             }
         }

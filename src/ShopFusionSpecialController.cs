@@ -24,7 +24,7 @@ public class ShopFusionSpecialController : MainMenuGUIController
 
     private PlayerController player;
     private int selectedID = 58;
-    private float tC;
+    private float confirmT;
     private bool isAnimating;
     private FusionData lastData;
     private bool isAnimatingConfirm;
@@ -80,14 +80,14 @@ public class ShopFusionSpecialController : MainMenuGUIController
         }
     }
 
-    void HandlePressed(ShopFusionSpecialButton but, int id)
+    void HandlePressed(ShopFusionSpecialButton button, int id)
     {
         if (lastButton)
         {
             lastButton.SetSelected(false);
         }
-        but.SetSelected(true);
-        lastButton = but;
+        button.SetSelected(true);
+        lastButton = button;
         selectedID = lastButton.id;
         UpdateInfo();
     }
@@ -123,9 +123,9 @@ public class ShopFusionSpecialController : MainMenuGUIController
         {
             UpdateSprite(materials[i], lastData.requirements[i], true);
         }
-		bool enable = player.GetEquipAmount(lastData.requirements[0]) > 0  && player.GetEquipAmount(lastData.requirements[1]) > 0 && player.GetEquipAmount(lastData.requirements[2]) > 0;
-        createButtonCollider.enabled = enable;
-        createButton.alpha = enable ? 1 : 0.5f;
+		bool canCreate = player.GetEquipAmount(lastData.requirements[0]) > 0  && player.GetEquipAmount(lastData.requirements[1]) > 0 && player.GetEquipAmount(lastData.requirements[2]) > 0;
+        createButtonCollider.enabled = canCreate;
+        createButton.alpha = canCreate ? 1 : 0.5f;
     }
 
     void UpdateSprite(UISprite sprite, int id, bool updateColor)
@@ -193,15 +193,15 @@ public class ShopFusionSpecialController : MainMenuGUIController
         confirmPanel.gameObject.SetActive(true);
         EnableConfirmButton(false);
         float dur = confirmTweener.Duration;
-        while ( isShowingConfirm ? tC < dur : tC > 0)
+        while ( isShowingConfirm ? confirmT < dur : confirmT > 0)
         {
-            tC += isShowingConfirm ? Time.deltaTime : -Time.deltaTime;
-            if (isShowingConfirm ? tC > dur : tC < 0)
+            confirmT += isShowingConfirm ? Time.deltaTime : -Time.deltaTime;
+            if (isShowingConfirm ? confirmT > dur : confirmT < 0)
             {
-                tC = isShowingConfirm ? dur : 0;
+                confirmT = isShowingConfirm ? dur : 0;
             }
-            confirmPanel.alpha = tC / dur;
-            confirmTweener.Interpolate(tC);
+            confirmPanel.alpha = confirmT / dur;
+            confirmTweener.Interpolate(confirmT);
             yield return null;
         }
         confirmPanel.gameObject.SetActive(isShowingConfirm);
