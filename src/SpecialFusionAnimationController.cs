@@ -26,7 +26,7 @@ public class SpecialFusionAnimationController : MonoBehaviour {
 	public Shader whiteShader;
 	public UIPanel panel;
 
-	private int whiteness;
+	private int whitenessID;
 	private bool isPlaying;
 	private bool isAnimating;
 	
@@ -37,7 +37,7 @@ public class SpecialFusionAnimationController : MonoBehaviour {
 	}
 
 	void Start () {
-		whiteness = Shader.PropertyToID("_Whiteness");
+		whitenessID = Shader.PropertyToID("_Whiteness");
 	}
 
 	public void Show () {
@@ -218,10 +218,10 @@ public class SpecialFusionAnimationController : MonoBehaviour {
 	void SetWhiteness (float white) {
 		for (int i = 0; i < items.Length; i++)
 		{
-			items[i].material.SetFloat(whiteness, white);
+			items[i].material.SetFloat(whitenessID, white);
 		}
-		itemResult.material.SetFloat(whiteness, white);
-		cupid.material.SetFloat(whiteness, white);
+		itemResult.material.SetFloat(whitenessID, white);
+		cupid.material.SetFloat(whitenessID, white);
 	}
 
 	void UpdateSpriteImage (UISprite sprite, int id) {

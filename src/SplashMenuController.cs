@@ -54,17 +54,17 @@ public class SplashMenuController : MonoBehaviour
         set { currentPercentage = value; }
     }
 
-    void TapJoyConnectSucces ()
+    void TapJoyConnectSuccess ()
     {
-        Tapjoy.OnConnectSuccess -= TapJoyConnectSucces;
+        Tapjoy.OnConnectSuccess -= TapJoyConnectSuccess;
     }
 
     IEnumerator Start ()
     {        
         AzureGoogleAnalytics.Instance.ga.StartSession ();
-        versionLabel.text = "v. 1.5";
+        versionLabel.text = ZenvonixConstants.VERSION_NAME;
         
-        Tapjoy.OnConnectSuccess += TapJoyConnectSucces;
+        Tapjoy.OnConnectSuccess += TapJoyConnectSuccess;
         
         bool muted = Data.LoadSoundSetting ();
         if (muted)
@@ -75,7 +75,7 @@ public class SplashMenuController : MonoBehaviour
         string finalURL = ZenvonixConstants.FILE_PATH + Application.streamingAssetsPath + "/Knight.unity3d";
         // Clears the whole cache unless version 2 of the Knight bundle is already cached, so stale
         // bundles from other versions are dropped.
-        if (!Caching.IsVersionCached (finalURL, 2))
+        if (!Caching.IsVersionCached (finalURL, ZenvonixConstants.VERSION))
             Caching.CleanCache ();
         
         startGameLabel.alpha = 0f;
@@ -129,14 +129,14 @@ public class SplashMenuController : MonoBehaviour
                 ZenvonixAchievement.DeleteAchievements ();
                 Data.SetDefault ();
                 
-                var c = FindObjectOfType<PlayerController> ();
+                var player = FindObjectOfType<PlayerController> ();
                 // Load must come before the rewards so they are added on top of the default data.
-                c.Load ();
-                c.AddEmerald (300);
-                c.AddSapphire (30);
-                c.AddToInventory (23);
-                c.AddToInventory (4);
-                c.RemoveFromInventory (4);
+                player.Load ();
+                player.AddEmerald (300);
+                player.AddSapphire (30);
+                player.AddToInventory (ZenvonixConstants.DEFAULT_EQ_1);
+                player.AddToInventory (ZenvonixConstants.DEFAULT_EQ_2);
+                player.RemoveFromInventory (ZenvonixConstants.DEFAULT_EQ_2);
                 
             }
             AndroidBackButtonController.instance.CheckTutorial ();
@@ -170,11 +170,10 @@ public class SplashMenuController : MonoBehaviour
         if (www.error == null) {
             // The 2x2 size is a placeholder; LoadImageIntoTexture resizes the texture to the
             // image.
-            var mat = new Texture2D (2, 2, TextureFormat.RGB24, false);
-            mat.wrapMode = TextureWrapMode.Repeat;            
-            www.LoadImageIntoTexture (mat);
-            artwork.material.mainTexture = mat;
-            mat = null;
+            var texture = new Texture2D (2, 2, TextureFormat.RGB24, false);
+            texture.wrapMode = TextureWrapMode.Repeat;            
+            www.LoadImageIntoTexture (texture);
+            artwork.material.mainTexture = texture;
         } else {
             error = true;
             ShowError ();
@@ -323,9 +322,7 @@ public class SplashMenuController : MonoBehaviour
     float GetCurrentPercentage ()
     {
         // If maxCount is 0 this is NaN, and the loop above never runs.
-        var current = (((float)loadedCount / (float)maxCount) * 100);
-        
-        return current;
+        return (((float)loadedCount / maxCount) * 100);
     }
 
     
@@ -337,12 +334,10 @@ public class SplashMenuController : MonoBehaviour
         maxCount = ZenvonixData.UnitDictionary.Count;
         
 
-        foreach (var key in ZenvonixData.UnitDictionary) {
-            var unit = key.Value;
-            var unitName = unit.Name;
-            Action callback = CleanupSprite;
+        foreach (var pair in ZenvonixData.UnitDictionary) {
+            var unitName = pair.Value.Name;
             // All units share one dummySprite; the callback frees unused sprites after each load.
-            ZenvonixData.LoadAnimation (unitName, dummySprite, callback);
+            ZenvonixData.LoadAnimation (unitName, dummySprite, CleanupSprite);
         }
     }
 
@@ -386,9 +381,7 @@ public class SplashMenuController : MonoBehaviour
             if (t > dur)
                 t = dur;
                 
-            var alpha = 1.0f - (t / dur);
-            
-            loading.alpha = alpha;
+            loading.alpha = 1.0f - (t / dur);
             yield return null;
         }
 
