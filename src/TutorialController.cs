@@ -41,7 +41,7 @@ public class TutorialController : MonoBehaviour {
 	/// Resumes from the saved step under the "tutu" key, which defaults to 1 on first launch.
 	/// </summary>
 	public static void Begin() {
-		Instance.ThrowModuleChanged(ObscuredPrefs.GetInt("tutu", 1));
+		Instance.ThrowModuleChanged(ObscuredPrefs.GetInt(ZenvonixConstants.DATA_TUTORIAL, 1));
 	}
 
 	void OnDestroy() {
@@ -61,19 +61,19 @@ public class TutorialController : MonoBehaviour {
 	void HandleModuleFinished(int id) {
 		UICamera.eventHandler.useTouch = false;
 		if(id == 3) {
-			ObscuredPrefs.SetInt("tutu", 4);
+			ObscuredPrefs.SetInt(ZenvonixConstants.DATA_TUTORIAL, 4);
 			Data.Save();
 		} else if(id == 7) {
 			ThrowModuleChanged(42);
 		} else if(id == 47) {
-			ObscuredPrefs.SetInt("tutu", 48);
+			ObscuredPrefs.SetInt(ZenvonixConstants.DATA_TUTORIAL, 48);
 			Data.Save();
 		} else if(id == 66) {
-			ObscuredPrefs.SetInt("tutu", 67);
+			ObscuredPrefs.SetInt(ZenvonixConstants.DATA_TUTORIAL, 67);
 			UICamera.eventHandler.useTouch = true;
 			Data.Save();
 		} else if(id == 70) {
-			ObscuredPrefs.SetInt("tutu", 71);
+			ObscuredPrefs.SetInt(ZenvonixConstants.DATA_TUTORIAL, 71);
 			Data.Save();
 		} else {
 			ThrowModuleChanged(id + 1);

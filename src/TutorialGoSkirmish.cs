@@ -48,7 +48,7 @@ public class TutorialGoSkirmish : TutorialModule {
 		yield return slide;
 		// Subscribes before colliders are restricted so the button press cannot be missed. The
 		// handler unsubscribes itself.
-		MainMenuButton.Pressed += HandlePressed;
+		MainMenuButton.Pressed += HandleBattlePressed;
 		DisableCollidersExcept(battleButton);
 		yield return StartCoroutine(WaitButton());
 		// Every collider, including the button, stays disabled until a later step enables some
@@ -112,9 +112,9 @@ public class TutorialGoSkirmish : TutorialModule {
 	/// <summary>
 	/// Other actions are ignored and the handler stays subscribed until the battle action arrives.
 	/// </summary>
-	void HandlePressed(MainMenuButton.ACTION act) {
+	void HandleBattlePressed(MainMenuButton.ACTION act) {
 		if(act == MainMenuButton.ACTION.SHOW_BATTLE_TOP) {
-			MainMenuButton.Pressed -= HandlePressed;
+			MainMenuButton.Pressed -= HandleBattlePressed;
 			isWaiting = false;
 		}
 	}

@@ -47,13 +47,13 @@ public class TutorialLeprechaun : MonoBehaviour {
 	/// string.
 	/// </summary>
 	void ShowPage(int index) {
-		string val = string.Empty;
+		string text = string.Empty;
 		for(int a = 0; a < texts.Length; a++) {
 			if(a != index) continue;
-			val = texts[a].text;
+			text = texts[a].text;
 		}
 
-		texts[0].text = val;
+		texts[0].text = text;
 	}
 
 	/// <summary>

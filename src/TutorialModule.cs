@@ -11,8 +11,8 @@ public abstract class TutorialModule : MonoBehaviour {
 	/// A mapped type overrides the inspector moduleID with the controller's table value.
 	/// </summary>
 	protected void Awake() {
-		var typ = GetType();
-		if(TutorialController.tutorialIDs.ContainsKey(typ)) {
+		var type = GetType();
+		if(TutorialController.tutorialIDs.ContainsKey(type)) {
 			moduleID = TutorialController
 				.tutorialIDs[GetType()];
 		}
@@ -71,18 +71,18 @@ public abstract class TutorialModule : MonoBehaviour {
 	/// state.
 	/// </summary>
 	public void DisableCollidersExcept(Collider col) {
-		Collider[] cols = FindObjectsOfType<Collider>();
-		for(int a = 0; a < cols.Length; a++) {
-			cols[a].enabled = false;
+		Collider[] all = FindObjectsOfType<Collider>();
+		for(int a = 0; a < all.Length; a++) {
+			all[a].enabled = false;
 		}
 
 		col.enabled = true;
 	}
 
 	public void DisableCollidersExcept(Collider[] cols) {
-		Collider[] col = FindObjectsOfType<Collider>();
-		for(int a = 0; a < col.Length; a++) {
-			col[a].enabled = false;
+		Collider[] all = FindObjectsOfType<Collider>();
+		for(int a = 0; a < all.Length; a++) {
+			all[a].enabled = false;
 		}
 
 		for(int a = 0; a < cols.Length; a++) {

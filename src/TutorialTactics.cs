@@ -43,10 +43,10 @@ public class TutorialTactics : MonoBehaviour
 	{
 		// Each tactic is shown once. It needs its unlock condition and its pref still unset. The
 		// pref is written only after that dialog closes, so leaving midway shows it again.
-		bool questTrigger = Data.IsFinishedTutorial() && !ObscuredPrefs.GetBool("nasnd", false);
-		bool scoutTrigger = Data.GetVictoryCount(ZenvonixConstants.STAGES.STAGE1) > 0 && !ObscuredPrefs.GetBool("nsjnd", false);
-		bool riotTrigger = Data.GetVictoryCount(ZenvonixConstants.STAGES.STAGE2) > 0 && !ObscuredPrefs.GetBool("nfuad", false);
-		bool assassinTrigger = Data.GetVictoryCount(ZenvonixConstants.STAGES.STAGE3) > 0 && !ObscuredPrefs.GetBool("kanxy", false);
+		bool questTrigger = Data.IsFinishedTutorial() && !ObscuredPrefs.GetBool(ZenvonixConstants.DATA_TACTICS_QUEST, false);
+		bool scoutTrigger = Data.GetVictoryCount(ZenvonixConstants.STAGES.STAGE1) > 0 && !ObscuredPrefs.GetBool(ZenvonixConstants.DATA_TACTICS_SCOUT, false);
+		bool riotTrigger = Data.GetVictoryCount(ZenvonixConstants.STAGES.STAGE2) > 0 && !ObscuredPrefs.GetBool(ZenvonixConstants.DATA_TACTICS_RIOT, false);
+		bool assassinTrigger = Data.GetVictoryCount(ZenvonixConstants.STAGES.STAGE3) > 0 && !ObscuredPrefs.GetBool(ZenvonixConstants.DATA_TACTICS_ASSASSIN, false);
 
 		if (questTrigger || scoutTrigger || riotTrigger || assassinTrigger) {
 			return StartCoroutine(StartShowing(questTrigger, scoutTrigger, riotTrigger, assassinTrigger));
@@ -69,19 +69,19 @@ public class TutorialTactics : MonoBehaviour
 		yield return StartCoroutine (ShowIntro ());
 
 		if (quest) {
-			yield return StartCoroutine (ShowDialog("nasnd", dialogQuest, questLabel1, questLabel2, newQuest));
+			yield return StartCoroutine (ShowDialog(ZenvonixConstants.DATA_TACTICS_QUEST, dialogQuest, questLabel1, questLabel2, newQuest));
 		}
 
 		if(scout) {
-			yield return StartCoroutine (ShowDialog("nsjnd", dialogScout, scoutLabel1, scoutLabel2, newScout));
+			yield return StartCoroutine (ShowDialog(ZenvonixConstants.DATA_TACTICS_SCOUT, dialogScout, scoutLabel1, scoutLabel2, newScout));
 		}
 
 		if (riot) {
-			yield return StartCoroutine (ShowDialog("nfuad", dialogRiot, riotLabel1, riotLabel2, newRiot));
+			yield return StartCoroutine (ShowDialog(ZenvonixConstants.DATA_TACTICS_RIOT, dialogRiot, riotLabel1, riotLabel2, newRiot));
 		}
 
 		if (assassinate) {
-			yield return StartCoroutine (ShowDialog("kanxy", dialogAssassin, assassinLabel1, assassinLabel2, newAssassin));
+			yield return StartCoroutine (ShowDialog(ZenvonixConstants.DATA_TACTICS_ASSASSIN, dialogAssassin, assassinLabel1, assassinLabel2, newAssassin));
 		}
 
 		panel.gameObject.SetActive (false);
@@ -118,7 +118,7 @@ public class TutorialTactics : MonoBehaviour
 
 	}
 	
-	IEnumerator ShowDialog(string prefs, UISprite dialog, UILabel label1, UILabel label2, UISprite newIcon)
+	IEnumerator ShowDialog(string prefKey, UISprite dialog, UILabel label1, UILabel label2, UISprite newIcon)
 	{
 		label1.gameObject.SetActive (true);
 		label2.gameObject.SetActive (false);
@@ -146,16 +146,16 @@ public class TutorialTactics : MonoBehaviour
 			t += Time.deltaTime;
 			if(t > dur) t = dur;
 
-			float tDur = 1 - t/dur;
-			dialog.alpha = tDur;
-			newIcon.alpha = tDur;
+			float alpha = 1 - t/dur;
+			dialog.alpha = alpha;
+			newIcon.alpha = alpha;
 			yield return null;
 		}
 
 		newIcon.gameObject.SetActive (false);
 		dialog.gameObject.SetActive (false);
 		// Saved straight away so the flag survives a quit right after this dialog.
-		ObscuredPrefs.SetBool (prefs, true);
+		ObscuredPrefs.SetBool (prefKey, true);
 		ObscuredPrefs.Save ();
 	}
 
