@@ -22,9 +22,9 @@ public class TutorialModule62: TutorialModule
 		HandPointersController.Hide ();
 	}
 
-	void HandleStateChanged (InGameInputController.STATE obj)
+	void HandleStateChanged (InGameInputController.STATE state)
 	{
-		if (obj == InGameInputController.STATE.TARGETING) {
+		if (state == InGameInputController.STATE.TARGETING) {
 			Hide();
 		}
 	}

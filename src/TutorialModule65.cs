@@ -22,9 +22,9 @@ public class TutorialModule65: TutorialModule
 		HandPointersController.Hide ();
 	}
 
-	void HandleStateChanged (InGameInputController.STATE obj)
+	void HandleStateChanged (InGameInputController.STATE state)
 	{
-		if (obj == InGameInputController.STATE.TARGETING_SKILL) {
+		if (state == InGameInputController.STATE.TARGETING_SKILL) {
 			Hide();
 		}
 	}

@@ -56,9 +56,9 @@ public class TutorialModuleEquipHero: TutorialModule
 		yield return fadePanel;
 
 		// The background collider is turned off and the handler subscribed before the blocker
-		// fades. The hero button press is only caught once HandlePressed is subscribed.
+		// fades. The hero button press is only caught once HandleHeroesPressed is subscribed.
 		background.enabled = false;
-		MainMenuButton.Pressed += HandlePressed;
+		MainMenuButton.Pressed += HandleHeroesPressed;
 		blocker.gameObject.SetActive (true);
 		EnableColliders (false);
 
@@ -67,7 +67,7 @@ public class TutorialModuleEquipHero: TutorialModule
 		yield return StartCoroutine (Slide ());
 		yield return fadeBlocker;
 
-		// Only heroesButton stays clickable. WaitButton returns when HandlePressed sees
+		// Only heroesButton stays clickable. WaitButton returns when HandleHeroesPressed sees
 		// SHOW_SELECT_HERO.
 		DisableCollidersExcept (heroesButton);
 		yield return StartCoroutine (WaitButton());
@@ -154,15 +154,15 @@ public class TutorialModuleEquipHero: TutorialModule
 	/// Each handler ignores other actions and removes itself on the one it wants, so each stage's
 	/// wait ends once.
 	/// </summary>
-	void HandlePressed (MainMenuButton.ACTION act)
+	void HandleHeroesPressed (MainMenuButton.ACTION act)
 	{
 		if (act == MainMenuButton.ACTION.SHOW_SELECT_HERO) {
-			MainMenuButton.Pressed -= HandlePressed;
+			MainMenuButton.Pressed -= HandleHeroesPressed;
 			isWaiting = false;
 		}
 	}
 
-	void HandleHeroPressed (SelectHeroButton.ACTION act, int i, UI2DSprite sp)
+	void HandleHeroPressed (SelectHeroButton.ACTION act, int unitID, UI2DSprite sprite)
 	{
 		if (act == SelectHeroButton.ACTION.SELECT) {
 			SelectHeroButton.ButtonPressed -= HandleHeroPressed;

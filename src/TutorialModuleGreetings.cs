@@ -43,11 +43,11 @@ public class TutorialModuleGreetings : TutorialModule
 		
 		fadePanel = FadePanel(true, 0.3f);
 		tweenNPC = Tween(npc, false);
-		Coroutine tween2 = Tween(dialog2, false);
+		Coroutine tweenDialog2 = Tween(dialog2, false);
 		
 		
 		yield return tweenNPC;
-		yield return tween2;
+		yield return tweenDialog2;
 		
 		yield return fadePanel;
 
@@ -56,7 +56,7 @@ public class TutorialModuleGreetings : TutorialModule
 		mainController.ShowBackground (MainMenuController.BACKGROUND.SHOP);
 		// The finish event comes only from this callback, after the background is hidden, not when
 		// the dialog ends.
-		openBox.Animate (ZenvonixConstants.CHEST_SPRITE_NAMES[ZenvonixConstants.CHEST.RARE], 23, FinishedOpeningCallback);
+		openBox.Animate (ZenvonixConstants.CHEST_SPRITE_NAMES[ZenvonixConstants.CHEST.RARE], ZenvonixConstants.DEFAULT_EQ_1, FinishedOpeningCallback);
 	}
 
 	private void FinishedOpeningCallback()
