@@ -9,19 +9,19 @@ public class AchievementNotification : MonoBehaviour
 
     void OnDestroy()
     {
-        ZenvonixAchievement.Changed -= HandleClaimed;
-        AchievementController.Loaded -= HandleClaimed;
+        ZenvonixAchievement.Changed -= HandleChanged;
+        AchievementController.Loaded -= HandleChanged;
     }
 
     void Start()
     {
-        ZenvonixAchievement.Changed += HandleClaimed;
-        AchievementController.Loaded += HandleClaimed;
+        ZenvonixAchievement.Changed += HandleChanged;
+        AchievementController.Loaded += HandleChanged;
         // If the panel has not loaded yet this reads false, and the Loaded handler corrects it.
         notif.gameObject.SetActive(AchievementController.ClaimAvailable());
     }
 
-    void HandleClaimed()
+    void HandleChanged()
     {
         notif.gameObject.SetActive(AchievementController.ClaimAvailable());
     }

@@ -53,18 +53,18 @@ public class DisableAttributesInTutorial : MonoBehaviour {
 	
 	private void EnableAndDisableCollider(List<GameObject> list, bool status)
 	{
-		foreach(GameObject objects in list)
+		foreach(GameObject item in list)
 		{
 			// Each entry in buttons needs a BoxCollider.
-			objects.GetComponent<BoxCollider>().enabled = status;
+			item.GetComponent<BoxCollider>().enabled = status;
 		}
 	}
 	
 	private void EnableAndDisableObjects(List<GameObject> list, bool status)
 	{
-		foreach(GameObject objects in list)
+		foreach(GameObject item in list)
 		{
-			objects.SetActive(status);
+			item.SetActive(status);
 		}
 	}
 }

@@ -36,11 +36,11 @@ public class UpgradeBonusButton : MonoBehaviour {
     }
 
     void UpdateButton () {
-        bool new_is_maxed = !UpgradeBonus.CanUpgrade(stat, Data.GetUpgradeBonusLevel(stat));
-        if (isMaxed != new_is_maxed)
+        bool maxed = !UpgradeBonus.CanUpgrade(stat, Data.GetUpgradeBonusLevel(stat));
+        if (isMaxed != maxed)
         {
-            spr.normalSprite = new_is_maxed ? "GUI_Max" : "GUI_Plus";
-            isMaxed = new_is_maxed;
+            spr.normalSprite = maxed ? "GUI_Max" : "GUI_Plus";
+            isMaxed = maxed;
         }
     }
 }

@@ -131,12 +131,12 @@ public class UpgradeBonusController : MonoBehaviour {
         int currentBonus = (int)UpgradeBonus.GetBonus(stat, level);
         int nextBonus = (int)UpgradeBonus.GetBonus(stat, nextLevel);
         desc.text = stat.ToString() + " Bonus: " + currentBonus + " -> " + nextBonus;
-        int emeraldCost = UpgradeBonus.GetEmeraldCost(stat, nextLevel);
-        costIcon.sprite2D = emeraldCost > 0 ? emerald : sapphire;
-        if (emeraldCost <= 0) {
-            emeraldCost = UpgradeBonus.GetSapphireCost(stat, nextLevel);
+        int cost = UpgradeBonus.GetEmeraldCost(stat, nextLevel);
+        costIcon.sprite2D = cost > 0 ? emerald : sapphire;
+        if (cost <= 0) {
+            cost = UpgradeBonus.GetSapphireCost(stat, nextLevel);
         }
-        costLabel.text = emeraldCost.ToString();
+        costLabel.text = cost.ToString();
     }
 
     public bool Upgrade (UpgradeBonus.STATS stat) {
