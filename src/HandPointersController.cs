@@ -169,20 +169,20 @@ public class HandPointersController : MonoBehaviour {
 		// The first effect's Target code picks the pointer set. Codes not listed leave the
 		// pointers unchanged.
 		switch( controller.SelectedSkill.Effects[0][0].Target ) {
-		case 2:
-		case 6:
+		case ZenvonixConstants.TARGET_ALLIES:
+		case ZenvonixConstants.TARGET_ALLY:
 			ShowPointers(controller.allies, false);
 			break;
 		
-		case 3:
-		case 4:
-		case 5:
-		case 7:
-		case 8:
+		case ZenvonixConstants.TARGET_ENEMY:
+		case ZenvonixConstants.TARGET_ENEMIES:
+		case ZenvonixConstants.TARGET_ENEMYROW:
+		case ZenvonixConstants.TARGET_ENEMIES_RANDOM3:
+		case ZenvonixConstants.TARGET_ENEMYCOLUMN:
 			ShowTargetPointers(controller.enemies, selectedChar.IsMelee);
 			break;
 		
-		case 1:
+		case ZenvonixConstants.TARGET_SELF:
 			ShowSinglePointer(selectedChar);
 			break;
 		}

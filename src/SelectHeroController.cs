@@ -166,7 +166,7 @@ public class SelectHeroController : MainMenuGUIController {
 		string spriteName = ZenvonixData.UnitDictionary[selectedHero].Name;
 		
 		heroName.text = spriteName.Capitalize();
-		rangeLabel.text = (ZenvonixData.UnitDictionary[selectedHero].Type == 0)? "SHORT-RANGED": "LONG-RANGED";
+		rangeLabel.text = (ZenvonixData.UnitDictionary[selectedHero].Type == ZenvonixConstants.UNIT_TYPE_MELEE)? "SHORT-RANGED": "LONG-RANGED";
 		heroSprite.spriteName = spriteName;
 		
 		for(int i = 0; i < heroesSprite.Length; i++) {
