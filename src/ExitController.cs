@@ -58,7 +58,7 @@ public class ExitController : WorldManager {
 		// Input is disabled before the save so the world cannot change while it is written.
 		WorldManager.world.EnableInput = false;
 		WorldManager.world.SaveWorld();
-		LoadingController.LoadLevel("MainMenu");
+		LoadingController.LoadLevel(ZenvonixConstants.SCENE_MAINMENU);
 	}
 	
 	IEnumerator EnableAndShow () {

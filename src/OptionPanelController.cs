@@ -24,6 +24,6 @@ public class OptionPanelController : WorldManager
 		// Saves only when asked, before the scene load throws the world state away.
 		if( save )
 			world.SaveWorld();
-		LoadingController.LoadLevel("MainMenu");
+		LoadingController.LoadLevel(ZenvonixConstants.SCENE_MAINMENU);
 	}
 }

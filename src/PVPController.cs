@@ -245,7 +245,7 @@ public class PVPController : MainMenuGUIController
 		Communicator.CurrentWeather = 0;
 		Communicator.Mode = Communicator.GameMode.PVP;
 
-		LoadingController.LoadLevel("BattleSimulator");
+		LoadingController.LoadLevel(ZenvonixConstants.SCENE_BATTLE);
 	}
 
 	/// <summary>

@@ -16,6 +16,6 @@ public class ResetButton : MonoBehaviour {
 	{
 		Data.DeleteData();
 		PlayerController.SetNullInstance();
-		Application.LoadLevel("SplashSetup");
+		Application.LoadLevel(ZenvonixConstants.SCENE_SPLASH);
 	}
 }

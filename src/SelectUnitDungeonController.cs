@@ -529,16 +529,16 @@ public class SelectUnitDungeonController : MonoBehaviour {
 	private void BeginBattle() {
 		// Every slot is read with no null check; this relies on the disabler blocking BEGIN until
 		// all slots are filled.
-		List<Character> allies = new List<Character>(6);
+		List<Character> allies = new List<Character>(ZenvonixConstants.MAX_UNIT_FORMATION);
 		
 		for (int i = 0; i < selectedUnits.Length; i++) {
 			allies.Add(new Character(selectedUnits[i].unitID, 5, 5, 5));
 		}
 		
-		List<Character> enemies = new List<Character>(6);
+		List<Character> enemies = new List<Character>(ZenvonixConstants.MAX_UNIT_FORMATION);
 		
 		// Six null enemies: the enemy lineup is left empty for the battle scene to fill.
-		for (int i = 0; i < 6; i++) {
+		for (int i = 0; i < ZenvonixConstants.MAX_UNIT_FORMATION; i++) {
 			enemies.Add(null);
 		}
 		
@@ -581,7 +581,7 @@ public class SelectUnitDungeonController : MonoBehaviour {
 		
 		Communicator.Items = items;
 
-		LoadingController.LoadLevel("BattleSimulator");
+		LoadingController.LoadLevel(ZenvonixConstants.SCENE_BATTLE);
 	}
 	
 	#region Rewards

@@ -125,7 +125,7 @@ public class ShopChestButton : MonoBehaviour {
 		}
 	
 		t = 0.0f;
-		dur = 2.0f;
+		dur = ZenvonixConstants.PURCHASE_CONFIRM_DURATION;
 		
 		while (t < dur) {
 			t += Time.deltaTime;

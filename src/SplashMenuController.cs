@@ -143,7 +143,7 @@ public class SplashMenuController : MonoBehaviour
             
             Data.ResetPromo3 ();
             
-            LoadingController.LoadLevel ("MainMenu");
+            LoadingController.LoadLevel (ZenvonixConstants.SCENE_MAINMENU);
         }
     }
 
