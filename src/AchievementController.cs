@@ -84,11 +84,11 @@ public class AchievementController : MainMenuGUIController
     /// </summary>
     void UpdateDots()
     {
-        GameObject g = centerer.centeredObject;
-        if (g == null) g = groups[0];
+        GameObject centered = centerer.centeredObject;
+        if (centered == null) centered = groups[0];
         for (int i = 0; i < dots.Length; ++i)
         {
-            dots[i].color = groups[i] == g ? Color.white : new Color(0.5f,0.5f,0.5f);
+            dots[i].color = groups[i] == centered ? Color.white : new Color(0.5f,0.5f,0.5f);
         }
     }
 

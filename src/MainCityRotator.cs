@@ -28,10 +28,10 @@ public class MainCityRotator : MonoBehaviour {
 		while(t < duration) {
 			t += Time.deltaTime;
 			if(t > duration) t = duration;
-			float ti = Mathf.Lerp(startT, endT, t / duration);
+			float tilt = Mathf.Lerp(startT, endT, t / duration);
 
 			for(int a = 0; a < rotators.Length; a++) {
-				rotators[a].T = ti;
+				rotators[a].T = tilt;
 			}
 
 			yield return null;

@@ -169,9 +169,9 @@ public class SelectUnitDungeonController : MonoBehaviour {
 		return false;
 	}
 	
-	private int GetIndex(GameObject obj) {
+	private int GetIndex(GameObject spriteObject) {
 		for (int i = 0; i < sprites.Length; i++) {
-			if (sprites[i].gameObject == obj) {
+			if (sprites[i].gameObject == spriteObject) {
 				return i;
 			}
 		}
@@ -320,14 +320,14 @@ public class SelectUnitDungeonController : MonoBehaviour {
 				if (Physics.Raycast(guiCamera.ScreenPointToRay(Input.mousePosition), out hit, 1000.0f, characterMask)) {
 					lastPos = Input.mousePosition;
 					
-					GameObject obj = hit.collider.gameObject;
+					GameObject spriteObject = hit.collider.gameObject;
 					
-					hitIndex = GetIndex(obj);
+					hitIndex = GetIndex(spriteObject);
 					
 					if (selectedUnits[hitIndex] != null) {
 						//Drag started
-						hitObj = obj;
-						objPos = obj.transform.position;
+						hitObj = spriteObject;
+						objPos = spriteObject.transform.position;
 						// The dragged sprite's collider is turned off so the drop raycast hits the
 						// slot underneath rather than the sprite itself.
 						hitObj.GetComponent<Collider>().enabled = false;
