@@ -22,9 +22,9 @@ public class FBShareButton : MonoBehaviour
 	public string description = "I win";
 	public string caption = "Zenvonix Defense Warlords";
 	/// <summary>
-	/// 0 is ICON.DUNGEON; each ICON value has a matching link in imageLink.
+	/// Each ICON value has a matching link in imageLink.
 	/// </summary>
-	public ICON image = 0;
+	public ICON image = ICON.DUNGEON;
 
 	// Use this for initialization
 	void Start ()

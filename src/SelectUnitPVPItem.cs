@@ -20,16 +20,16 @@ public class SelectUnitPVPItem : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Hides the item when its unit is locked. Heroes and normal units each have their own unlock
+	/// Hides the item when its unit is locked. Heroes and player units each have their own unlock
 	/// check; any other category is always shown.
 	/// </summary>
 	public void UpdateItem() {
 		string spriteName = ZenvonixData.UnitDictionary[unitID].Name;
 		bool isHero = ZenvonixData.UnitDictionary[unitID].IsHero();
-		bool isNormal = ZenvonixData.UnitDictionary[unitID].Category == ZenvonixConstants.UNIT_CATEGORY_SPECIAL;
+		bool isPlayer = ZenvonixData.UnitDictionary[unitID].Category == ZenvonixConstants.UNIT_CATEGORY_SPECIAL;
 		bool isOpen = isHero ?
 			                Data.IsHeroUnlocked(unitID):
-			                 isNormal?
+			                 isPlayer?
 				                Data.IsUnitUnlocked(unitID):
 							    true;
 		// Deactivating here also stops Start from running again, so a later UpdateItem call must

@@ -75,7 +75,7 @@ public class SplashMenuController : MonoBehaviour
         string finalURL = ZenvonixConstants.FILE_PATH + Application.streamingAssetsPath + "/Knight.unity3d";
         // Clears the whole cache unless version 2 of the Knight bundle is already cached, so stale
         // bundles from other versions are dropped.
-        if (!Caching.IsVersionCached (finalURL, ZenvonixConstants.VERSION))
+        if (!Caching.IsVersionCached (finalURL, 2))
             Caching.CleanCache ();
         
         startGameLabel.alpha = 0f;
