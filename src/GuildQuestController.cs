@@ -144,8 +144,7 @@ public class GuildQuestController : MonoBehaviour
 			// Clamping makes the last frame evaluate the curve at exactly 1, so the panel ends
 			// fully at the curve's end value.
 			if(t > dur) t = dur;
-			float alpha = fadeCurve.Evaluate(t/dur);
-			panel.alpha = alpha;
+			panel.alpha = fadeCurve.Evaluate(t/dur);
 			yield return null;
 		}
 
@@ -162,8 +161,7 @@ public class GuildQuestController : MonoBehaviour
 			t += Time.deltaTime;
 			if(t > dur) t = dur;
 			// Runs the same curve backwards, from 1 down to 0.
-			float alpha = fadeCurve.Evaluate(1-t/dur);
-			panel.alpha = alpha;	
+			panel.alpha = fadeCurve.Evaluate(1-t/dur);	
 			yield return null;
 		}
 		

@@ -34,14 +34,14 @@ public class LevelUnitLabelController : MonoBehaviour
 		WorldController.Instance.AttackablesChanged -= HandleAttackablesChanged;
 	}
 
-	void HandleAttackablesChanged (List<Fortress> obj)
+	void HandleAttackablesChanged (List<Fortress> forts)
 	{
-		attackables = obj;
+		attackables = forts;
 	}
 
-	void HandleFortressChanged (Fortress obj)
+	void HandleFortressChanged (Fortress fort)
 	{
-		selected = obj;
+		selected = fort;
 
 		// Only the NORMAL state reacts to selection changes; other states keep their labels.
 		switch(cState)
@@ -49,9 +49,9 @@ public class LevelUnitLabelController : MonoBehaviour
 		case WorldController.STATE.NORMAL:
 				if(selected != null && WorldController.Instance.IsPlayerTurn)
 				{
-					List<Fortress> temp = new List<Fortress>();
-					temp.Add(selected);
-					Show(temp);
+					List<Fortress> forts = new List<Fortress>();
+					forts.Add(selected);
+					Show(forts);
 				}
 				else
 					Hide();
@@ -59,27 +59,27 @@ public class LevelUnitLabelController : MonoBehaviour
 		}
 	}
 
-	void HandleStateChanged (WorldController.STATE obj)
+	void HandleStateChanged (WorldController.STATE state)
 	{
-		cState = obj;
-		switch(obj)
+		cState = state;
+		switch(state)
 		{
 		case WorldController.STATE.NORMAL:
 			break;
 		case WorldController.STATE.INVADE:
-			List<Fortress> bool_enemies = new List<Fortress>();
+			List<Fortress> shownForts = new List<Fortress>();
 			// Needs a selected fortress and an AttackablesChanged call before entering INVADE, or
 			// this dereferences null.
 			List<Fortress> enemies = selected.GetEnemyNeighbors();
 			for(int i = 0; i < enemies.Count; i++)
 			{
 				if(attackables.Contains(enemies[i]))
-					bool_enemies.Add(enemies[i]);
+					shownForts.Add(enemies[i]);
 			}
 			// The selected fortress is added last, so when labels run short it is the one left
 			// without a label.
-			bool_enemies.Add(selected);
-			Show(bool_enemies);
+			shownForts.Add(selected);
+			Show(shownForts);
 			break;
 		case WorldController.STATE.ATTACK:
 			Hide();

@@ -93,9 +93,6 @@ public class UnitItemHero : UnitItem
 		{
 			lifeBoxes[i].gameObject.SetActive(true);
 			lifeLabels[i].color = ZenvonixConstants.COLOR_TRANSPARENT;
-			// Assigning the text to itself presumably makes the label refresh after the colour
-			// change.
-			lifeLabels[i].text = lifeLabels[i].text;
 		}
 		
 		// Play particle system

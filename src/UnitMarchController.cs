@@ -89,10 +89,10 @@ public class UnitMarchController : MonoBehaviour
 		{
 			// Alpha follows fadeCurve over the normalised tween progress, e.g. at CurrentT 0.5 of
 			// Duration 1 it is fadeCurve(0.5).
-			var alpha2 = fadeCurve.Evaluate(tweener.CurrentT / tweener.Duration);
-			flagColor.a = alpha2;
+			var fadeAlpha = fadeCurve.Evaluate(tweener.CurrentT / tweener.Duration);
+			flagColor.a = fadeAlpha;
 			flag.Sprite.color = flagColor;
-			spriteColor.a = alpha2;
+			spriteColor.a = fadeAlpha;
 			sprite.color = spriteColor;
 			yield return null;
 		}

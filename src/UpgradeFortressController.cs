@@ -109,16 +109,16 @@ public class UpgradeFortressController : WorldManager {
 		layouter.ApplyLayout();
 
 		// Set the num to red if player doesnt have enough resource
-		Resource r = world.GetRuler(0).TotalResources;
+		Resource owned = world.GetRuler(0).TotalResources;
 		bool enoughResources = true;
-		if (r.gold < costUpgrade.gold) {
+		if (owned.gold < costUpgrade.gold) {
 			costGold.color = Color.red;
 			enoughResources = false;
 		} else {
 			costGold.color = Color.white;
 		}
 
-		if (r.stone < costUpgrade.stone) {
+		if (owned.stone < costUpgrade.stone) {
 			costStone.color = Color.red;
 			enoughResources = false;
 		} else {

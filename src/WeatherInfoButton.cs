@@ -149,22 +149,22 @@ public class WeatherInfoButton : MonoBehaviour {
 	}
 	
 	private string GetWeatherDescription(int id) {
-		string name = "No Effect";
+		string text = "No Effect";
 		switch (id) {
 		case 1:
-			name = "Poison random units in battle at random chance";
+			text = "Poison random units in battle at random chance";
 			break;
 		case 2:
-			name = "Deal damage to random units when battling";
+			text = "Deal damage to random units when battling";
 			break;
 		case 3:
-			name = "Stun random units at random chance when battling";
+			text = "Stun random units at random chance when battling";
 			break;
 		case 4:
-			name = "Silence random units in battle at random chance";
+			text = "Silence random units in battle at random chance";
 			break;
 		}
-		return name;
+		return text;
 	}
 
 	/// <summary>

@@ -47,8 +47,8 @@ public class WorldActionButtonController : MonoBehaviour {
 		AssignUnitButton.ButtonPressed += HandleButtonPressed;
 	}
 
-	private void HandleAttackablesChanged(List<Fortress> obj) {
-		attackables = obj;
+	private void HandleAttackablesChanged(List<Fortress> forts) {
+		attackables = forts;
 	}
 
 	private void HandleButtonPressed (
@@ -143,15 +143,15 @@ public class WorldActionButtonController : MonoBehaviour {
 			upgradeButton.gameObject.SetActive(selectedFort.IsLevelMaxed() ? false : true);
 			
 			List<Fortress> neighbors = selectedFort.GetEnemyNeighbors();
-			bool haventTakenAttackables = true;;
+			bool noAttackableNeighbor = true;
 			// Attack appears only if at least one enemy neighbour is in attackables.
 			for (int i = 0; i < neighbors.Count; i++) {
 				if(attackables.Contains(neighbors[i])) {
-					haventTakenAttackables = false;
+					noAttackableNeighbor = false;
 					break;
 				}
 			}
-			attackButton.gameObject.SetActive(!haventTakenAttackables);
+			attackButton.gameObject.SetActive(!noAttackableNeighbor);
 			
 			// Low AP only turns the cost red; the attack button stays available.
 			bool apEnough = world.GetCurrentRuler().IsApEnoughToInvade;
@@ -175,8 +175,6 @@ public class WorldActionButtonController : MonoBehaviour {
 	}
 
 	private IEnumerator Show() {
-		List<Fortress> fort = new List<Fortress>();
-		fort.Add(selectedFort);
 		panelTweener.Reset();
 		panelTweener.Tween();
 		while (panelTweener.IsTweening) {
