@@ -170,11 +170,11 @@ public class WorldVictoryController : MonoBehaviour
             if (t > dur)
                 t = dur;
 
-            var tDur = t / dur;
-            widget.alpha = tDur;
+            var progress = t / dur;
+            widget.alpha = progress;
 
             if (scale)
-                widget.transform.localScale = Vector3.Lerp(start, end, tDur);
+                widget.transform.localScale = Vector3.Lerp(start, end, progress);
             yield return null;
         }
     }
@@ -266,13 +266,13 @@ public class WorldVictoryController : MonoBehaviour
         AzureSoundManager2D.PlaySFX("REV3 quest-kertas");
 
         //box's tweener
-        var pap = StartCoroutine(AnimatePaper2(0.4f));
+        var paper2Fade = StartCoroutine(AnimatePaper2(0.4f));
 
         yield return new WaitForSeconds(0.4f);
         //animate title
         StartCoroutine(FadeInWidget(this.title, 0.1f, false));
         yield return StartCoroutine(FadeInWidget(this.reward, 0.1f, false));
-        yield return pap;
+        yield return paper2Fade;
 
         this.paper.material.shader = this.defaultShader;
         this.panel.Refresh();
