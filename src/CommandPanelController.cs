@@ -42,14 +42,14 @@ public class CommandPanelController : MonoBehaviour
         bool isTutorialFinished = Data.IsFinishedTutorial ();
         tacticsButtons[0].gameObject.SetActive (isTutorialFinished);
 
-        bool isStage1 = Data.GetVictoryCount (ZenvonixConstants.STAGES.STAGE1) > 0;
-        tacticsButtons[1].gameObject.SetActive (isStage1);
+        bool wonStage1 = Data.GetVictoryCount (ZenvonixConstants.STAGES.STAGE1) > 0;
+        tacticsButtons[1].gameObject.SetActive (wonStage1);
 
-        bool isStage2 = Data.GetVictoryCount (ZenvonixConstants.STAGES.STAGE2) > 0;
-        tacticsButtons[2].gameObject.SetActive (isStage2);
+        bool wonStage2 = Data.GetVictoryCount (ZenvonixConstants.STAGES.STAGE2) > 0;
+        tacticsButtons[2].gameObject.SetActive (wonStage2);
 
-        bool isStage3 = Data.GetVictoryCount (ZenvonixConstants.STAGES.STAGE3) > 0;
-        tacticsButtons[3].gameObject.SetActive (isStage3);
+        bool wonStage3 = Data.GetVictoryCount (ZenvonixConstants.STAGES.STAGE3) > 0;
+        tacticsButtons[3].gameObject.SetActive (wonStage3);
 
         WorldController.Instance.ShowIssued += HandleShowIssued;
         CommandButton.Pressed += HandlePressed;
@@ -142,15 +142,15 @@ public class CommandPanelController : MonoBehaviour
             if (t > dur)
                 t = dur;
 
-            float tDur = t / dur;
+            float progress = t / dur;
 
             // Hiding runs the same curve backwards, so alpha and scale fall from 1 to 0.
             if (!show)
-                tDur = 1 - tDur;
+                progress = 1 - progress;
 
-            float scale = tacticsCurve.Evaluate (tDur);
+            float scale = tacticsCurve.Evaluate (progress);
 
-            button.alpha = tDur;
+            button.alpha = progress;
             button.transform.localScale = new Vector3 (scale, scale, scale);
             yield return null;
         }

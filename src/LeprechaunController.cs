@@ -178,8 +178,8 @@ public class LeprechaunController : MonoBehaviour
 
 			if(proceed)
 			{
-				List<Fortress> fort = world.GetFortresses();
-				currentFort = fort[AzureRNG.PickRandomIndex(fort.Count)];
+				List<Fortress> forts = world.GetFortresses();
+				currentFort = forts[AzureRNG.PickRandomIndex(forts.Count)];
 			}
 			else
 			{
@@ -198,17 +198,17 @@ public class LeprechaunController : MonoBehaviour
 			// untouched.
 			List<Fortress> fortresses = new List<Fortress>(world.GetFortresses());
 			fortresses.Remove(currentFort);
-			int currRuler = currentFort.Owner;
+			int currentOwner = currentFort.Owner;
 			// 70% of moves go to a fortress with a different owner, the rest to one with the same
 			// owner; if none fit, any other fortress is picked.
 			bool changeRuler = AzureRNG.TryChance(70);
-			IEnumerable<Fortress> sameForts = 
+			IEnumerable<Fortress> candidates = 
 				from f in fortresses
-					where ((changeRuler)? f.Owner != currRuler : f.Owner == currRuler)
+					where ((changeRuler)? f.Owner != currentOwner : f.Owner == currentOwner)
 					select f;
-			if (sameForts.Count() > 0)
+			if (candidates.Count() > 0)
 			{
-				currentFort = sameForts.ElementAt(AzureRNG.PickRandomIndex(sameForts.Count()));
+				currentFort = candidates.ElementAt(AzureRNG.PickRandomIndex(candidates.Count()));
 			}
 			else
 				currentFort = fortresses[AzureRNG.PickRandomIndex(fortresses.Count)];
