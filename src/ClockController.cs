@@ -318,8 +318,8 @@ public class ClockController : MonoBehaviour
                 if (t > duration)
                     t = duration;
 
-                float tDur = t / duration;
-                float mul = innerCurve.Evaluate (tDur) * rotateMul;
+                float progress = t / duration;
+                float mul = innerCurve.Evaluate (progress) * rotateMul;
 
                 innerTransform.rotation = Quaternion.identity;
                 innerTransform.Rotate (0, 0, currentRot + mul);
@@ -327,7 +327,7 @@ public class ClockController : MonoBehaviour
                 iconTransform.rotation = Quaternion.identity;
                 iconTransform.Rotate (0, 0, mul);
 
-                weatherIcon.GetComponent<Renderer> ().material.SetFloat (whitenessID, tDur);
+                weatherIcon.GetComponent<Renderer> ().material.SetFloat (whitenessID, progress);
 
                 yield return null;
             }
@@ -352,8 +352,8 @@ public class ClockController : MonoBehaviour
                 if (t < 0)
                     t = 0;
 
-                float tDur = t / duration;
-                float mul = rotateMul + innerCurve.Evaluate (tDur) * reverseRotate;
+                float progress = t / duration;
+                float mul = rotateMul + innerCurve.Evaluate (progress) * reverseRotate;
 
                 innerTransform.rotation = Quaternion.identity;
                 innerTransform.Rotate (0, 0, currentRot + mul);
@@ -361,7 +361,7 @@ public class ClockController : MonoBehaviour
                 iconTransform.rotation = Quaternion.identity;
                 iconTransform.Rotate (0, 0, mul);
 
-                weatherIcon.GetComponent<Renderer> ().material.SetFloat (whitenessID, tDur);
+                weatherIcon.GetComponent<Renderer> ().material.SetFloat (whitenessID, progress);
 
                 yield return null;
             }

@@ -239,7 +239,7 @@ public class Fortress : MonoBehaviour {
 		}
 	}
 	
-	IEnumerator PlayTranformAnimation () {
+	IEnumerator PlayTransformAnimation () {
 		if (!isUpgrading) {
 			isUpgrading = true;
 			float t = 0;
@@ -565,7 +565,7 @@ public class Fortress : MonoBehaviour {
 	}
 	
 	public Coroutine BlinkTransform () {
-		return StartCoroutine (PlayTranformAnimation());
+		return StartCoroutine (PlayTransformAnimation());
 	}
 	
 	public void Squish () {

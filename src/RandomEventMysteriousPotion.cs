@@ -241,14 +241,14 @@ public class RandomEventMysteriousPotion : RandomEventModule
             case 2:
                 // When CanBeTriggered held, heroID has at least one skill below max, so one branch
                 // has something to raise.
-                bool skilla = !player.IsSkill1Maxed(heroID);
-                bool skillb = !player.IsSkill2Maxed(heroID);
+                bool canRaiseSkill1 = !player.IsSkill1Maxed(heroID);
+                bool canRaiseSkill2 = !player.IsSkill2Maxed(heroID);
                 bool isSkill1;
-                if (skilla && skillb)
+                if (canRaiseSkill1 && canRaiseSkill2)
                 {
                     isSkill1 = AzureRNG.FlipCoin();
                 }
-                else if (skilla)
+                else if (canRaiseSkill1)
                 {
                     isSkill1 = true;
                 }
@@ -275,8 +275,8 @@ public class RandomEventMysteriousPotion : RandomEventModule
             case 3:
                 // Lowers a skill of the same heroID chosen in Show, picked by coin flip regardless
                 // of its level.
-                bool isSkill12 = AzureRNG.FlipCoin(); // FLIP COIN IF IT'S SKILL1 OR SKILL2
-                if (isSkill12)
+                bool lowerSkill1 = AzureRNG.FlipCoin(); // FLIP COIN IF IT'S SKILL1 OR SKILL2
+                if (lowerSkill1)
                 {
                     // False when the skill could not go lower. Then only the no-change text is
                     // shown, with no icon and no sound.
