@@ -352,7 +352,7 @@ public class WorldController : MonoBehaviour
 
     private void GenerateRulers(StageData data)
     {
-        bool isNewGameFalse = !Data.IsFinishedTutorial();
+        bool isTutorial = !Data.IsFinishedTutorial();
         bool isOrcFreePlay = Data.GetLastStage() == 13;
 
         int rulerCount = data.RulerCount;        
@@ -367,7 +367,7 @@ public class WorldController : MonoBehaviour
         List<int> playableHeroes = new List<int>(rulerCount * 2);
         foreach (KeyValuePair<int, UnitData> kvp in ZenvonixData.UnitDictionary)
         {
-            if (kvp.Value.Category == 2)
+            if (kvp.Value.Category == ZenvonixConstants.UNIT_CATEGORY_HERO)
             {
                 if (kvp.Value.ID == 24)
                     continue;
@@ -385,14 +385,14 @@ public class WorldController : MonoBehaviour
             // Each ruler takes a random fortress group unless the tutorial is unfinished or the
             // stage is 13, where groups are taken in order. RemoveAt stops two rulers sharing a
             // group.
-            int indexOfFortance = isNewGameFalse ? 0 : Random.Range(0, fortresses.Count);
+            int groupIndex = isTutorial ? 0 : Random.Range(0, fortresses.Count);
             if (isOrcFreePlay)
-                indexOfFortance = 0;
+                groupIndex = 0;
 
-            ruler.SetInitialFortresses(fortresses[indexOfFortance]);
+            ruler.SetInitialFortresses(fortresses[groupIndex]);
             // The first fort in a group becomes the capital.
-            ruler.SetInitialCapital(fortresses[indexOfFortance][0]);
-            fortresses.RemoveAt(indexOfFortance);
+            ruler.SetInitialCapital(fortresses[groupIndex][0]);
+            fortresses.RemoveAt(groupIndex);
 
             rulers.Add(ruler);            
 
@@ -413,7 +413,7 @@ public class WorldController : MonoBehaviour
 
                 // Before the tutorial is finished, the player starts with 1 EP whatever was
                 // loaded.
-                if (isNewGameFalse)
+                if (isTutorial)
                     ruler.EP = 1;
 
                 ruler.AddItem(1);
@@ -520,8 +520,7 @@ public class WorldController : MonoBehaviour
         // The +1 makes the maximum inclusive. The same roll is used for both damage values.
         int level = Random.Range(min, max + 1);
         int damagedFactor = Random.Range(min, max + 1);
-        Character status = new Character(bandit, level, damagedFactor, damagedFactor);
-        return status;
+        return new Character(bandit, level, damagedFactor, damagedFactor);
     }
 
     /// <summary>
@@ -533,8 +532,7 @@ public class WorldController : MonoBehaviour
             difficulty = 1;
 
         int meleeID = ZenvonixConstants.MELEE_ID[Random.Range(0, ZenvonixConstants.MELEE_ID.Length)];
-        Character unit = new Character(meleeID, difficulty, difficulty, difficulty);
-        return unit;
+        return new Character(meleeID, difficulty, difficulty, difficulty);
     }
 
     private Character CreateRandomRangedUnit(int difficulty)
@@ -543,8 +541,7 @@ public class WorldController : MonoBehaviour
             difficulty = 1;
 
         int rangedID = ZenvonixConstants.RANGED_ID[Random.Range(0, ZenvonixConstants.RANGED_ID.Length)];
-        Character unit = new Character(rangedID, difficulty, difficulty, difficulty);
-        return unit;
+        return new Character(rangedID, difficulty, difficulty, difficulty);
     }
 	
 	private IEnumerator Start()
@@ -593,7 +590,7 @@ public class WorldController : MonoBehaviour
                 Ruler ruler = rulers[i];
                 ruler.AddResources(ZenvonixConstants.CAMPAIGN_STARTING_RESOURCES);
                 // Each ruler starts with 5 crowns.
-                ruler.Crown = 5;
+                ruler.Crown = ZenvonixConstants.CAMPAIGN_STARTING_CROWN;
                 int favorite = AzureRNG.PickRandomIndex(ZenvonixAIConstants.FAVORITES.Count);
                 ruler.SetFavorite(favorite);
 
@@ -630,17 +627,16 @@ public class WorldController : MonoBehaviour
 
             bool hasPopup = popupController.PopUpAvailable();
 
-            Coroutine c = popupController.CheckDuelist(!hasPopup);
-            if (c != null) yield return c;
+            Coroutine duelist = popupController.CheckDuelist(!hasPopup);
+            if (duelist != null) yield return duelist;
 
-            Coroutine cc = popupController.CheckPopup();
-            if (cc != null) yield return cc;
+            Coroutine popup = popupController.CheckPopup();
+            if (popup != null) yield return popup;
             
             opening.Show();
             while (opening.IsAnimating)
                 yield return null;
-            Coroutine start = StartCoroutine(StartTurn());
-            yield return start;
+            yield return StartCoroutine(StartTurn());
 
             Coroutine tactic = tutorTacticsController.Show();
             if (tactic != null)
@@ -649,8 +645,7 @@ public class WorldController : MonoBehaviour
         else
         {
             opening.InstantHide();
-            Coroutine load = StartCoroutine(LoadWorld());
-            yield return load;
+            yield return StartCoroutine(LoadWorld());
         }
 
         TutorialController.Begin();
@@ -741,23 +736,23 @@ public class WorldController : MonoBehaviour
 
         // Only non-empty forts the player doesn't own can be assassinated or scouted. Riot uses
         // unrioted forts instead.
-        List<Fortress> fos = forts.Where(f => !f.IsOwnedByPlayer && !f.IsEmpty).ToList();
-        for(int i=0;i<fos.Count;i++)
+        List<Fortress> targets = forts.Where(f => !f.IsOwnedByPlayer && !f.IsEmpty).ToList();
+        for(int i=0;i<targets.Count;i++)
         {
-            fos[i].Highlight(show);
+            targets[i].Highlight(show);
             // Without icons, the highlight and labels change but the icons stay. The Do...
             // routines hide those themselves.
             if (!withIcon)
                 continue;
 
             if (show)
-                assassinController.ShowIcon(fos[i]);
+                assassinController.ShowIcon(targets[i]);
             else
-                assassinController.HideIcon(fos[i]);
+                assassinController.HideIcon(targets[i]);
         }
 
 		if(show)
-			LevelUnitLabelController.Show(fos);
+			LevelUnitLabelController.Show(targets);
 		else
 			LevelUnitLabelController.Hide();
 
@@ -766,8 +761,8 @@ public class WorldController : MonoBehaviour
 
 		if(!show)
 		{
-            for (int i = 0; i < fos.Count; i++)
-				fos[i].Highlight(false);
+            for (int i = 0; i < targets.Count; i++)
+				targets[i].Highlight(false);
 
 			// The panel is moved off screen and marked static before it is switched off.
 			assassinatePanel.transform.localPosition = new Vector3(0, 5000, 0);
@@ -802,22 +797,22 @@ public class WorldController : MonoBehaviour
 		LevelUnitLabelController.Show(toShow);
 
 		// The 3 EP is spent before the roll, so a failed attempt still costs it.
-		GetCurrentRuler().ReduceEP(3);
+		GetCurrentRuler().ReduceEP(ZenvonixConstants.ACTION_ASSASSINATE_COST);
 
 		// Each kill succeeds with a 65% chance. The second kill is tried only after the first
 		// succeeds, so two kills happen 42.25% of the time.
-		bool success = AzureRNG.TryChance(65);
+		bool success = AzureRNG.TryChance(ZenvonixConstants.ASSASSINATE_CHANCE);
 
 		if (success)
 		{
-			List<Character> temp = f.Units.Where(u => u != null).ToList();
-			int x = AzureRNG.PickRandomIndex(temp.Count);
-			Character killedFirst = temp[x];
-			temp.RemoveAt(x);
+			List<Character> living = f.Units.Where(u => u != null).ToList();
+			int index = AzureRNG.PickRandomIndex(living.Count);
+			Character killedFirst = living[index];
+			living.RemoveAt(index);
 
-			// temp is a compacted copy, so the victim's real slot is found again in Units.
-			x = f.Units.IndexOf(killedFirst);
-			f.AssignUnitNoUpdate(null, x);
+			// living is a compacted copy, so the victim's real slot is found again in Units.
+			index = f.Units.IndexOf(killedFirst);
+			f.AssignUnitNoUpdate(null, index);
 
 			if (killedFirst.IsHero)
 			{
@@ -851,15 +846,15 @@ public class WorldController : MonoBehaviour
 				}
 			}
 
-			bool another = AzureRNG.TryChance(65);
+			bool another = AzureRNG.TryChance(ZenvonixConstants.ASSASSINATE_CHANCE);
 
-			if (another && temp.Count > 0)
+			if (another && living.Count > 0)
 			{
-				x = AzureRNG.PickRandomIndex(temp.Count);
-				Character killedSecond = temp[x];
+				index = AzureRNG.PickRandomIndex(living.Count);
+				Character killedSecond = living[index];
 
-				x = f.Units.IndexOf(killedSecond);
-				f.AssignUnitNoUpdate(null, x);
+				index = f.Units.IndexOf(killedSecond);
+				f.AssignUnitNoUpdate(null, index);
 
 				if (killedSecond.IsHero)
 				{
@@ -987,22 +982,22 @@ public class WorldController : MonoBehaviour
                 riotTweeners[i].TweenBack();
         }
 
-        List<Fortress> fos = forts.Where(f => !f.IsOwnedByPlayer && !f.IsRioted).ToList();
+        List<Fortress> targets = forts.Where(f => !f.IsOwnedByPlayer && !f.IsRioted).ToList();
 
-        for (int i = 0; i < fos.Count; i++)
+        for (int i = 0; i < targets.Count; i++)
         {
-            fos[i].Highlight(show);
+            targets[i].Highlight(show);
             if (!withIcon)
                 continue;
 
             if (show)
-                riotController.ShowIcon(fos[i]);
+                riotController.ShowIcon(targets[i]);
             else
-                riotController.HideIcon(fos[i]);
+                riotController.HideIcon(targets[i]);
         }
 
         if (show)
-            LevelUnitLabelController.Show(fos);
+            LevelUnitLabelController.Show(targets);
         else
             LevelUnitLabelController.Hide();
 
@@ -1011,8 +1006,8 @@ public class WorldController : MonoBehaviour
 
 		if(!show)
 		{
-            for (int i = 0; i < fos.Count; i++)
-					fos[i].Highlight(false);
+            for (int i = 0; i < targets.Count; i++)
+					targets[i].Highlight(false);
 
 			riotPanel.transform.localPosition = new Vector3(0, 5000, 0);
 			riotPanel.widgetsAreStatic = true;
@@ -1044,7 +1039,7 @@ public class WorldController : MonoBehaviour
             LevelUnitLabelController.Show(toShow);			
 		}
 		// EP is spent whether or not the riot succeeds. The world is saved here only on success.
-		GetCurrentRuler().ReduceEP(2);
+		GetCurrentRuler().ReduceEP(ZenvonixConstants.ACTION_RIOT_COST);
 		// The riot chance table is indexed by the number of occupied slots, so it needs an entry
 		// for every possible count, including 0.
 		bool success = AzureRNG.TryChance(ZenvonixConstants.RIOT_CHANCE[f.Units.Where(u=>u!=null).Count()]);
@@ -1135,20 +1130,20 @@ public class WorldController : MonoBehaviour
 				scoutTweeners[i].TweenBack();
 		}
 
-        List<Fortress> fos = forts.Where(f => !f.IsOwnedByPlayer && !f.IsEmpty).ToList();
-        for(int i=0;i<fos.Count;i++)
+        List<Fortress> targets = forts.Where(f => !f.IsOwnedByPlayer && !f.IsEmpty).ToList();
+        for(int i=0;i<targets.Count;i++)
         {
-            fos[i].Highlight(show);
+            targets[i].Highlight(show);
             if (!withIcon)
                 continue;
             if (show)
-                scoutController.ShowIcon(fos[i]);
+                scoutController.ShowIcon(targets[i]);
             else
-                scoutController.HideIcon(fos[i]);
+                scoutController.HideIcon(targets[i]);
         }
 
 		if(show)
-			LevelUnitLabelController.Show(fos);
+			LevelUnitLabelController.Show(targets);
 		else
 			LevelUnitLabelController.Hide();
 
@@ -1157,8 +1152,8 @@ public class WorldController : MonoBehaviour
 
 		if(!show)
 		{
-            for (int i = 0; i < fos.Count; i++)
-				fos[i].Highlight(false);
+            for (int i = 0; i < targets.Count; i++)
+				targets[i].Highlight(false);
 
 			scoutPanel.transform.localPosition = new Vector3(0, 5000, 0);
 			scoutPanel.widgetsAreStatic = true;
@@ -1176,7 +1171,7 @@ public class WorldController : MonoBehaviour
 		// The scout is marked and paid for and the world is saved before the animation.
 		// Interrupting the animation does not refund it.
 		f.IsScouted = true;
-		GetCurrentRuler().ReduceEP(1);
+		GetCurrentRuler().ReduceEP(ZenvonixConstants.ACTION_SCOUT_COST);
 		SaveWorld();
 
         yield return GoToFortress(f);
@@ -1260,8 +1255,8 @@ public class WorldController : MonoBehaviour
         switch (action)
         {
             case InvadeButton.ACTION.INVADE_ON:
-                bool yes = GetCurrentRuler().IsApEnoughToInvade;
-                if (!yes)
+                bool enoughEP = GetCurrentRuler().IsApEnoughToInvade;
+                if (!enoughEP)
                 {
                     hintController.Show(HintPanelController.HINT.MARCH_NO_EP);
                     AzureSoundManager2D.PlaySFX("SFX_NextFail");
@@ -1343,13 +1338,13 @@ public class WorldController : MonoBehaviour
         while (fortUpgradeQueue.Count > 0)
         {
             HighlightFortress(fortUpgradeQueue[0]);
-            Coroutine c = fortUpgradeQueue[0].AnimateUpgrade();
+            Coroutine upgrade = fortUpgradeQueue[0].AnimateUpgrade();
             AzureSoundManager2D.PlaySFX("SFX_Upgrade");
             // The upgrade animation starts one frame before its notification.
             yield return null;
-            Coroutine n = StartCoroutine(ShowNotification("Upgrading " + fortUpgradeQueue[0].CastleName));
-            yield return c;
-            yield return n;
+            Coroutine notification = StartCoroutine(ShowNotification("Upgrading " + fortUpgradeQueue[0].CastleName));
+            yield return upgrade;
+            yield return notification;
             fortUpgradeQueue.RemoveAt(0);
         }
 
@@ -1362,7 +1357,6 @@ public class WorldController : MonoBehaviour
 
     public override string ToString()
     {
-        string answer = string.Empty;
         string rulerData = string.Empty;
         for (int i = 0; i < rulers.Count; i++)
             rulerData += rulers[i].ToString() + (i == rulers.Count - 1 ? string.Empty : "</ru>");
@@ -1378,10 +1372,8 @@ public class WorldController : MonoBehaviour
         // The save layout is rulers joined by "</ru>", then "^", forts joined by "</fo>", then
         // "^", attackable forts as comma-separated indexes into forts, then "^", then playerTurn.
         // Parse splits on Tag separators, which must match these literals.
-        answer = rulerData + "^" + fortData + "^" +
+        return rulerData + "^" + fortData + "^" +
             attackableData + "^" + playerTurn;
-
-        return answer;
     }
 
     private void Parse(string data, WorldController world)
@@ -1718,7 +1710,7 @@ public class WorldController : MonoBehaviour
             BattleResult result = ZenvonixAI.SimulateAIBattle(req, GetFortressIndex(req.target));
 
             // AI-only battles are resolved at once, with 3 EP spent before the march plays.
-            rulers[playerTurn].ReduceEP(3);
+            rulers[playerTurn].ReduceEP(ZenvonixConstants.ACTION_ATTACK_COST);
             Fortress attackerFort = req.attackerFort;
             Fortress attackedFort = req.target;
 
@@ -1752,10 +1744,10 @@ public class WorldController : MonoBehaviour
     {
         // The player needs 3 EP to start a real battle. An empty target goes through
         // BeginInstantWin instead, which spends 3 EP without this check.
-        if (rulers[playerTurn].EP >= 3)
+        if (rulers[playerTurn].EP >= ZenvonixConstants.ACTION_ATTACK_COST)
         {
             ChangeState(STATE.ATTACK);
-            rulers[playerTurn].ReduceEP(3);
+            rulers[playerTurn].ReduceEP(ZenvonixConstants.ACTION_ATTACK_COST);
             // Allies are always the player's side. When the player defends, that is a copy of the
             // fort's units and the AI's attackers become the enemies.
             Communicator.Allies = req.isPlayerAttacking ? req.attackingUnits : new List<Character>(req.target.Units);
@@ -1891,7 +1883,7 @@ public class WorldController : MonoBehaviour
 
         // An instant win spends 3 EP only after the march animation, then moves the attackers in
         // slot by slot.
-        rulers[playerTurn].ReduceEP(3);
+        rulers[playerTurn].ReduceEP(ZenvonixConstants.ACTION_ATTACK_COST);
         ClaimFortress(attackedFort);
 
         for (int i = 0; i < req.attackingUnits.Count; i++)
@@ -2534,15 +2526,15 @@ public class WorldController : MonoBehaviour
 
         enableInput = false;
 
-        int sisa = 0;
+        int rulersLeft = 0;
         for (int i = 0; i < rulers.Count; i++)
         {
             if (!rulers[i].IsDefeated)
-                sisa++;
+                rulersLeft++;
         }
 
         // When only one ruler remains, the turn never advances.
-        if (sisa > 1)
+        if (rulersLeft > 1)
         {
             playerTurn++;
 
@@ -2585,7 +2577,7 @@ public class WorldController : MonoBehaviour
         AI.UnassignAllUnits();
         
         // attack
-        while (AI.EP >= 3 && !isChangingScene)
+        while (AI.EP >= ZenvonixConstants.ACTION_ATTACK_COST && !isChangingScene)
         {
             AttackRequest req = isTutorial ? ZenvonixAI.TryAttackTutorial() : ZenvonixAI.TryAttack();
             if (req == null)
@@ -2600,9 +2592,9 @@ public class WorldController : MonoBehaviour
             while (isUpgradingFortress)
                 yield return new WaitForSeconds(0.1f);
 
-            // The AI may riot its target before attacking. This needs the stored "nfuad" flag, at
+            // The AI may riot its target before attacking. This needs the stored DATA_TACTICS_RIOT flag, at
             // least 2 EP plus the 3 the attack still needs, an owned non-empty target, and a coin flip.
-            if (ObscuredPrefs.GetBool("nfuad") && AI.EP >= ZenvonixConstants.ACTION_RIOT_COST + ZenvonixConstants.ACTION_ATTACK_COST && req.target.Owner != 0 && !req.target.IsEmpty && AzureRNG.FlipCoin())
+            if (ObscuredPrefs.GetBool(ZenvonixConstants.DATA_TACTICS_RIOT) && AI.EP >= ZenvonixConstants.ACTION_RIOT_COST + ZenvonixConstants.ACTION_ATTACK_COST && req.target.Owner != 0 && !req.target.IsEmpty && AzureRNG.FlipCoin())
                 yield return StartCoroutine(DoRiot(req.target));
 
             yield return StartCoroutine(ProcessAttackRequest(req));
@@ -2611,10 +2603,10 @@ public class WorldController : MonoBehaviour
         if (!isEnded && !isChangingScene)
         {
             // assassinates
-            if (ObscuredPrefs.GetBool("kanxy") && AI.EP >= 3 && AzureRNG.FlipCoin())
+            if (ObscuredPrefs.GetBool(ZenvonixConstants.DATA_TACTICS_ASSASSIN) && AI.EP >= ZenvonixConstants.ACTION_ASSASSINATE_COST && AzureRNG.FlipCoin())
             {
                 // Assassination targets are non-empty forts owned by another ruler, never neutral
-                // ones. It needs the stored "kanxy" flag, 3 EP and a coin flip.
+                // ones. It needs the stored DATA_TACTICS_ASSASSIN flag, 3 EP and a coin flip.
                 List<Fortress> fs = forts.Where(f => !f.IsOwnedBy(playerTurn + 1) && !f.IsEmpty && !f.IsOwnedBy(0)).ToList();
                 if (fs != null && fs.Count > 0)
                     yield return StartCoroutine(DoAssassinate(fs[AzureRNG.PickRandomIndex(fs.Count)]));
@@ -2721,11 +2713,11 @@ public class WorldController : MonoBehaviour
 
     public Coroutine GoToRegion(int region)
     {
-        IEnumerable<Fortress> f = forts.Where(fort => fort.Region == region);
+        IEnumerable<Fortress> regionForts = forts.Where(fort => fort.Region == region);
         Vector3 avg = Vector3.zero;
-        foreach (Fortress i in f)
-            avg += i.transform.position;
-        avg /= f.Count();
+        foreach (Fortress regionFort in regionForts)
+            avg += regionFort.transform.position;
+        avg /= regionForts.Count();
         return CenterCamera(avg);
     }
 
@@ -3014,7 +3006,7 @@ public class WorldController : MonoBehaviour
                             	// rulers[0], because only the player taps.
                             	if(fort.IsScouted)											
 									formationController.ShowUnits(fort, false);
-								else if(rulers[0].EP < 1)
+								else if(rulers[0].EP < ZenvonixConstants.ACTION_SCOUT_COST)
 								{
 									AzureSoundManager2D.PlaySFX("SFX_NextFail");
 									hintController.Show(HintPanelController.HINT.MARCH_NO_EP);	
@@ -3080,7 +3072,7 @@ public class WorldController : MonoBehaviour
                                 Fortress fort = hit.collider.gameObject.GetComponent<Fortress>();
 								// Riot needs 2 EP and assassination needs 3. These match the
 								// ReduceEP amounts in DoRiot and DoAssassinate.
-								if(rulers[0].EP < 2)
+								if(rulers[0].EP < ZenvonixConstants.ACTION_RIOT_COST)
 								{
 									AzureSoundManager2D.PlaySFX("SFX_NextFail");
 									hintController.Show(HintPanelController.HINT.MARCH_NO_EP);	
@@ -3144,7 +3136,7 @@ public class WorldController : MonoBehaviour
                             if (hit.collider.gameObject == lastObject)
                             {
                                 Fortress fort = hit.collider.gameObject.GetComponent<Fortress>();
-								if(rulers[0].EP < 3)
+								if(rulers[0].EP < ZenvonixConstants.ACTION_ASSASSINATE_COST)
 								{
 									AzureSoundManager2D.PlaySFX("SFX_NextFail");
 									hintController.Show(HintPanelController.HINT.MARCH_NO_EP);	
