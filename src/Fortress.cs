@@ -18,7 +18,7 @@ public class Fortress : MonoBehaviour {
 	/// <summary>
 	/// Sum of unit DeployCost allowed in the fortress, checked by TryAssignUnit.
 	/// </summary>
-	int capacity = 12;
+	int capacity = ZenvonixConstants.FORTRESS_CAPACITY;
 	int level;
 	int lastLevel;
 	int owner;
@@ -140,9 +140,9 @@ public class Fortress : MonoBehaviour {
 			units.Clear();
 		} else {
 			// Always six slots, with null marking an empty one; callers index by slot.
-			units = new List<Character> (6);
+			units = new List<Character> (ZenvonixConstants.MAX_UNIT_FORMATION);
 		}
-		for (int i=0; i<6; i++) {
+		for (int i=0; i<ZenvonixConstants.MAX_UNIT_FORMATION; i++) {
 			units.Add(null);
 		}
 	}

@@ -66,14 +66,14 @@ public class GuildQuestController : MonoBehaviour
 		if(LoadingController.IsLoading) {return;}
 		Ruler player = world.GetCurrentRuler();
 
-		if(player.EP >= 1)
+		if(player.EP >= ZenvonixConstants.ACTION_QUEST_COST)
 		{
 			AndroidBackButtonController.instance.isActive = false;
 			// Index 0 maps to the ruler's first hero and any other index to the second.
 			int hero = (selectedHero == 0) ? player.Hero1ID:player.Hero2ID;
 			// The point is deducted before GoQuest runs, so the quest starts with the cost already
 			// paid.
-			player.ReduceEP(1);
+			player.ReduceEP(ZenvonixConstants.ACTION_QUEST_COST);
 			quest.GoQuest(hero,player);
 		}
 		else

@@ -133,7 +133,7 @@ public class LeprechaunController : MonoBehaviour
 		turnBeforeMove--;
 		if(turnBeforeMove <= 0)
 		{
-			turnBeforeMove = 2;
+			turnBeforeMove = ZenvonixConstants.LEPRECHAUN_STAY_DURATION;
 			Move();
 		}
 	}
@@ -201,7 +201,7 @@ public class LeprechaunController : MonoBehaviour
 			int currentOwner = currentFort.Owner;
 			// 70% of moves go to a fortress with a different owner, the rest to one with the same
 			// owner; if none fit, any other fortress is picked.
-			bool changeRuler = AzureRNG.TryChance(70);
+			bool changeRuler = AzureRNG.TryChance(ZenvonixConstants.LEPRECHAUN_MOVE_CHANCE);
 			IEnumerable<Fortress> candidates = 
 				from f in fortresses
 					where ((changeRuler)? f.Owner != currentOwner : f.Owner == currentOwner)

@@ -131,7 +131,7 @@ public class QuestEventBandit : QuestEventModule
         {
             ApplyReward();
         }
-        world.GetCurrentRuler().ReduceEP(1);
+        world.GetCurrentRuler().ReduceEP(ZenvonixConstants.ACTION_QUEST_COST);
         
     }
     /// <summary>
@@ -148,7 +148,7 @@ public class QuestEventBandit : QuestEventModule
         {
             // A duelist roll happens only when Data.LoadDuelist() is true, and then succeeds 15%
             // of the time.
-            var eligible = Data.LoadDuelist() ? AzureRNG.TryChance(15f) : false;
+            var eligible = Data.LoadDuelist() ? AzureRNG.TryChance(ZenvonixConstants.DUELIST_CHANCE) : false;
             // When eligible, the list holds only unit 23, so that unit always joins. Otherwise the
             // candidates are the unlocked units.
             var list = eligible ? new List<int>() : new List<int>(ruler.GetUnlockedUnitID());

@@ -148,7 +148,7 @@ public class QuestEventThief : QuestEventModule
         if (success)
             ApplyReward();
 
-        world.GetCurrentRuler().ReduceEP(1);
+        world.GetCurrentRuler().ReduceEP(ZenvonixConstants.ACTION_QUEST_COST);
     }
 
     /// <summary>

@@ -142,7 +142,7 @@ public class QuestEventVillager : QuestEventModule
         if (success)
             ApplyReward();
 
-        world.GetCurrentRuler().ReduceEP(1);
+        world.GetCurrentRuler().ReduceEP(ZenvonixConstants.ACTION_QUEST_COST);
     }
 
     /// <summary>

@@ -50,7 +50,7 @@ public class RandomEventController : MonoBehaviour
         }
 
         // random check YES/NO
-        var success = AzureRNG.TryChance(65);
+        var success = AzureRNG.TryChance(ZenvonixConstants.LEPRECHAUN_EVENT_RATE);
         if (!success)
         {
             return;

@@ -88,7 +88,7 @@ public class UnitItem : MonoBehaviour
 		var unit = ZenvonixData.UnitDictionary[unitID];
 		// Category 1 items are shown only once unlocked; other categories keep their current
 		// active state here.
-		if (unit.Category == 1)
+		if (unit.Category == ZenvonixConstants.UNIT_CATEGORY_SPECIAL)
 		{
 			gameObject.SetActive(Data.IsUnitUnlocked(unitID));
 		}
@@ -135,7 +135,7 @@ public class UnitItem : MonoBehaviour
 			// shows the gold icon.
 			var isGold = uCost.gold >= uCost.stone;
 			
-			buttonLabel.text = ZenvonixData.UnitDictionary[unitID].Category == 2 ? "REVIVE" : "HIRE";
+			buttonLabel.text = ZenvonixData.UnitDictionary[unitID].Category == ZenvonixConstants.UNIT_CATEGORY_HERO ? "REVIVE" : "HIRE";
 			cost.text = isGold ? uCost.gold.ToString() : uCost.stone.ToString(); 
 			costIcon.spriteName = isGold ? "icongold.psd" : "iconstone.psd";
 		}
@@ -270,7 +270,7 @@ public class UnitItem : MonoBehaviour
 		// The button text and cost change while faded out, so the swap is not seen.
 		var isGold = unitCost.gold >= unitCost.stone;
 		
-		buttonLabel.text = ZenvonixData.UnitDictionary[unitID].Category == 2 ? "REVIVE" : "HIRE";
+		buttonLabel.text = ZenvonixData.UnitDictionary[unitID].Category == ZenvonixConstants.UNIT_CATEGORY_HERO ? "REVIVE" : "HIRE";
 		cost.text = isGold ? unitCost.gold.ToString() : unitCost.stone.ToString(); 
 		costIcon.spriteName = isGold ? "icongold.psd" : "iconstone.psd";
 		buyButtonHandler.action = UnitMenuButton.ACTION.UNIT_BUY;

@@ -132,16 +132,16 @@ public class WeatherInfoButton : MonoBehaviour {
 	private string GetWeatherName(int id) {
 		string name = "NONE";
 		switch (id) {
-		case 1:
+		case ZenvonixConstants.WEATHER_ACID:
 			name = "ACID rAIN";
 			break;
-		case 2:
+		case ZenvonixConstants.WEATHER_METEOR:
 			name = "VOLCANIC rAIN";
 			break;
-		case 3:
+		case ZenvonixConstants.WEATHER_BLIZZARD:
 			name = "SNOwSTOrm";
 			break;
-		case 4:
+		case ZenvonixConstants.WEATHER_MIST:
 			name = "mIASmA";
 			break;
 		}
@@ -151,16 +151,16 @@ public class WeatherInfoButton : MonoBehaviour {
 	private string GetWeatherDescription(int id) {
 		string text = "No Effect";
 		switch (id) {
-		case 1:
+		case ZenvonixConstants.WEATHER_ACID:
 			text = "Poison random units in battle at random chance";
 			break;
-		case 2:
+		case ZenvonixConstants.WEATHER_METEOR:
 			text = "Deal damage to random units when battling";
 			break;
-		case 3:
+		case ZenvonixConstants.WEATHER_BLIZZARD:
 			text = "Stun random units at random chance when battling";
 			break;
-		case 4:
+		case ZenvonixConstants.WEATHER_MIST:
 			text = "Silence random units in battle at random chance";
 			break;
 		}

@@ -1199,16 +1199,16 @@ public class WorldController : MonoBehaviour
 			forts[i].Highlight(true);
 	switch(weather)
 	{
-		case 1:
+		case ZenvonixConstants.WEATHER_ACID:
 			AzureSoundManager2D.PlaySFX("ACID rAIN");
 			break;
-		case 2:
+		case ZenvonixConstants.WEATHER_METEOR:
 			AzureSoundManager2D.PlaySFX("WeatherVolcano");
 			break;
-		case 3:
+		case ZenvonixConstants.WEATHER_BLIZZARD:
 			AzureSoundManager2D.PlaySFX("SNOwSTOrm");
 			break;
-		case 4:
+		case ZenvonixConstants.WEATHER_MIST:
 			AzureSoundManager2D.PlaySFX("mIASmA");
 			break;
 	}
