@@ -216,12 +216,12 @@ public class UnitStatusMenuController : MonoBehaviour
 		unitLevel.text = "LEVEL " + level;
 
 		// Stat arrays are per level, level 1 at index 0.
-		int i = System.Math.Max(0, System.Math.Min(level - 1, data.HP.Length - 1));
-		hp.text = data.HP[i].ToString();
-		ap.text = data.AP[i].ToString();
-		damage.text = data.DMG[i].ToString();
-		accuracy.text = data.Acc[i].ToString();
-		evasion.text = data.Eva[i].ToString();
+		int statIndex = System.Math.Max(0, System.Math.Min(level - 1, data.HP.Length - 1));
+		hp.text = data.HP[statIndex].ToString();
+		ap.text = data.AP[statIndex].ToString();
+		damage.text = data.DMG[statIndex].ToString();
+		accuracy.text = data.Acc[statIndex].ToString();
+		evasion.text = data.Eva[statIndex].ToString();
 
 		bool maxed = IsUnitMaxed();
 		unitUpgradeButton.SetActive(!maxed);

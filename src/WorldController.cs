@@ -237,9 +237,9 @@ public class WorldController : MonoBehaviour
 	
     private void EnableGUIInput(bool enable)
     {
-        UICamera[] objs = FindObjectsOfType(typeof(UICamera)) as UICamera[];
-        foreach(UICamera uic in objs)
-            uic.useTouch = enable;
+        UICamera[] cameras = FindObjectsOfType(typeof(UICamera)) as UICamera[];
+        foreach(UICamera uiCamera in cameras)
+            uiCamera.useTouch = enable;
     }
 
 	private void Awake()
