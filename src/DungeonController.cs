@@ -163,7 +163,6 @@ public class DungeonController : MonoBehaviour
             else
             {
 		        crowns += 6;
-                gold = gold;
             }
 		}
 		return new KeyValuePair<int,int>(crowns, gold);

@@ -29,8 +29,6 @@ public class InGameInputController : MonoBehaviour
     public Camera mainCamera;
     public Transform cameraLeftBorder, cameraRightBorder;
 
-    private int areaWidth;
-
     public Camera GUICamera;
     public TransitionAnimator transition;
 
@@ -129,7 +127,6 @@ public class InGameInputController : MonoBehaviour
 
     STATE state;
     STATE lastState;
-    STATE lastAnimationState;
 
     private ItemData selectedItem;
     private SkillData selectedSkill;
