@@ -40,10 +40,10 @@ public class SkillResolver{
 	public static SkillResult ResolveEffects( InGameCharacter selectedTarget, InGameCharacter user, SkillData skill, int skillIndex){
 		EffectData[] effects = skill.Effects[ (skillIndex == 0 ? user.Skill1Level : user.Skill2Level) - 1];
 
-		EffectData[] effectsSkill = effects;
+		EffectData[] effectsFront = effects;
 		// EffectsBack holds the per-level effects used for targets whose Range is not 0;
-		// EffectsSkill is used when Range is 0.
-		EffectData[] effectsSupport = skill.EffectsBack[(skillIndex == 0 ? user.Skill1Level : user.Skill2Level) - 1];
+		// Effects is used when Range is 0.
+		EffectData[] effectsBack = skill.EffectsBack[(skillIndex == 0 ? user.Skill1Level : user.Skill2Level) - 1];
 
 		InGameCharacter[] targets = null;
 		string[] texts = null;
@@ -72,7 +72,7 @@ public class SkillResolver{
 		int hpcost = 0;
 		if( skill.HPCost > 0){
 			if( skill.isHPPercentage)
-				hpcost = Mathf.FloorToInt( ((float)user.Health * (float)skill.HPCost) / (float)(100));
+				hpcost = Mathf.FloorToInt( ((float)user.Health * skill.HPCost) / 100f);
 			else
 				hpcost = skill.HPCost;
 			user.ReduceHealth( hpcost);
@@ -87,7 +87,7 @@ public class SkillResolver{
 		// Each target is rolled and processed on its own; one miss does not stop the rest.
 		for(int i = 0; i < targets.Length; ++i){
 
-			effects = targets[i].Range == 0 ? effectsSkill : effectsSupport;
+			effects = targets[i].Range == ZenvonixConstants.RANGE_FRONT ? effectsFront : effectsBack;
 
             bool isHit = true;
 
@@ -104,18 +104,18 @@ public class SkillResolver{
 
 				for(int j = 0; j < effects.Length; ++j){
 					switch( effects[j].ID){
-					case 1:
+					case ZenvonixConstants.EFFECT_HP:
 						targets[i].RecoverHealth( (int) effects[j].Value);
 						texts[i] += "^g6e6f5c3f" + "HP " + effects[j].Value.ToString() + "\n";
 						affectedBySkill[ i] = true;
 						break;
-					case 2:
+					case ZenvonixConstants.EFFECT_AP:
 						// Negative reduction is used to restore AP.
 						targets[i].ReduceAP( -(int) effects[j].Value);
 						texts[i] += "^g5cff0aff" + "AP " + effects[j].Value.ToString() + "\n";
 						affectedBySkill[ i] = true;
 						break;
-					case 3:
+					case ZenvonixConstants.EFFECT_CURE:
 						int cureValue = (int)effects[j].Value;
 						// A cure value of 999 removes every ailment instead of one kind.
 						if( cureValue == 999){
@@ -126,7 +126,7 @@ public class SkillResolver{
 						texts[i] += "Cured\n";
 						affectedBySkill[i] = true;
 						break;
-					case 4:
+					case ZenvonixConstants.EFFECT_STUN:
 						affectedBySkill[i] = true;
 						// Value2 is the chance of applying the stun and Value its length; a failed
 						// roll adds no text at all, while an immune target shows IMMUNE.
@@ -138,34 +138,34 @@ public class SkillResolver{
 							texts[i] += "IMMUNE" + "\n";
 						}
 						break;
-					case 5:
+					case ZenvonixConstants.EFFECT_DMG:
 						int dmg = DamageCalculator.CalculateDamage( user.TotalDamage, effects[j].Value, targets[i].IsDefending, ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], targets[i].GetShield());
 						// Taken before damage is applied, so a target alive at this point is
 						// flagged even if the hit kills it.
-						affectedBySkill[i] = targets[i].Health > 0 ? true : false;
+						affectedBySkill[i] = targets[i].Health > 0;
 						damages[i] = dmg;
 						targets[i].ReduceHealth( dmg);
 						texts[i] += "^ge55fe22f" + dmg.ToString() + "\n";
 						break;
-					case 6:
+					case ZenvonixConstants.EFFECT_ATKUP:
 						newBuff.atk += (int)effects[j].Value;
 						newBuff.duration = (int) effects[j].Value2;
 						texts[i] += "DMG UP\n";
 						affectedBySkill[i] = true;
 						break;
-					case 7:
+					case ZenvonixConstants.EFFECT_REGEN_HP:
 						newBuff.regenHP += (int)effects[j].Value;
 						newBuff.duration = (int) effects[j].Value2;
 						texts[i] += "Regeneration\n";
 						affectedBySkill[i] = true;
 						break;
-					case 8:
+					case ZenvonixConstants.EFFECT_COUNTER:
 						newBuff.counter += (int)effects[j].Value;
 						newBuff.duration = (int) effects[j].Value2;
 						texts[i] += "Vengeance\n";
 						affectedBySkill[i] = true;
 						break;
-					case 9:
+					case ZenvonixConstants.EFFECT_POISON:
 						affectedBySkill[i] = true;
 						if (AzureRNG.TryChance(effects[j].Value2))
 						if( targets[i].ApplyPoison( (int)effects[j].Value)){
@@ -175,13 +175,13 @@ public class SkillResolver{
 							texts[i] += "IMMUNE" + "\n";
 						}
 						break;
-					case 10:
+					case ZenvonixConstants.EFFECT_ACCUP:
 						newBuff.acc += (int)effects[j].Value;
 						newBuff.duration = (int) effects[j].Value2;
 						texts[i] += "ACC UP\n";
 						affectedBySkill[i] = true;
 						break;
-					case 11:
+					case ZenvonixConstants.EFFECT_SILENCE:
 						affectedBySkill[i] = true;
 						if (AzureRNG.TryChance(effects[j].Value2))
 						if( targets[i].ApplySilence( (int)effects[j].Value)){
@@ -191,25 +191,25 @@ public class SkillResolver{
 							texts[i] += "IMMUNE" + "\n";
 						}
 						break;
-					case 12:
+					case ZenvonixConstants.EFFECT_CRUP:
 						newBuff.cr += (int)effects[j].Value;
 						newBuff.duration = (int) effects[j].Value2;
 						texts[i] += "CR UP\n";
 						affectedBySkill[i] = true;
 						break;
-					case 13:
+					case ZenvonixConstants.EFFECT_CDUP:
 						newBuff.cd += (int)effects[j].Value;
 						newBuff.duration = (int) effects[j].Value2;
 						texts[i] += "CD UP\n";
 						affectedBySkill[i] = true;
 						break;
-					case 14:
+					case ZenvonixConstants.EFFECT_EVAUP:
 						newBuff.eva += (int)effects[j].Value;
 						newBuff.duration = (int) effects[j].Value2;
 						texts[i] += "EVA UP\n";
 						affectedBySkill[i] = true;
 						break;
-					case 15:
+					case ZenvonixConstants.EFFECT_DRAINHP:
 						int lifesteal = DamageCalculator.CalculateDamage( user.TotalDamage, effects[j].Value, targets[i].IsDefending, ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION[Communicator.FortressType][Communicator.FortressLevel], targets[i].GetShield());
 						targets[i].ReduceHealth( lifesteal);
 						// Lifesteal text has no trailing newline, so the next effect's text runs
@@ -218,7 +218,7 @@ public class SkillResolver{
 						affectedBySkill[i] = true;
 						user.RecoverHealth( lifesteal);
 						break;
-					case 16:
+					case ZenvonixConstants.EFFECT_AILMENT:
 						affectedBySkill[i] = true;
 						bool isSuccess = AzureRNG.TryChance( effects[j].Value);
 						if ( isSuccess)
@@ -264,16 +264,16 @@ public class SkillResolver{
                             }
 						}					
 						break;
-					case 17:
+					case ZenvonixConstants.EFFECT_DEFENSE:
 						newBuff.shield += effects[j].Value;
 						newBuff.duration = (int) effects[j].Value2;
 						texts[i] += "SHIELD" + "\n";
 						affectedBySkill[i] = true;
 						break;
-					case 18:
+					case ZenvonixConstants.EFFECT_HEAL:
 						// Heal scales with the user's damage, e.g. Value 50 and TotalDamage 120
 						// give 60 HP.
-						int addedHp = (int)((effects[j].Value / 100f) * (float)user.TotalDamage);
+						int addedHp = (int)((effects[j].Value / 100f) * user.TotalDamage);
 						targets[i].RecoverHealth( addedHp);
 						texts[i] += "^g6e6f5c3f" + "HP " + addedHp + "\n";
 						affectedBySkill[i] = true;
@@ -312,23 +312,23 @@ public class SkillResolver{
 	                              ref int[] damages, ref InGameCharacter[] allies, ref InGameCharacter[] enemies){
 
 
-		List<InGameCharacter> temp = new List<InGameCharacter>();
+		List<InGameCharacter> picked = new List<InGameCharacter>();
 
 		switch( target){
-		case 1:
-		case 3:
-		case 6:
-			temp.Add( selectedTarget);
+		case ZenvonixConstants.TARGET_SELF:
+		case ZenvonixConstants.TARGET_ENEMY:
+		case ZenvonixConstants.TARGET_ALLY:
+			picked.Add( selectedTarget);
 			break;
-		case 2:
-		case 4:
-			foreach( InGameCharacter ally in (target == 2 ? allies : enemies)){
+		case ZenvonixConstants.TARGET_ALLIES:
+		case ZenvonixConstants.TARGET_ENEMIES:
+			foreach( InGameCharacter unit in (target == ZenvonixConstants.TARGET_ALLIES ? allies : enemies)){
 				// Range 2 units are never picked by the group patterns.
-				if( ally.IsExist && !ally.IsDead && ally.Range != 2)
-					temp.Add( ally);
+				if( unit.IsExist && !unit.IsDead && unit.Range != ZenvonixConstants.RANGE_RESERVE)
+					picked.Add( unit);
 			}
 			break;
-		case 5:
+		case ZenvonixConstants.TARGET_ENEMYROW:
 			int rowIndex = -1;
 			for( int i = 0; i < enemies.Length; i++){
 				if(enemies[i] == selectedTarget){
@@ -345,16 +345,16 @@ public class SkillResolver{
 				rowIndex = 1;
 			}
 			
-			temp.Add(enemies[rowIndex]);
-			InGameCharacter tempChara = enemies[rowIndex + 2];
+			picked.Add(enemies[rowIndex]);
+			InGameCharacter rowPartner = enemies[rowIndex + 2];
 			// The front slot is always added; the slot two places behind only when alive and
 			// present.
-			if( tempChara.IsExist && !tempChara.IsDead)
-				temp.Add(tempChara);
+			if( rowPartner.IsExist && !rowPartner.IsDead)
+				picked.Add(rowPartner);
 			
 			break;
 			
-		case 8:
+		case ZenvonixConstants.TARGET_ENEMYCOLUMN:
 			int columnIndex = -1;
 
 			for(int i = 0; i < enemies.Length; i++){
@@ -371,28 +371,27 @@ public class SkillResolver{
 				columnIndex = 2;
 			}
 			
-			temp.Add(enemies[columnIndex]);
+			picked.Add(enemies[columnIndex]);
 
-			InGameCharacter temp2 = enemies[columnIndex + 1];
-			if( temp2.IsExist && !temp2.IsDead)
-				temp.Add(temp2);
+			InGameCharacter columnPartner = enemies[columnIndex + 1];
+			if( columnPartner.IsExist && !columnPartner.IsDead)
+				picked.Add(columnPartner);
 			
 			break;
-		case 7:
+		case ZenvonixConstants.TARGET_ENEMIES_RANDOM3:
 
-			InGameCharacter[] targetable = enemies.Where(e => e.Range != 2 && e.IsExist && !e.IsDead).ToArray();
+			InGameCharacter[] targetable = enemies.Where(e => e.Range != ZenvonixConstants.RANGE_RESERVE && e.IsExist && !e.IsDead).ToArray();
 			// Three picks are made with repeats allowed, so one enemy can be hit more than once;
 			// an empty targetable list gives no target.
 			for( int i = 0; i < 3 && targetable.Length > 0; i++){
 				int index = AzureRNG.PickRandomIndex( targetable.Length);
-				InGameCharacter inGame = targetable[index];
-				temp.Add(inGame);
+				picked.Add(targetable[index]);
 			}
 			
 			break;
 		}
 		
-		targets = temp.ToArray();
+		targets = picked.ToArray();
 		isAffected = new bool[ targets.Length];
 		textLabels = new string[ targets.Length];
 		isHit = new bool[ targets.Length];
