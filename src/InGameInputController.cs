@@ -91,7 +91,7 @@ public class InGameInputController : MonoBehaviour
         return validTargets.Contains(target);
     }
     
-    private int itemUsage = 5;
+    private int itemUsage = ZenvonixConstants.ITEM_USAGE_MAX_SKIRMISH;
 
     public UIPanel reductionPanel;
     public UILabel reductionLabel;
@@ -275,14 +275,14 @@ public class InGameInputController : MonoBehaviour
         isWaiting = false;
     }
 
-    public Coroutine PlayerAttack(AttackResult a)
+    public Coroutine PlayerAttack(AttackResult result)
     {
-        return StartCoroutine(PlayerTurnAttack(a));
+        return StartCoroutine(PlayerTurnAttack(result));
     }
     
-    public Coroutine PlayerAttack(SkillResult a)
+    public Coroutine PlayerAttack(SkillResult result)
     {
-        return StartCoroutine(PlayerTurnAttack(a));
+        return StartCoroutine(PlayerTurnAttack(result));
     }
     
     /// <summary>
@@ -474,11 +474,11 @@ public class InGameInputController : MonoBehaviour
         bool isAnyTargetDead = false;
 
         InGameCharacter[] targets = result.Targets;
-        bool[] IsAffected = result.IsAffectedBySkill;
+        bool[] isAffected = result.IsAffectedBySkill;
 
         for (int i = 0; i < targets.Length; i++)
         {
-            if (IsAffected[i] && targets[i].IsDead)
+            if (isAffected[i] && targets[i].IsDead)
             {
                 isAnyTargetDead = true;
                 break;
@@ -542,7 +542,7 @@ public class InGameInputController : MonoBehaviour
         int weather = Communicator.CurrentWeather;
         bool validRegion = weather == Communicator.CurrentRegion;
         
-        if (validRegion && weather > 0 && AzureRNG.TryChance(18f))
+        if (validRegion && weather > 0 && AzureRNG.TryChance(ZenvonixConstants.WEATHER_OCCURENCE))
         {
             battleAnimation.HideAllHealthbar();
             
@@ -585,16 +585,16 @@ public class InGameInputController : MonoBehaviour
         for (int i = 0; i < allPositions.Length; i++)
         {
             InGameCharacter ch = allPositions[i].Character;
-            bool isReserve = ch.Position.range != BattlePosition.RANGE.RESERVE;
+            bool isOnField = ch.Position.range != BattlePosition.RANGE.RESERVE;
             
-            if (ch.IsExist && !ch.IsDead && isReserve)
+            if (ch.IsExist && !ch.IsDead && isOnField)
             {
-                float rnd = ch.IsDefending ? chanceOnDefending : chance;
+                float unitChance = ch.IsDefending ? chanceOnDefending : chance;
 
                 switch (weather)
                 {
-                    case 1: // poison
-                        if (AzureRNG.TryChance(rnd))
+                    case ZenvonixConstants.WEATHER_ACID: // poison
+                        if (AzureRNG.TryChance(unitChance))
                         {
                             // A unit is listed as affected only when ApplyPoison reports that the
                             // effect was applied. The popup text is added whether or not the roll
@@ -606,8 +606,8 @@ public class InGameInputController : MonoBehaviour
                         }
                         weatherResult.text.Add(ch, "^gFeaffe6fPOISON");
                         break;
-                    case 2: // damage
-                        if (AzureRNG.TryChance(rnd))
+                    case ZenvonixConstants.WEATHER_METEOR: // damage
+                        if (AzureRNG.TryChance(unitChance))
                         {
                             // Unity's integer Random.Range excludes the maximum, so the damage is
                             // between 50 and 99.
@@ -624,8 +624,8 @@ public class InGameInputController : MonoBehaviour
                             weatherResult.text.Add(ch, "^ge55fe22f" + damage.ToString());
                         }
                         break;
-                    case 3: // stun
-                        if (AzureRNG.TryChance(rnd))
+                    case ZenvonixConstants.WEATHER_BLIZZARD: // stun
+                        if (AzureRNG.TryChance(unitChance))
                         {
                             if (ch.ApplyStun(1))
                             {
@@ -634,8 +634,8 @@ public class InGameInputController : MonoBehaviour
                         }
                         weatherResult.text.Add(ch, "^gFeaffe6fSTUN");
                         break;
-                    case 4: // silence
-                        if (AzureRNG.TryChance(rnd))
+                    case ZenvonixConstants.WEATHER_MIST: // silence
+                        if (AzureRNG.TryChance(unitChance))
                         {
                             if (ch.ApplySilence(1))
                             {
@@ -937,8 +937,8 @@ public class InGameInputController : MonoBehaviour
         
         // Between waves, each living ally gets a flat 75 HP and 3 AP, has all ailments cured and
         // has buffs advanced by one step.
-        int healthRecovery = 75;
-        int apRecovery = 3;
+        int healthRecovery = ZenvonixConstants.DUNGEON_HP_RECOVER;
+        int apRecovery = ZenvonixConstants.DUNGEON_AP_RECOVER;
 
         string text = "^g6e6f5c3f" + healthRecovery + " HP\n^g5cff0aff" + apRecovery + " AP";
         
@@ -951,7 +951,7 @@ public class InGameInputController : MonoBehaviour
                 
                 // Units with Range 2 get no popup. They match the reserve slots, which are hidden
                 // at this point.
-                if (allies[i].Range != 2)
+                if (allies[i].Range != ZenvonixConstants.RANGE_RESERVE)
                     battleAnimation.ShowTextWithIndex(text, allies[i], i);
                 
                 allies[i].UpdateHealth();
@@ -1151,7 +1151,7 @@ public class InGameInputController : MonoBehaviour
                 }
                 
                 StopAll();
-                LoadingController.LoadLevel("MainMenu");
+                LoadingController.LoadLevel(ZenvonixConstants.SCENE_MAINMENU);
             }
         }
         else
@@ -1187,11 +1187,11 @@ public class InGameInputController : MonoBehaviour
 
                     if (Communicator.IsQuesting)
                     {
-                        resultController.Show(alliesLose ? false : true, playerReward);
+                        resultController.Show(!alliesLose, playerReward);
                     }
                     else if (Communicator.IsCampaign)
                     {
-                        resultController.Show(alliesLose ? false : true, playerReward.ResourceReward, playerReward.Crown);
+                        resultController.Show(!alliesLose, playerReward.ResourceReward, playerReward.Crown);
                     }
 
                     while (resultController.IsAnimating)
@@ -1201,7 +1201,7 @@ public class InGameInputController : MonoBehaviour
                 }
                 else
                 {
-                    LoadingController.LoadLevel("WorldMap1");
+                    LoadingController.LoadLevel(ZenvonixConstants.SCENE_WORLD);
                 }
             }
             else
@@ -1243,10 +1243,10 @@ public class InGameInputController : MonoBehaviour
                 UpdateValidAttackTargets(selectedChar);
                 break;
             case STATE.TARGETING_SKILL:
-                UpdateValidTargets(selectedChar, validTarget);
+                UpdateValidTargets(selectedChar, targetCode);
                 break;
             case STATE.TARGETING_ITEM:
-                UpdateValidTargets(null, validTarget);
+                UpdateValidTargets(null, targetCode);
                 break;
         }
 
@@ -1338,7 +1338,7 @@ public class InGameInputController : MonoBehaviour
         validTargets = attacker.GetValidAttackTarget();
     }
     private int skillIndex;
-    private int validTarget;
+    private int targetCode;
 
     /// <summary>
     /// Fills validTargets and returns the marker positions for a skill or item target code. Codes
@@ -1354,11 +1354,11 @@ public class InGameInputController : MonoBehaviour
 
         switch (skillTarget)
         {
-            case 3:
-            case 4:
-            case 5:
-            case 7:
-            case 8:
+            case ZenvonixConstants.TARGET_ENEMY:
+            case ZenvonixConstants.TARGET_ENEMIES:
+            case ZenvonixConstants.TARGET_ENEMYROW:
+            case ZenvonixConstants.TARGET_ENEMIES_RANDOM3:
+            case ZenvonixConstants.TARGET_ENEMYCOLUMN:
                 result = new List<Vector3>();
 
                 for (int i = 0; i < 4; i++)
@@ -1367,7 +1367,7 @@ public class InGameInputController : MonoBehaviour
                     
                     if (character.IsExist && !character.IsDead)
                     {
-                        if (user != null && user.IsMelee && character.Range != 0)
+                        if (user != null && user.IsMelee && character.Range != ZenvonixConstants.RANGE_FRONT)
                         {
                             continue;
                         }
@@ -1383,8 +1383,8 @@ public class InGameInputController : MonoBehaviour
                 }
                 
                 break;
-            case 2:
-            case 6:
+            case ZenvonixConstants.TARGET_ALLIES:
+            case ZenvonixConstants.TARGET_ALLY:
                 result = new List<Vector3>();
 
                 for (int i = 0; i < 4; i++)
@@ -1400,7 +1400,7 @@ public class InGameInputController : MonoBehaviour
                 }
 
                 break;
-            case 1:
+            case ZenvonixConstants.TARGET_SELF:
                 result = new List<Vector3>(1);
 
                 if (selectedChar.IsExist)
@@ -1436,16 +1436,16 @@ public class InGameInputController : MonoBehaviour
     /// </summary>
     private void ParseFormation(string formation, ref InGameCharacter[] units)
     {
-        string[] result = formation.Split("|".ToCharArray());
+        string[] entries = formation.Split("|".ToCharArray());
 
         for (int i = 0; i < units.Length; i++)
         {
-            if (i < result.Length)
+            if (i < entries.Length)
             {
-                string[] items = result[i].Split(":".ToCharArray());
+                string[] ids = entries[i].Split(":".ToCharArray());
 
-                int characterID = int.Parse(items[0]);
-                int equipmentID = int.Parse(items[1]);
+                int characterID = int.Parse(ids[0]);
+                int equipmentID = int.Parse(ids[1]);
                 
                 Character c = new Character(characterID, 5, 5, 5);
 
@@ -1839,15 +1839,15 @@ public class InGameInputController : MonoBehaviour
     {
         if (Communicator.IsDungeon)
         {
-            itemUsage = 5;
+            itemUsage = ZenvonixConstants.ITEM_USAGE_MAX_DUNGEON;
         }
         else if (Communicator.IsPVP)
         {
-            itemUsage = 0;
+            itemUsage = ZenvonixConstants.ITEM_USAGE_MAX_PVP;
         }
         else
         {
-            itemUsage = 5;
+            itemUsage = ZenvonixConstants.ITEM_USAGE_MAX_SKIRMISH;
         }
 
         lastBGM = "Zenvonix - Battle Theme";
@@ -2059,7 +2059,7 @@ public class InGameInputController : MonoBehaviour
     {
         this.skillIndex = skillIndex;
         SelectedSkill = skill;
-        validTarget = selectedSkill.Effects[0][0].Target;
+        targetCode = selectedSkill.Effects[0][0].Target;
 
         ChangeState(STATE.TARGETING_SKILL);
     }
@@ -2067,7 +2067,7 @@ public class InGameInputController : MonoBehaviour
     public void EnterTargetingItem(ItemData item)
     {
         SelectedItem = item;
-        validTarget = item.Effect[0].Target;
+        targetCode = item.Effect[0].Target;
         // The previous state is stored so CancelItem can return to it.
         lastState = state;
 
@@ -2167,13 +2167,13 @@ public class InGameInputController : MonoBehaviour
     {
         InGameCharacter[] targets = null;
         string[] texts = null;
-        bool[] IsAffected = null;
+        bool[] isAffected = null;
         
         switch (effects[0].Target)
         {
-            case 1:
-            case 3:
-            case 6:
+            case ZenvonixConstants.TARGET_SELF:
+            case ZenvonixConstants.TARGET_ENEMY:
+            case ZenvonixConstants.TARGET_ALLY:
                         
                 if (selectedTarget)
                 {
@@ -2182,12 +2182,12 @@ public class InGameInputController : MonoBehaviour
 
                     targets[0] = selectedTarget;
 
-                    IsAffected = new bool[1];
+                    isAffected = new bool[1];
                 }
                 break;
-            case 2:
+            case ZenvonixConstants.TARGET_ALLIES:
                 targets = new InGameCharacter[4];
-                IsAffected = new bool[4];
+                isAffected = new bool[4];
                 texts = new string[4];
                 
                 for (int i = 0; i < targets.Length; i++)
@@ -2195,9 +2195,9 @@ public class InGameInputController : MonoBehaviour
                     targets[i] = allies[i];
                 }
                 break;
-            case 4:
+            case ZenvonixConstants.TARGET_ENEMIES:
                 targets = new InGameCharacter[4];
-                IsAffected = new bool[4];
+                isAffected = new bool[4];
                 texts = new string[4];
                 
                 for (int i = 0; i < targets.Length; i++)
@@ -2207,9 +2207,9 @@ public class InGameInputController : MonoBehaviour
                 break;
             // Code 5 hits one column: the selected enemy's slot and the slot two places behind it.
             // For example, slot 3 gives column 1, which targets enemies 1 and 3.
-            case 5:
+            case ZenvonixConstants.TARGET_ENEMYROW:
                 targets = new InGameCharacter[2];
-                IsAffected = new bool[2];
+                isAffected = new bool[2];
                 texts = new string[2];
 
                 int column = -1;
@@ -2235,7 +2235,7 @@ public class InGameInputController : MonoBehaviour
                 targets[0] = enemies[column];
                 targets[1] = enemies[column + 2];
                 break;
-            case 8:
+            case ZenvonixConstants.TARGET_ENEMYCOLUMN:
                 Debug.LogWarning("NOT IMPLEMENTED");
                 break;
         }
@@ -2246,7 +2246,7 @@ public class InGameInputController : MonoBehaviour
             {
                 switch (effects[i].ID)
                 {
-                    case 1:
+                    case ZenvonixConstants.EFFECT_HP:
                         for (int j = 0; j < targets.Length; j++)
                         {
                             if (targets[j].IsDead)
@@ -2256,10 +2256,10 @@ public class InGameInputController : MonoBehaviour
 
                             targets[j].RecoverHealth((int)effects[i].Value);
                             texts[j] += "^g6e6f5c3fHP " + effects[i].Value + "\n";
-                            IsAffected[j] = true;
+                            isAffected[j] = true;
                         }
                         break;
-                    case 2:
+                    case ZenvonixConstants.EFFECT_AP:
                         for (int j = 0; j < targets.Length; j++)
                         {
                             if (targets[j].IsDead)
@@ -2269,10 +2269,10 @@ public class InGameInputController : MonoBehaviour
 
                             targets[j].RecoverAP((int)effects[i].Value);
                             texts[j] += "^g5cff0affAP " + effects[i].Value + "\n";
-                            IsAffected[j] = true;
+                            isAffected[j] = true;
                         }
                         break;
-                    case 3:
+                    case ZenvonixConstants.EFFECT_CURE:
                         for (int j = 0; j < targets.Length; j++)
                         {
                             if (targets[j].IsDead)
@@ -2292,14 +2292,14 @@ public class InGameInputController : MonoBehaviour
                             }
 
                             texts[j] += "Cured\n";
-                            IsAffected[j] = true;
+                            isAffected[j] = true;
                         }
                         break;
                 }
             }
             
             result.Texts = texts;
-            result.IsAffectedBySkill = IsAffected;
+            result.IsAffectedBySkill = isAffected;
         }
         
         return targets;
@@ -2378,24 +2378,24 @@ public class InGameInputController : MonoBehaviour
     }
 
     /// <summary>
-    /// Saves rewards and a result snapshot from the attacker's point of view. chars1 is always the
-    /// attacking side, so in defence the win flag is flipped. Retreat is credited to whichever side
+    /// Saves rewards and a result snapshot from the attacker's point of view. The first side is always
+    /// the attacking one, so in defence the win flag is flipped. Retreat is credited to whichever side
     /// the player is on.
     /// </summary>
     public void CreateBattleResult(bool playerWin, bool playerRetreat)
     {
         isInputEnabled = false;
 
-        InGameCharacter[] chars1 = Communicator.IsAttacking ? allies : enemies;
-        InGameCharacter[] chars2 = Communicator.IsAttacking ? enemies : allies;
-        bool isPlayerWin1 = Communicator.IsAttacking ? playerWin : !playerWin;
+        InGameCharacter[] attackers = Communicator.IsAttacking ? allies : enemies;
+        InGameCharacter[] defenders = Communicator.IsAttacking ? enemies : allies;
+        bool isAttackerWin = Communicator.IsAttacking ? playerWin : !playerWin;
 
         BattleReward attackerReward = null;
         BattleReward defenderReward = null;
 
         if (Communicator.IsQuesting)
         {
-            if (isPlayerWin1)
+            if (isAttackerWin)
             {
                 // A quest level of -1 or lower means the reward is generated from the enemy list
                 // instead of the quest table.
@@ -2412,51 +2412,51 @@ public class InGameInputController : MonoBehaviour
         }
         else if (Communicator.IsCampaign)
         {
-            attackerReward = BattleRewardCalculator.CalculateRewards(chars1, chars2, isPlayerWin1, playerRetreat);
-            defenderReward = BattleRewardCalculator.CalculateRewards(chars2, chars1, !isPlayerWin1, playerRetreat);
+            attackerReward = BattleRewardCalculator.CalculateRewards(attackers, defenders, isAttackerWin, playerRetreat);
+            defenderReward = BattleRewardCalculator.CalculateRewards(defenders, attackers, !isAttackerWin, playerRetreat);
         }
         
         Data.SaveBattleRewards(attackerReward, defenderReward);
 
-        List<Character> allyAlive = new List<Character>(6);
-        List<Character> allyHeroAlive = new List<Character>();
+        List<Character> attackerSurvivors = new List<Character>(6);
+        List<Character> attackerKilledHeroes = new List<Character>();
 
         // This assumes six slots per side. Living units are kept by slot index, and heroes who
         // exist but died are gathered into the separate hero lists.
         for (int i = 0; i < 6; i++)
         {
-            allyAlive.Add(null);
+            attackerSurvivors.Add(null);
 
-            if (!chars1[i].IsDead)
+            if (!attackers[i].IsDead)
             {
-                allyAlive[i] = chars1[i].BaseChar;
+                attackerSurvivors[i] = attackers[i].BaseChar;
             }
-            else if (chars1[i].IsExist && chars1[i].BaseChar.IsHero)
+            else if (attackers[i].IsExist && attackers[i].BaseChar.IsHero)
             {
-                allyHeroAlive.Add(chars1[i].BaseChar);
+                attackerKilledHeroes.Add(attackers[i].BaseChar);
             }
         }
 
-        List<Character> enemyAlive = new List<Character>(6);
-        List<Character> enemyHeroAlive = new List<Character>();
+        List<Character> defenderSurvivors = new List<Character>(6);
+        List<Character> defenderKilledHeroes = new List<Character>();
 
         for (int i = 0; i < 6; i++)
         {
-            enemyAlive.Add(null);
+            defenderSurvivors.Add(null);
 
-            if (!chars2[i].IsDead)
+            if (!defenders[i].IsDead)
             {
-                enemyAlive[i] = chars2[i].BaseChar;
+                defenderSurvivors[i] = defenders[i].BaseChar;
             }
-            else if (chars2[i].IsExist && chars2[i].BaseChar.IsHero)
+            else if (defenders[i].IsExist && defenders[i].BaseChar.IsHero)
             {
-                enemyHeroAlive.Add(chars2[i].BaseChar);
+                defenderKilledHeroes.Add(defenders[i].BaseChar);
             }
         }
 
         int fortressIndex = Communicator.FortressIndex;
 
-        BattleResult result = new BattleResult(isPlayerWin1, allyAlive, enemyAlive, allyHeroAlive, enemyHeroAlive, fortressIndex,
+        BattleResult result = new BattleResult(isAttackerWin, attackerSurvivors, defenderSurvivors, attackerKilledHeroes, defenderKilledHeroes, fortressIndex,
             Communicator.FortressIndexAttacker, Communicator.IsAttacking ? false : playerRetreat, Communicator.IsAttacking ? playerRetreat : false,
             Communicator.Items);
         Data.SaveBattleResult(result);
