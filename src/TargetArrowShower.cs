@@ -17,20 +17,20 @@ public class TargetArrowShower : MonoBehaviour
 		BattlePosition[] bPositions = FindObjectsOfType<BattlePosition>(); 
         positions = new List<BattlePosition>(bPositions);
         
-		InGameInputController inGameInp = InGameInputController.Instance;
-		inGameInp.StateChanged += StateHandler;
-		inGameInp.CharacterChanged += HandleCharacterChanged;
-		inGameInp.SkillChanged += HandleSkillChanged;
-		inGameInp.ItemChanged += HandleItemChanged;
+		InGameInputController input = InGameInputController.Instance;
+		input.StateChanged += StateHandler;
+		input.CharacterChanged += HandleCharacterChanged;
+		input.SkillChanged += HandleSkillChanged;
+		input.ItemChanged += HandleItemChanged;
 	}
 
     void OnDestroy()
     {
-        InGameInputController inGameInp = InGameInputController.Instance;
-        inGameInp.StateChanged -= StateHandler;
-        inGameInp.CharacterChanged -= HandleCharacterChanged;
-        inGameInp.SkillChanged -= HandleSkillChanged;
-        inGameInp.ItemChanged -= HandleItemChanged;
+        InGameInputController input = InGameInputController.Instance;
+        input.StateChanged -= StateHandler;
+        input.CharacterChanged -= HandleCharacterChanged;
+        input.SkillChanged -= HandleSkillChanged;
+        input.ItemChanged -= HandleItemChanged;
     }
 
 	void HandleCharacterChanged( InGameCharacter chara)
@@ -120,10 +120,10 @@ public class TargetArrowShower : MonoBehaviour
 
 		switch( targetID)
 		{
-			case 4:
-			case 5:
-			case 7:
-			case 8:
+			case ZenvonixConstants.TARGET_ENEMIES:
+			case ZenvonixConstants.TARGET_ENEMYROW:
+			case ZenvonixConstants.TARGET_ENEMIES_RANDOM3:
+			case ZenvonixConstants.TARGET_ENEMYCOLUMN:
                 // Group patterns preview hit rates on every living non-reserve enemy, not on the
                 // exact set the skill will hit.
                 BattlePosition[] enemies = positions.Where(p => p.Character.isEnemy && !p.Character.IsDead && p.range != BattlePosition.RANGE.RESERVE).ToArray();
@@ -132,7 +132,7 @@ public class TargetArrowShower : MonoBehaviour
                     targets.Add(enemies[i].Character);
                 }
                 break;
-            case 3:
+            case ZenvonixConstants.TARGET_ENEMY:
                 if( selectedChar != null)
                     return selectedChar.GetValidAttackTarget();
                 break;
@@ -150,30 +150,30 @@ public class TargetArrowShower : MonoBehaviour
 		switch( targetID)
 		{
             // Ally skills show the ally arrow without hit rates.
-            case 2:
+            case ZenvonixConstants.TARGET_ALLIES:
 				skillTarget.Show( SkillTargetAnimationController.TARGET.ALLIES);
 				break;
-			case 4:
+			case ZenvonixConstants.TARGET_ENEMIES:
 				skillTarget.Show( SkillTargetAnimationController.TARGET.ENEMIES);
 				if( targets != null)
 					ShowHitRates( targets);
 				break;
-			case 5:
+			case ZenvonixConstants.TARGET_ENEMYROW:
 				skillTarget.Show( SkillTargetAnimationController.TARGET.ROW);
 				if( targets != null)
 					ShowHitRates( targets);
 				break;
-			case 8:
+			case ZenvonixConstants.TARGET_ENEMYCOLUMN:
 				skillTarget.Show( SkillTargetAnimationController.TARGET.COLUMN);
 				if( targets != null)
 					ShowHitRates( targets);
 				break;
-			case 7:
+			case ZenvonixConstants.TARGET_ENEMIES_RANDOM3:
 				skillTarget.Show( SkillTargetAnimationController.TARGET.ENEMIES);
 				if( targets != null)
 					ShowHitRates( targets);
 				break;
-			case 3:
+			case ZenvonixConstants.TARGET_ENEMY:
 				if( selectedChar != null)
 					ShowHitRates( targets);
 				break;
