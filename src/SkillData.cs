@@ -12,9 +12,9 @@ public struct SkillData {
 	public int APCost;
 	/// <summary>
 	/// The HPCost passed is always read as a flat amount here, since isHPPercentage is set false;
-	/// CanMiss also starts false. Effects2 goes into EffectsBack.
+	/// CanMiss also starts false.
 	/// </summary>
-	public SkillData(int ID, string Name, string Description,  int HPCost, int APCost, EffectData[][] Effects, EffectData[][] Effects2) {
+	public SkillData(int ID, string Name, string Description,  int HPCost, int APCost, EffectData[][] Effects, EffectData[][] EffectsBack) {
 		this.ID = ID;
 		this.Name = Name;
 		this.Description = Description;
@@ -22,7 +22,7 @@ public struct SkillData {
 		this.isHPPercentage = false;
 		this.APCost = APCost;
 		this.Effects = Effects;
-		this.EffectsBack = Effects2;
+		this.EffectsBack = EffectsBack;
 		CanMiss = false;
 	}
 	
