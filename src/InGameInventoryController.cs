@@ -57,7 +57,7 @@ public class InGameInventoryController : MonoBehaviour {
 		Hide();
 	}
 
-	void ItemUsedHandler(int isUsed)
+	void ItemUsedHandler(int usesLeft)
 	{
 		Hide();
 	}

@@ -28,7 +28,7 @@ public class InGameItemDescriptionController : MonoBehaviour
 
 		inventory = FindObjectOfType<InGameInventoryController>();
 		panel.gameObject.SetActive(true);
-		ResetTwin();
+		ResetTweeners();
 		panel.gameObject.SetActive(false);
 	}
 
@@ -70,7 +70,7 @@ public class InGameItemDescriptionController : MonoBehaviour
 
 			// Reset before Tween so the slide always starts from the start position, even
 			// mid-hide.
-			ResetTwin();
+			ResetTweeners();
 			
 			for (int i=0; i<tweeners.Length; i++)
 			{
@@ -88,7 +88,7 @@ public class InGameItemDescriptionController : MonoBehaviour
 		}
 	}
 
-	private void ResetTwin()
+	private void ResetTweeners()
 	{
 		for (int i=0; i<tweeners.Length; i++)
 		{
