@@ -151,13 +151,13 @@ public class BattleResult
 				killD.Add( c );	
 			}
 		}
-                Dictionary<int, int> temporaryItem = new Dictionary<int, int>();
-        string[] toka = inputdata[9].Split(Tag.ItemSeparator, System.StringSplitOptions.None);
-        for (int i = 0; i < toka.Length; ++i)
+                Dictionary<int, int> inventory = new Dictionary<int, int>();
+        string[] itemEntries = inputdata[9].Split(Tag.ItemSeparator, System.StringSplitOptions.None);
+        for (int i = 0; i < itemEntries.Length; ++i)
         {
-            string[] item = toka[i].Split(Tag.ItemKeyValueSeparator, System.StringSplitOptions.None);
-            if (item.Length == 2) temporaryItem.Add(int.Parse(item[0]), int.Parse(item[1]));
+            string[] item = itemEntries[i].Split(Tag.ItemKeyValueSeparator, System.StringSplitOptions.None);
+            if (item.Length == 2) inventory.Add(int.Parse(item[0]), int.Parse(item[1]));
         }
-		return new BattleResult(atkWin, surA, surD, killA, killD, fID, fIDA, isDefenderRetreated, isAttackerRetreated, temporaryItem);
+		return new BattleResult(atkWin, surA, surD, killA, killD, fID, fIDA, isDefenderRetreated, isAttackerRetreated, inventory);
 	}
 }
