@@ -47,8 +47,7 @@ public class SkillTargetAnimationRow : SkillTargetAnimation
 		{
 			t += Time.deltaTime;
 			if (t > duration) t = duration;
-			Color col = Color.Lerp(startingColor, targetColor, t/duration);
-			arrow.color = col;
+			arrow.color = Color.Lerp(startingColor, targetColor, t/duration);
 			yield return null;
 		}
 	}
@@ -128,31 +127,31 @@ public class SkillTargetAnimationRow : SkillTargetAnimation
 	/// </summary>
 	private bool IsRowAvailable(bool top)
 	{
-		BattlePosition[] p = top ? upperPos : bottomPos;
-		Transform a = (top) ? upperArrows[0].transform : lowerArrows[0].transform;
+		BattlePosition[] positions = top ? upperPos : bottomPos;
+		Transform arrow = (top) ? upperArrows[0].transform : lowerArrows[0].transform;
 		
 		bool available = false;
 		
-		for (int i = 0; i < p.Length; ++i)
+		for (int i = 0; i < positions.Length; ++i)
 		{
 			// Character is dereferenced without a null check, so every slot in upperPos and
 			// bottomPos needs a character.
-			if (p[i].Character.IsExist && !p[i].Character.IsDead)
+			if (positions[i].Character.IsExist && !positions[i].Character.IsDead)
 			{
 				available = true;
-				Vector3 pos = a.localPosition;
-				pos.y = p[i].Character.transform.localPosition.y - 105; // manual constant for now
-				a.localPosition = pos;
+				Vector3 pos = arrow.localPosition;
+				pos.y = positions[i].Character.transform.localPosition.y - 105; // manual constant for now
+				arrow.localPosition = pos;
 				break;
 			}
 		}
 
 		if (!available)
 		{
-			Vector3 pos = a.localPosition;
+			Vector3 pos = arrow.localPosition;
 			// With no target in the row, the arrow is parked at y = -1000, out of view.
 			pos.y = -1000;
-			a.localPosition = pos;
+			arrow.localPosition = pos;
 		}
 		
 		return available;
