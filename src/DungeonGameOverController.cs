@@ -142,7 +142,7 @@ public class DungeonGameOverController : MonoBehaviour
 		case DungeonGameOverButton.ACTION.MAIN_MENU:
 			// Wave - 1 is the last wave fully survived, the same value AdjustScores shows.
 			AzureGoogleAnalytics.Instance.ga.LogEvent( "Progress", "Dungeon", "Wave Survived", DungeonController.Wave - 1 );
-			LoadingController.LoadLevel("MainMenu");
+			LoadingController.LoadLevel(ZenvonixConstants.SCENE_MAINMENU);
 			break;
 		
 		case DungeonGameOverButton.ACTION.REVIVE:
@@ -342,7 +342,7 @@ public class DungeonGameOverController : MonoBehaviour
 		
 		// The window and title animate in parallel with the panel fade, which lasts
 		// tweener.Duration.
-		Coroutine wind = StartCoroutine( AnimateWindow());
+		Coroutine windowAnimation = StartCoroutine( AnimateWindow());
 		Coroutine title = StartCoroutine( FadeInWidget(gameover, 0.3f, true));
 		float t = 0;
 		float dur = tweener.Duration;
@@ -354,7 +354,7 @@ public class DungeonGameOverController : MonoBehaviour
 			yield return null;
 		}
 		
-		yield return wind;
+		yield return windowAnimation;
 		yield return title;
 		
 		yield return new WaitForSeconds(0.3f);
@@ -417,17 +417,17 @@ public class DungeonGameOverController : MonoBehaviour
 		
 		// The best score is saved, and achievements reported, only when the old best is strictly
 		// beaten.
-		int b = Data.LoadDungeonBest();
-		if( finalScore > b)
+		int bestScore = Data.LoadDungeonBest();
+		if( finalScore > bestScore)
 		{
 			Data.SaveDungeonBest(finalScore);
 			ZenvonixAchievement.Report( ZenvonixAchievement.Achievement.DungeonConqueror, finalScore);
 			ZenvonixAchievement.Report( ZenvonixAchievement.Achievement.DungeonDominator, finalScore);
 			
-			b = finalScore;
+			bestScore = finalScore;
 		}
 		
-		best.text = b + "";
+		best.text = bestScore + "";
 		
 		// The table entry wins. Otherwise a multiple of 5 gives score+10 of each, so 15 gives 25
 		// exp and 25 gems. Any other score gives 6 exp and no gems. The labels and totals instead
