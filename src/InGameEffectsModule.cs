@@ -44,10 +44,10 @@ public class InGameEffectsModule : MonoBehaviour
 		// afterwards frees prefabs no longer referenced.
 		ClearModule();
 		// Add DefaultEffect
-		AddModule ("CriticalEffect");
-		AddModule ("Charge");
-		AddModule ("SPT_Dust");
-		AddModule ("SPT_DustBack");
+		AddModule (ZenvonixConstants.ANIMATION_EFFECT_CRITICAL);
+		AddModule (ZenvonixConstants.ANIMATION_EFFECT_CHARGE);
+		AddModule (ZenvonixConstants.ANIMATION_EFFECT_DUST);
+		AddModule (ZenvonixConstants.ANIMATION_EFFECT_DUST_BACK);
 		// Add ItemEffects
 		foreach (ItemData itemData in ZenvonixData.ItemDictionary.Values)
 		{
@@ -84,7 +84,7 @@ public class InGameEffectsModule : MonoBehaviour
 			}
 			// Each effect has a single pooled instance, so playing the same effect again before it
 			// finishes moves that instance rather than spawning a second one.
-			GameObject copy = Instantiate(prefab) as GameObject;
+			GameObject copy = Instantiate(prefab);
 			copy.name = prefab.name;
 			copy.SetActive(false);
 			EffectModules.Add(effectName, copy);
@@ -132,7 +132,7 @@ public class InGameEffectsModule : MonoBehaviour
 	}
 	public float PlayDust(InGameCharacter chara, bool backward)
 	{
-		GameObject module = EffectModules [backward ? "SPT_DustBack" : "SPT_Dust"];
+		GameObject module = EffectModules [backward ? ZenvonixConstants.ANIMATION_EFFECT_DUST_BACK : ZenvonixConstants.ANIMATION_EFFECT_DUST];
 		module.transform.position = chara.transform.position;
 		// The dust stays parented to the character after playing, so it follows the character
 		// until the next call moves it.
@@ -154,7 +154,7 @@ public class InGameEffectsModule : MonoBehaviour
 	}
 	public void PlayCritical(Vector3 pos)
 	{
-		this.PlayModule ("CriticalEffect", pos);
+		this.PlayModule (ZenvonixConstants.ANIMATION_EFFECT_CRITICAL, pos);
 	}
 	private IEnumerator PlayAndDeactivate(ParticleSystem module)
 	{
@@ -178,15 +178,15 @@ public class InGameEffectsModule : MonoBehaviour
 		string moduleName = skill.SkillName + (skill.User.isEnemy ? "R" : string.Empty);
 		// An effect without a mirrored "R" version falls back to the shared one for both sides.
 		moduleName = EffectModules.ContainsKey (moduleName) ? moduleName : skill.SkillName; //Two way effects
-		GameObject modules = EffectModules [moduleName];
-		modules.SetActive (true);
-		SkillAnimationModule module = modules.GetComponent<SkillAnimationModule> ();
+		GameObject moduleObject = EffectModules [moduleName];
+		moduleObject.SetActive (true);
+		SkillAnimationModule module = moduleObject.GetComponent<SkillAnimationModule> ();
 		module.AssignSkill (skill);
 		module.Play ();
 		while (module.IsPlaying)
 			yield return new WaitForSeconds (0.1f);
 		
-		modules.SetActive (false);
+		moduleObject.SetActive (false);
 		yield return null;
 	}
 }
