@@ -1005,7 +1005,7 @@ public class BattleAnimationController : MonoBehaviour
 		if (prefab == null)
 			return null;
 
-		GameObject copy = Instantiate(prefab) as GameObject;
+		GameObject copy = Instantiate(prefab);
 		copy.name = prefab.name;
 		animation = copy.GetComponent<WeatherAnimation>();
 		weatherAnimations[weather] = animation;

@@ -31,7 +31,7 @@ public class BattleWeather : MonoBehaviour
 		if (prefab == null)
 			return;
 
-		GameObject particles = Instantiate(prefab) as GameObject;
+		GameObject particles = Instantiate(prefab);
 		particles.transform.parent = transform;
 		particles.transform.localPosition = Vector3.zero;
 	}
