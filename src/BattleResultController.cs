@@ -114,7 +114,7 @@ public class BattleResultController : MonoBehaviour
 		}
 
 		AzureSoundManager2D.PlaySFX(ZenvonixSounds.ButtonNames[ZenvonixSounds.Button.Button1]);
-		LoadingController.LoadLevel("WorldMap1");
+		LoadingController.LoadLevel(ZenvonixConstants.SCENE_WORLD);
 
 		isAnimating = false;
 	}

@@ -162,7 +162,7 @@ public class ConfirmRetreatController : MonoBehaviour
 		{
 			if (playerReward.IsEmpty)
 			{
-				LoadingController.LoadLevel ("WorldMap1");
+				LoadingController.LoadLevel (ZenvonixConstants.SCENE_WORLD);
 			}
 			else
 			{
@@ -178,7 +178,7 @@ public class ConfirmRetreatController : MonoBehaviour
 		}
 		else
 		{
-			LoadingController.LoadLevel ("WorldMap1");
+			LoadingController.LoadLevel (ZenvonixConstants.SCENE_WORLD);
 		}
 	}
 	
