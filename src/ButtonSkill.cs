@@ -160,7 +160,7 @@ public class ButtonSkill : ButtonInGame
         apCost.color = isEnough ? Color.white : Color.red;
         // Restriction disables the button regardless of cost; otherwise it is disabled only when
         // AP or HP is short.
-        var disable = ((isRestricted) ? true : !isEnough);
+        var disable = isRestricted || !isEnough;
         disabler.gameObject.SetActive(disable);
         canSkill = !disable;
     }
@@ -182,10 +182,10 @@ public class ButtonSkill : ButtonInGame
 			{
 				text = String.Empty;
 				
-				// Despite the names, these flags are true when AP or HP is insufficient; AP
-				// shortage takes priority in the message.
-				Boolean isAPEnough = !chara.IsApEnoughToSkill(selectedSkill.ID);
-				Boolean isHPEnough = !chara.IsHpEnoughToSkill(selectedSkill.ID);
+				// These flags are true when AP or HP is insufficient; AP shortage takes priority
+				// in the message.
+				Boolean isAPShort = !chara.IsApEnoughToSkill(selectedSkill.ID);
+				Boolean isHPShort = !chara.IsHpEnoughToSkill(selectedSkill.ID);
 				
 				if (chara.IsSilenced)
 				{	
@@ -196,9 +196,9 @@ public class ButtonSkill : ButtonInGame
 					text = "Stunned unit cannot use skill";
 					
 				}
-				else if (isAPEnough || isHPEnough)
+				else if (isAPShort || isHPShort)
 				{
-					text = isAPEnough ? "Not enough AP" : "Not enough HP";
+					text = isAPShort ? "Not enough AP" : "Not enough HP";
 				}
 			}
 			InGameInfoController.Show(button, text.Capitalize());

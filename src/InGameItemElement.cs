@@ -57,7 +57,7 @@ public class InGameItemElement : MonoBehaviour {
 				int amount = Communicator.Items[ID];
 				// Counts of 100 or more are shown as 99; a count of zero disables the slot.
 				Amount.text = amount < 100 ? amount.ToString() : "99";	
-				EnableButton(amount > 0 ? true : false);
+				EnableButton(amount > 0);
 			}
 			else
 			{
