@@ -28,23 +28,23 @@ public class ButtonShowInventory: MonoBehaviour {
 		
 		button = GetComponent<UIButton>();
 		
-		Int32 how_many;
+		Int32 maxUses;
 		if (Communicator.IsDungeon)
 		{
-			how_many = 5;
+			maxUses = ZenvonixConstants.ITEM_USAGE_MAX_DUNGEON;
 		}
 		else if (Communicator.IsPVP)
 		{
-			how_many = 0;
+			maxUses = ZenvonixConstants.ITEM_USAGE_MAX_PVP;
 		}
 		else
 		{
-			how_many = 5;
+			maxUses = ZenvonixConstants.ITEM_USAGE_MAX_SKIRMISH;
 		}
 		
 		// Seeds the label and lock state before any ItemUsed event arrives; in PVP the starting
 		// count of 0 locks the button immediately.
-		ItemUsedHandler(how_many);
+		ItemUsedHandler(maxUses);
 		
 		InGameInputController.Instance.ItemUsed += ItemUsedHandler;
 	}
