@@ -833,10 +833,10 @@ public class BattleAnimationController : MonoBehaviour
 		if (!isHit)
 			return "MISS";
 
-		string text = "^ge55fe22f" + damage;
+		string text = ZenvonixConstants.COLOR_RED + damage;
 
 		if (isCritical)
-			text = "^gFeaffe6fCRITICAL\n" + text;
+			text = ZenvonixConstants.COLOR_YELLOW + "CRITICAL\n" + text;
 
 		return text;
 	}
@@ -906,7 +906,7 @@ public class BattleAnimationController : MonoBehaviour
 			// Reserve slots 4 and 5 lose health too, but they are hidden and get no text.
 			if (i < 4 && unit.gameObject.activeInHierarchy)
 			{
-				ShowTextWithIndex("^ge55fe22f" + damage, unit, i);
+				ShowTextWithIndex(ZenvonixConstants.COLOR_RED + damage, unit, i);
 				PlayStagger(unit, ZenvonixConstants.ANIMATION_DURATION_STAGGER);
 			}
 		}

@@ -604,7 +604,7 @@ public class InGameInputController : MonoBehaviour
                                 affectedUnits.Add(ch);
                             }
                         }
-                        weatherResult.text.Add(ch, "^gFeaffe6fPOISON");
+                        weatherResult.text.Add(ch, ZenvonixConstants.COLOR_YELLOW + "POISON");
                         break;
                     case ZenvonixConstants.WEATHER_METEOR: // damage
                         if (AzureRNG.TryChance(unitChance))
@@ -621,7 +621,7 @@ public class InGameInputController : MonoBehaviour
                                 killedUnits.Add(ch);
                             }
                             
-                            weatherResult.text.Add(ch, "^ge55fe22f" + damage.ToString());
+                            weatherResult.text.Add(ch, ZenvonixConstants.COLOR_RED + damage.ToString());
                         }
                         break;
                     case ZenvonixConstants.WEATHER_BLIZZARD: // stun
@@ -632,7 +632,7 @@ public class InGameInputController : MonoBehaviour
                                 affectedUnits.Add(ch);
                             }
                         }
-                        weatherResult.text.Add(ch, "^gFeaffe6fSTUN");
+                        weatherResult.text.Add(ch, ZenvonixConstants.COLOR_YELLOW + "STUN");
                         break;
                     case ZenvonixConstants.WEATHER_MIST: // silence
                         if (AzureRNG.TryChance(unitChance))
@@ -642,7 +642,7 @@ public class InGameInputController : MonoBehaviour
                                 affectedUnits.Add(ch);
                             }
                         }
-                        weatherResult.text.Add(ch, "^gFeaffe6fSILENCE");
+                        weatherResult.text.Add(ch, ZenvonixConstants.COLOR_YELLOW + "SILENCE");
                         break;
                 }
             }
@@ -685,7 +685,7 @@ public class InGameInputController : MonoBehaviour
             // AP, just without any text.
             if (i < 4 && apValue > 0)
             {
-                text += "^g5cff0aff" + apValue.ToString() + " AP\n";
+                text += ZenvonixConstants.COLOR_BLUE + apValue.ToString() + " AP\n";
             }
 
             if (text != string.Empty)
@@ -742,7 +742,7 @@ public class InGameInputController : MonoBehaviour
 
                     if (i < 4)
                     {
-                        text += "^g6e6f5c3f" + amount.ToString() + " HP\n";
+                        text += ZenvonixConstants.COLOR_GREEN + amount.ToString() + " HP\n";
                     }
                 }
             }
@@ -759,7 +759,7 @@ public class InGameInputController : MonoBehaviour
 
             if (i < 4 && apValue > 0)
             {
-                text += "^g5cff0aff" + apValue.ToString() + " AP\n";
+                text += ZenvonixConstants.COLOR_BLUE + apValue.ToString() + " AP\n";
             }
 
             if (text != string.Empty)
@@ -793,7 +793,7 @@ public class InGameInputController : MonoBehaviour
 
                     if (i < 4)
                     {
-                        text += "^g6e6f5c3f" + amount.ToString() + " HP\n";
+                        text += ZenvonixConstants.COLOR_GREEN + amount.ToString() + " HP\n";
                     }
                 }
             }
@@ -808,7 +808,7 @@ public class InGameInputController : MonoBehaviour
 
             if (i < 4 && apValue > 0)
             {
-                text += "^g5cff0aff" + apValue.ToString() + " AP\n";
+                text += ZenvonixConstants.COLOR_BLUE + apValue.ToString() + " AP\n";
             }
 
             if (text != string.Empty)
@@ -940,7 +940,7 @@ public class InGameInputController : MonoBehaviour
         int healthRecovery = ZenvonixConstants.DUNGEON_HP_RECOVER;
         int apRecovery = ZenvonixConstants.DUNGEON_AP_RECOVER;
 
-        string text = "^g6e6f5c3f" + healthRecovery + " HP\n^g5cff0aff" + apRecovery + " AP";
+        string text = ZenvonixConstants.COLOR_GREEN + healthRecovery + " HP\n" + ZenvonixConstants.COLOR_BLUE + apRecovery + " AP";
         
         for (int i = 0; i < allies.Length; i++)
         {
@@ -2255,7 +2255,7 @@ public class InGameInputController : MonoBehaviour
                             }
 
                             targets[j].RecoverHealth((int)effects[i].Value);
-                            texts[j] += "^g6e6f5c3fHP " + effects[i].Value + "\n";
+                            texts[j] += ZenvonixConstants.COLOR_GREEN + "HP " + effects[i].Value + "\n";
                             isAffected[j] = true;
                         }
                         break;
@@ -2268,7 +2268,7 @@ public class InGameInputController : MonoBehaviour
                             }
 
                             targets[j].RecoverAP((int)effects[i].Value);
-                            texts[j] += "^g5cff0affAP " + effects[i].Value + "\n";
+                            texts[j] += ZenvonixConstants.COLOR_BLUE + "AP " + effects[i].Value + "\n";
                             isAffected[j] = true;
                         }
                         break;

@@ -106,13 +106,13 @@ public class SkillResolver{
 					switch( effects[j].ID){
 					case ZenvonixConstants.EFFECT_HP:
 						targets[i].RecoverHealth( (int) effects[j].Value);
-						texts[i] += "^g6e6f5c3f" + "HP " + effects[j].Value.ToString() + "\n";
+						texts[i] += ZenvonixConstants.COLOR_GREEN + "HP " + effects[j].Value.ToString() + "\n";
 						affectedBySkill[ i] = true;
 						break;
 					case ZenvonixConstants.EFFECT_AP:
 						// Negative reduction is used to restore AP.
 						targets[i].ReduceAP( -(int) effects[j].Value);
-						texts[i] += "^g5cff0aff" + "AP " + effects[j].Value.ToString() + "\n";
+						texts[i] += ZenvonixConstants.COLOR_BLUE + "AP " + effects[j].Value.ToString() + "\n";
 						affectedBySkill[ i] = true;
 						break;
 					case ZenvonixConstants.EFFECT_CURE:
@@ -132,7 +132,7 @@ public class SkillResolver{
 						// roll adds no text at all, while an immune target shows IMMUNE.
 						if (AzureRNG.TryChance(effects[j].Value2))
 						if( targets[i].ApplyStun( (int)effects[j].Value)){
-								texts[i] += "^gFeaffe6f" + "STUN" + "\n";
+								texts[i] += ZenvonixConstants.COLOR_YELLOW + "STUN" + "\n";
 								result.IsAilments = true;
 						}else{
 							texts[i] += "IMMUNE" + "\n";
@@ -145,7 +145,7 @@ public class SkillResolver{
 						affectedBySkill[i] = targets[i].Health > 0;
 						damages[i] = dmg;
 						targets[i].ReduceHealth( dmg);
-						texts[i] += "^ge55fe22f" + dmg.ToString() + "\n";
+						texts[i] += ZenvonixConstants.COLOR_RED + dmg.ToString() + "\n";
 						break;
 					case ZenvonixConstants.EFFECT_ATKUP:
 						newBuff.atk += (int)effects[j].Value;
@@ -169,7 +169,7 @@ public class SkillResolver{
 						affectedBySkill[i] = true;
 						if (AzureRNG.TryChance(effects[j].Value2))
 						if( targets[i].ApplyPoison( (int)effects[j].Value)){
-								texts[i] += "^gFeaffe6f" + "POISON" + "\n";
+								texts[i] += ZenvonixConstants.COLOR_YELLOW + "POISON" + "\n";
 								result.IsAilments = true;
 						}else{
 							texts[i] += "IMMUNE" + "\n";
@@ -185,7 +185,7 @@ public class SkillResolver{
 						affectedBySkill[i] = true;
 						if (AzureRNG.TryChance(effects[j].Value2))
 						if( targets[i].ApplySilence( (int)effects[j].Value)){
-								texts[i] += "^gFeaffe6f" + "SILENCE" + "\n";
+								texts[i] += ZenvonixConstants.COLOR_YELLOW + "SILENCE" + "\n";
 								result.IsAilments = true;
 						}else{
 							texts[i] += "IMMUNE" + "\n";
@@ -214,7 +214,7 @@ public class SkillResolver{
 						targets[i].ReduceHealth( lifesteal);
 						// Lifesteal text has no trailing newline, so the next effect's text runs
 						// on the same line.
-						texts[i] += "^ge55fe22f" + lifesteal;
+						texts[i] += ZenvonixConstants.COLOR_RED + lifesteal;
 						affectedBySkill[i] = true;
 						user.RecoverHealth( lifesteal);
 						break;
@@ -231,7 +231,7 @@ public class SkillResolver{
                                 case 1:
                                     if (targets[i].ApplyPoison(3))
                                     {
-                                        texts[i] += "^gFeaffe6f" + "POISON" + "\n";
+                                        texts[i] += ZenvonixConstants.COLOR_YELLOW + "POISON" + "\n";
                                         result.IsAilments = true;
                                     }
                                     else
@@ -242,7 +242,7 @@ public class SkillResolver{
                                 case 2:
                                     if (targets[i].ApplySilence(2))
                                     {
-                                        texts[i] += "^gFeaffe6f" + "SILENCE" + "\n";
+                                        texts[i] += ZenvonixConstants.COLOR_YELLOW + "SILENCE" + "\n";
                                         result.IsAilments = true;
                                     }
                                     else
@@ -253,7 +253,7 @@ public class SkillResolver{
                                 case 3:
                                     if (targets[i].ApplyStun(1))
                                     {
-                                        texts[i] += "^gFeaffe6f" + "STUN" + "\n";
+                                        texts[i] += ZenvonixConstants.COLOR_YELLOW + "STUN" + "\n";
                                         result.IsAilments = true;
                                     }
                                     else
@@ -275,7 +275,7 @@ public class SkillResolver{
 						// give 60 HP.
 						int addedHp = (int)((effects[j].Value / 100f) * user.TotalDamage);
 						targets[i].RecoverHealth( addedHp);
-						texts[i] += "^g6e6f5c3f" + "HP " + addedHp + "\n";
+						texts[i] += ZenvonixConstants.COLOR_GREEN + "HP " + addedHp + "\n";
 						affectedBySkill[i] = true;
 						break;
 					}
@@ -291,7 +291,7 @@ public class SkillResolver{
 
 			}else{
 				//MISS RESULT IN ALL ASPECT
-				texts[i] = "^gffffcccf" + "MISS";
+				texts[i] = ZenvonixConstants.TEXT_MISS;
 				affectedBySkill[i] = true;
 			}
 		}
