@@ -29,13 +29,13 @@ public class BattleReward
 			
 			switch( rewType )
 			{
-			case 1:
+			case ZenvonixConstants.REWARD_GOLD:
 				reso.gold += amount;
 				break;
-			case 2:
+			case ZenvonixConstants.REWARD_STONE:
 				reso.stone += amount;
 				break;
-			case 4:
+			case ZenvonixConstants.REWARD_ITEM:
 				items.Add(amount);
 				break;
 				

@@ -228,7 +228,7 @@ public class SkillResolver{
 							int ailments = UnityEngine.Random.Range(1, 4);
                             switch (ailments)
                             {
-                                case 1:
+                                case ZenvonixConstants.AILMENTS_POISON:
                                     if (targets[i].ApplyPoison(3))
                                     {
                                         texts[i] += ZenvonixConstants.COLOR_YELLOW + "POISON" + "\n";
@@ -239,7 +239,7 @@ public class SkillResolver{
                                         texts[i] += "IMMUNE" + "\n";
                                     }
                                     break;
-                                case 2:
+                                case ZenvonixConstants.AILMENTS_SILENCE:
                                     if (targets[i].ApplySilence(2))
                                     {
                                         texts[i] += ZenvonixConstants.COLOR_YELLOW + "SILENCE" + "\n";
@@ -250,7 +250,7 @@ public class SkillResolver{
                                         texts[i] += "IMMUNE" + "\n";
                                     }
                                     break;
-                                case 3:
+                                case ZenvonixConstants.AILMENTS_STUN:
                                     if (targets[i].ApplyStun(1))
                                     {
                                         texts[i] += ZenvonixConstants.COLOR_YELLOW + "STUN" + "\n";
