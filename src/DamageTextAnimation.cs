@@ -25,20 +25,20 @@ public class DamageTextAnimation : MonoBehaviour
     {
     }
 
-    public void Show(string texts)
+    public void Show(string message)
     {
         // A call while an animation is playing is ignored, not queued, so the newer text is lost.
         if (!isPlaying)
         {
             gameObject.SetActive(true);
-            StartCoroutine(StartShowing(texts));
+            StartCoroutine(StartShowing(message));
         }
     }
 
-    private IEnumerator StartShowing(string texts)
+    private IEnumerator StartShowing(string message)
     {
         isPlaying = true;
-        this.text.text = texts;
+        this.text.text = message;
 
         Color startColor = new Color(1,1,1,0);
 		
