@@ -12,13 +12,13 @@ public class PopUpTextController : MonoBehaviour {
 	private int playingCount;
 	public bool IsPlaying { get { return playingCount > 0; } }
 
-	private Vector3 offsetZ = new Vector3(0, -15, -50);
+	private Vector3 textOffset = new Vector3(0, -15, -50);
 
 	void Start()
 	{
 		// The y offset is scaled to the aspect ratio against 1.775: at 16:9 (about 1.778) it stays
 		// near -15, at 4:3 it is about -11.3.
-		offsetZ.y *= (float)Screen.width / (float)Screen.height / 1.775f;
+		textOffset.y *= (float)Screen.width / (float)Screen.height / 1.775f;
 	}
 
 	public void ShowText(int index, string label, InGameCharacter target, bool[] shouldShow)
@@ -42,7 +42,7 @@ public class PopUpTextController : MonoBehaviour {
 
 	public Coroutine ShowText(int index, string label, Vector3 pos)
 	{
-		textAnimations[index].transform.position = pos + offsetZ;
+		textAnimations[index].transform.position = pos + textOffset;
 		return StartCoroutine(Show(textAnimations[index], label));
 	}
 

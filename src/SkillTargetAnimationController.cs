@@ -22,7 +22,7 @@ public class SkillTargetAnimationController : MonoBehaviour
 	/// Only the most recent animation is remembered. Showing two types in a row leaves the first
 	/// one running after Hide.
 	/// </summary>
-	private SkillTargetAnimation lastSkill;
+	private SkillTargetAnimation lastAnimation;
 	
 
 
@@ -36,28 +36,28 @@ public class SkillTargetAnimationController : MonoBehaviour
 		{
 		case TARGET.ALLIES:
 			allAllies.Show();
-			lastSkill = allAllies;
+			lastAnimation = allAllies;
 			break;
 		case TARGET.ENEMIES:
 			allEnemies.Show();
-			lastSkill = allEnemies;
+			lastAnimation = allEnemies;
 			break;
 
 		case TARGET.ROW:
 			row.Show();
-			lastSkill = row;
+			lastAnimation = row;
 			break;
 
 		case TARGET.COLUMN:
 			column.Show();
-			lastSkill = column;
+			lastAnimation = column;
 			break;
 		}
 	}
 
 	public void Hide()
 	{
-		if (lastSkill != null) lastSkill.Hide();
+		if (lastAnimation != null) lastAnimation.Hide();
 	}
 
 	
