@@ -2205,35 +2205,35 @@ public class InGameInputController : MonoBehaviour
                     targets[i] = enemies[i];
                 }
                 break;
-            // Code 5 hits one column: the selected enemy's slot and the slot two places behind it.
-            // For example, slot 3 gives column 1, which targets enemies 1 and 3.
+            // Code 5 hits one row: the selected enemy's slot and the slot two places behind it.
+            // For example, slot 3 gives row 1, which targets enemies 1 and 3.
             case ZenvonixConstants.TARGET_ENEMYROW:
                 targets = new InGameCharacter[2];
                 isAffected = new bool[2];
                 texts = new string[2];
 
-                int column = -1;
+                int row = -1;
 
                 for (int i = 0; i < 4; i++)
                 {
                     if (enemies[i] == selectedTarget)
                     {
-                        column = i;
+                        row = i;
                         break;
                     }
                 }
 
-                if (column % 2 == 0)
+                if (row % 2 == 0)
                 {
-                    column = 0;
+                    row = 0;
                 }
                 else
                 {
-                    column = 1;
+                    row = 1;
                 }
 
-                targets[0] = enemies[column];
-                targets[1] = enemies[column + 2];
+                targets[0] = enemies[row];
+                targets[1] = enemies[row + 2];
                 break;
             case ZenvonixConstants.TARGET_ENEMYCOLUMN:
                 Debug.LogWarning("NOT IMPLEMENTED");
