@@ -155,7 +155,7 @@ public class Fortress : MonoBehaviour {
 		particle.transform.localPosition = new Vector3(0,0,-1);
 		Resources.UnloadUnusedAssets();
 		
-		riot = (GameObject)Instantiate(riotPrefab);
+		riot = Instantiate(riotPrefab);
 		riot.transform.parent = transform;
 		riot.transform.localPosition = Vector3.zero;
 		riot.SetActive(false);

@@ -151,7 +151,7 @@ public abstract class TacticAnimationController : MonoBehaviour
 		GameObject icon;
 		if (!icons.TryGetValue(f, out icon) || icon == null)
 		{
-			icon = (GameObject)Instantiate(iconPrefab);
+			icon = Instantiate(iconPrefab);
 			icon.name = iconPrefab.name + " " + f.name;
 			icon.transform.parent = transform;
 			icon.SetActive(false);
