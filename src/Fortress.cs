@@ -397,13 +397,13 @@ public class Fortress : MonoBehaviour {
 	public override string ToString() {
 		// Slot separator; empty slots still emit one so slot positions survive a round trip, e.g.
 		// unit,empty,unit gives "A</ch></ch>B".
-		string placeholder = "</ch>";
+		string separator = "</ch>";
 		string unitData = string.Empty;
 		for (int i=0; i<units.Count; i++) {
 			if (units[i] != null) {
-				unitData = unitData + units[i].ToString() + (i == units.Count-1 ? string.Empty : placeholder); 
+				unitData = unitData + units[i].ToString() + (i == units.Count-1 ? string.Empty : separator); 
 			} else {
-				unitData += (i == units.Count -1 ? string.Empty : placeholder);
+				unitData += (i == units.Count -1 ? string.Empty : separator);
 			}
 		}
 		// Field order is units, level, owner, capital, type, scouted, riot duration; Parse reads
